@@ -123,7 +123,7 @@ namespace LoadDVD {
                 try {
                     System.Net.Dns.GetHostEntry("movies.netflix.com");
                 } catch {
-                    DVDProfilerAPI.ShowNotification("Netflix Site Not Reachable", "Warning");
+                    LoadDVD.DVDProfilerAPI.ShowNotification("Netflix Site Not Reachable", "Warning");
                     return false;
                 }
             }

@@ -9,10 +9,7 @@ using Valsafen.DVDProfilerPlugin;
 using WMPLib;
 using AxWMPLib;
 
-using avXmlFunctions;
 
-using ManagedUPnP;
-using IUPnPDevice = ManagedUPnP.Device;
 
 namespace LoadDVD
 {
@@ -653,6 +650,7 @@ namespace LoadDVD
                             case 1:
                                 #region single disc
                                 // one disc is a hybrid between multi and single disc
+                                notes = dvdid.GetNotes();
                                 CreateSingleDiscMenu(ref DVDMenu, ref MenuTokenLoadDiscs, 1, 10);
                                 // Slots 2 and 3 of the token array hold the side A and side B
                                 // items for disc 1. An empty token means that side has no item,

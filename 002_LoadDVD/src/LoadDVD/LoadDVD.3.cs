@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using AxWMPLib;
 using WMPLib;
-using ManagedUPnP;
 using System.Management;
 
 

@@ -902,23 +902,23 @@ namespace LoadDVD
                          // For a path that is not an existing file, results 1, 2, 3, 4 and 7 all
                          // open the player for the disc. Any other result only raises a
                          // notification.
-                         if (player.WhichPlayer(filepath) == 1)
+                         if ((int)player.WhichPlayer(filepath) == 1)
                          {
                               ShowPlayer(true, savelist, dvdid, disc);
                          }
-                        else if (player.WhichPlayer(filepath) == 2)
+                        else if ((int)player.WhichPlayer(filepath) == 2)
                         {
                            ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if (player.WhichPlayer(filepath) == 4)
+                        else if ((int)player.WhichPlayer(filepath) == 4)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if (player.WhichPlayer(filepath) == 3)
+                        else if ((int)player.WhichPlayer(filepath) == 3)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if (player.WhichPlayer(filepath) == 7)
+                        else if ((int)player.WhichPlayer(filepath) == 7)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
@@ -980,23 +980,23 @@ namespace LoadDVD
                     }
                     else
                     {                        
-                         if (player.WhichPlayer(filepath) == 1)
+                         if ((int)player.WhichPlayer(filepath) == 1)
                          {
                               ShowPlayer(true, savelist, dvdid, disc);
                          }
-                        else if (player.WhichPlayer(filepath) == 2)
+                        else if ((int)player.WhichPlayer(filepath) == 2)
                         {
                            ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if (player.WhichPlayer(filepath) == 4)
+                        else if ((int)player.WhichPlayer(filepath) == 4)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if (player.WhichPlayer(filepath) == 3)
+                        else if ((int)player.WhichPlayer(filepath) == 3)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if (player.WhichPlayer(filepath) == 7)
+                        else if ((int)player.WhichPlayer(filepath) == 7)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }

@@ -13,7 +13,6 @@ using System.Web;
 using System.Windows.Forms;
 using System.DirectoryServices;
 using Microsoft.VisualBasic.FileIO;
-using ManagedUPnP;
 using AxWMPLib;
 using WMPLib;
 using System.Xml.Serialization;

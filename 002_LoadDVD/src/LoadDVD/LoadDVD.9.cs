@@ -6,8 +6,7 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Valsafen.DVDProfilerPlugin;
-using Valsafen.DVDProfilerPlugin.CategoryRegistrar;
-using Valsafen.DVDProfilerPlugin.Exceptions;
+using static Valsafen.DVDProfilerPlugin.CategoryRegistrar;
 
 namespace LoadDVD
 {
@@ -22,7 +21,7 @@ namespace LoadDVD
         internal static int    menuFormID    = 0;
         internal static ArrayList menusByDisc = new ArrayList();
         internal static ArrayList savelist = new ArrayList();
-        internal static int CurrentPlayer  = 0;
+        internal static Player.playertype CurrentPlayer  = Player.playertype.wmp;
         internal static bool FromExternal  = false;
         internal static bool FromViewPlugins   = false;
         internal static bool clientofShared    = false;

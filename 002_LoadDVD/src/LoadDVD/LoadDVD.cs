@@ -199,6 +199,7 @@ namespace LoadDVD
 
                 config.Reload();
                 avconfig.Reload();
+                AutoOn = avconfig.AutoOn;
                 extPort = config.cmdPort;
 
                 // determine the default ip
@@ -303,15 +304,8 @@ namespace LoadDVD
             {
                 DVDProAPI.ShowNotification("Generic Error:" + "\r\n" + DVDProAPI.GetLastError() + "\r\n" + ex.Message, "Error: see details below.");
             }
-            // This handler is registered after the try block, so it is attached even if Load
-            // failed part way. It shows a message box at every process exit.
-            System.AppDomain.CurrentDomain.ProcessExit += new EventHandler(CurrentDomain_ProcessExit);
         }
 
-        private void CurrentDomain_ProcessExit(object sender, EventArgs e)
-        {
-            MessageBox.Show("Please report this error in the Forum: "+ e.ToString(), "LoadDVD Error#1");
-        }
         private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             MessageBox.Show("Please report this error in the Forum: " + e.ExceptionObject.ToString(), "LoadDVD Error#2");

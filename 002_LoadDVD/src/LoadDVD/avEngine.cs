@@ -1154,7 +1154,7 @@ namespace LoadDVD
                             break;
 
                         case 31://"ZIO]":
-                            MelvoVan.UsbcdIO Cgzh300 = new MelvoVan.UsbcdIO();
+                            UsbcdIO Cgzh300 = new UsbcdIO();
                             devserial = "";
                             slotnumber = "1";
                             GetDevSerial(ref devserial, ref slotnumber, sendcodes, ref ix);
@@ -1191,14 +1191,14 @@ namespace LoadDVD
                                 if (!(dro > 0))
                                 {
                                     runlog.LogMsg("Dacal / Ziotek Disc Eject Failed.", true);
-                                    MelvoVan.UsbcdIO.CloseUSBCDLibrary();
+                                    UsbcdIO.CloseUSBCDLibrary();
                                 }
                                 else
                                 {
                                     if (Cgzh300.DevStat != 0)
                                     {
                                         runlog.LogMsg("Dacal / Ziotek Disc Eject Failed.", true);
-                                        MelvoVan.UsbcdIO.CloseUSBCDLibrary();
+                                        UsbcdIO.CloseUSBCDLibrary();
                                     }
                                     else
                                     {
@@ -1206,11 +1206,11 @@ namespace LoadDVD
                                         if (Cgzh300.DevStat != 0)
                                         {
                                             runlog.LogMsg("Dacal / Ziotek Disc Eject Failed.", true);
-                                            MelvoVan.UsbcdIO.CloseUSBCDLibrary();
+                                            UsbcdIO.CloseUSBCDLibrary();
                                         }
                                         else
                                         {
-                                            MelvoVan.UsbcdIO.CloseUSBCDLibrary();
+                                            UsbcdIO.CloseUSBCDLibrary();
                                         }
                                     }
                                 }

@@ -49,7 +49,7 @@ namespace LoadDVD
         /// Plugins\LoadDVD folder beside the running executable, ending in a backslash so file
         /// names can be appended directly.
         /// </summary>
-        internal static string mcpath = Application.ExecutablePath.Substring(0,Application.ExecutablePath.LastIndexOf("\\")) + @"\Plugins\LoadDVD\";
+        internal static string mcpath = Path.GetDirectoryName(Application.ExecutablePath) + @"\Plugins\LoadDVD\";
 
         internal const int cMenuAIDPlay = 10;
         internal const int cPlayerAid = 1;
@@ -166,5 +166,13 @@ namespace LoadDVD
         internal const string printto = "printto";
         internal const string runas = "runas";
         internal const string nullverb = "NULL";
+    }
+
+    /// <summary>
+    /// Extensions, without the dot, of files that are never opened from notes or added from links.
+    /// </summary>
+    internal class badones
+    {
+        internal static string[] exts = { "exe", "bat", "cmd", "pif", "scr", "vbs", "vbe", "wsf", "wsh", "msi", "reg", "hta", "cpl", "ps1" };
     }
 }
