@@ -318,6 +318,8 @@ namespace LoadDVD
             try
             {
                 avDashBoard.IP.StopServer();
+                UnRegister(0);
+                discMenuClear();
                 UnregisterMenuItem(ref MenuTokenLoadPlayA);
                 UnregisterMenuItem(ref MenuTokenLoadPlayB);
                 UnregisterMenuItem(ref MenuPlayer);
