@@ -8,6 +8,17 @@ namespace LoadDVD
     /// </summary>
     internal sealed class Settings : ApplicationSettingsBase
     {
+        /// <summary>
+        /// Mono writes a setting that is still at its default as an empty value, which reads back
+        /// as "" (a blank DefaultCapacity, DefaultChanger...): each value is set to itself first,
+        /// so that it is written as it is.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsPropertyValue v in PropertyValues) v.PropertyValue = v.PropertyValue;
+            base.Save();
+        }
+
         /// <summary>Device used when a disc has no Location; "(none)" for no changer.</summary>
         [UserScopedSetting, DefaultSettingValue("(none)")]
         public string DefaultChanger { get { return (string)this["DefaultChanger"]; } set { this["DefaultChanger"] = value; } }
