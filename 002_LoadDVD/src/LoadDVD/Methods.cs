@@ -774,8 +774,8 @@ namespace LoadDVD
                         {
                             try
                             {
-                                // An entry with the side but no matching disc counts only when
-                                // disc is 1.
+                                // An entry with the side but no matching disc counts only for
+                                // the first disc (0).
                                 nd = xml.SelectSingleNode("/Doc/a[@side=\"" + Side + "\"]");
                             }
                             catch
@@ -785,7 +785,7 @@ namespace LoadDVD
                             {
                                 if (nd.Attributes["href"] == null)
                                 {
-                                    if (disc == 1)
+                                    if (disc == 0)
                                     {
                                         filepath = nd.InnerText;
                                     }
@@ -796,7 +796,7 @@ namespace LoadDVD
                                 }
                                 else
                                 {
-                                    if (disc == 1)
+                                    if (disc == 0)
                                     {
                                         filepath = nd.Attributes["href"].Value;
                                     }
@@ -811,8 +811,8 @@ namespace LoadDVD
                                 try
                                 {
                                     // As a last resort the first entry is used. Its text is
-                                    // returned when it has no href, but its href only for disc 1
-                                    // and side A.
+                                    // returned when it has no href, but its href only for the
+                                    // first disc (0) and side A.
                                     nd = xml.SelectSingleNode("/Doc/a");
                                 }
                                 catch
@@ -826,7 +826,7 @@ namespace LoadDVD
                                     }
                                     else
                                     {
-                                        if ((disc == 1 & Side == "A"))
+                                        if ((disc == 0 & Side == "A"))
                                         {
                                             filepath = nd.Attributes["href"].Value;
                                         }
