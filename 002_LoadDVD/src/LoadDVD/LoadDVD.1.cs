@@ -13,7 +13,68 @@ namespace LoadDVD
         internal ChangerDelay CX960BDP1 = new ChangerDelay(), CX960BDP2 = new ChangerDelay(), CX960BDP3 = new ChangerDelay();
 
         // Placeholders until playing files (P4) and changers (P8) land.
-        internal string PlayMedia(string filepath) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Plays a path for the disc in this.disc: in the hosted player when it is on (Pro), else
+        /// with its default program, through the "open" verb and then "play". Returns "" when it
+        /// plays, else the error text; a path that can't be played is also notified.
+        /// </summary>
+        internal string PlayMedia(string filepath)
+        {
+            string errmsg = "";
+            try
+            {
+                if (config.UsePlayer & ProVersion)
+                {
+                    if (System.IO.File.Exists(filepath))
+                    {
+                        // A file for the media player replaces the player list before it is shown.
+                        if (player.WhichPlayer(filepath) == 0)
+                        {
+                            player.clearListToolStripMenuItem_Click(new object(), new EventArgs());
+                            player.AddUniqueItemToList(false, 0, filepath);
+                        }
+                        ShowPlayerFile(true, savelist, filepath);
+                    }
+                    else
+                    {
+                        switch (player.WhichPlayer(filepath))
+                        {
+                            // Addresses for the web players open the player on the disc.
+                            case Player.playertype.youtube:
+                            case Player.playertype.vevo:
+                            case Player.playertype.hulu:
+                            case Player.playertype.web:
+                            case Player.playertype.Flash:
+                                ShowPlayer(true, savelist, dvdid, disc);
+                                break;
+                            default:
+                                DVDProfilerAPI.ShowNotification(filepath, "Error Playing File.");
+                                break;
+                        }
+                    }
+                }
+                else if (filepath == "")
+                {
+                    errmsg = "Filepath is empty.";
+                    DVDProfilerAPI.ShowNotification(errmsg, "Nothing To Do");
+                }
+                else
+                {
+                    Methods.OpenFile(filepath.Trim(), "open", "", 1, 1, ref errmsg);
+                    if (errmsg != "")
+                    {
+                        errmsg = "";
+                        Methods.OpenFile(filepath.Trim(), "play", "", 1, 1, ref errmsg);
+                    }
+                    if (errmsg != "") DVDProfilerAPI.ShowNotification(filepath, "Error Playing File.");
+                }
+            }
+            catch
+            {
+                System.Windows.Forms.MessageBox.Show("Error playing file: check your configuration");
+            }
+            return errmsg;
+        }
         internal int PlayDigit(int digit, int chgr) { throw new NotImplementedException(); }
         internal int PlayCX850DDisc(int slot) { throw new NotImplementedException(); }
         internal int PlayCX860Disc(int slot) { throw new NotImplementedException(); }

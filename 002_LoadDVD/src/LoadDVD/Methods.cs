@@ -183,7 +183,11 @@ namespace LoadDVD
             {
                 result = ex.NativeErrorCode;
 
-                if (ex.NativeErrorCode == 2)
+                if (XdgOpen(filepath, parms))
+                {
+                    result = 42;
+                }
+                else if (ex.NativeErrorCode == 2)
                 {
                     errmsg = ex.Message + ". Check the path.";
                 }
@@ -257,6 +261,28 @@ namespace LoadDVD
                 return -1;
             }
         }
+
+        /// <summary>
+        /// Mono finds xdg-open for a file that is no program, but does not start it (6.8), so on
+        /// Unix it is started here, as the runtime means to: it opens the file or address with its
+        /// default program. True when it did, or still runs after a few seconds (xdg-open waits on
+        /// a program that it starts itself).
+        /// </summary>
+        static bool XdgOpen(string filepath, string parms)
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Unix) return false;
+            try
+            {
+                // MONO_IOMAP lets the code's paths keep their backslashes; xdg-open needs slashes.
+                Process p = Process.Start(new ProcessStartInfo("xdg-open", "\"" + filepath.Replace('\\', '/') + "\" " + parms) { UseShellExecute = false });
+                return !p.WaitForExit(5000) || p.ExitCode == 0;
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+                return false;
+            }
+        }
+
         public static void OpenNotesPath(ref string notes, ref int disc, string driveover)
         {
             string filepath = "";
