@@ -233,6 +233,7 @@ namespace Host
                     case "unflag": FlagDVDByProfileID(arg == "" ? DisplayedID : arg, false); break;
                     case "personalize": DisplayDVDPersonalize(GetDisplayedDVD()); break;
                     case "filter": LoadFilterSetFromString(arg, false); break;
+                    case "pick": Pick(arg); break;
                     case "menus": foreach (MenuEntry m in MenuItems) Console.WriteLine("menu " + m); break;
                     case "xml": Console.WriteLine(GetDisplayedDVD().GetXML(true)); break;
                     case "run": RunCommandFile(arg); break;
@@ -246,6 +247,28 @@ namespace Host
             {
                 Console.WriteLine("error: " + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Clicks an item of an open pop-up menu that a plug-in shows (or of its sub-menus) by its text, as the
+        /// mouse does: MouseDown, then Click; the pop-up closes. False when no open pop-up has one.
+        /// </summary>
+        public bool Pick(string text)
+        {
+            IEnumerable<ToolStripItem> Items(ToolStripItemCollection items) => items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? Items(d.DropDownItems) : new ToolStripItem[0]));
+            // Mono's ToolStripManager holds every tool strip made; an open pop-up is a visible one that no item owns.
+            var strips = (List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var pick = strips.Select(w => w.Target).OfType<ToolStripDropDown>().Where(d => d.Visible && d.OwnerItem == null)
+                .SelectMany(d => Items(d.Items).Select(i => (Popup: d, Item: i))).FirstOrDefault(p => Same(p.Item.Text, text));
+            if (pick.Item == null)
+            {
+                Console.WriteLine("no pop-up item " + text);
+                return false;
+            }
+            typeof(ToolStripItem).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pick.Item, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+            pick.Item.PerformClick();
+            pick.Popup.Close();
+            return true;
         }
 
         /// <summary>
