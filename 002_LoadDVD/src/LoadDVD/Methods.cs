@@ -183,7 +183,11 @@ namespace LoadDVD
             {
                 result = ex.NativeErrorCode;
 
-                if (ex.NativeErrorCode == 2)
+                if (XdgOpen(filepath, parms))
+                {
+                    result = 42;
+                }
+                else if (ex.NativeErrorCode == 2)
                 {
                     errmsg = ex.Message + ". Check the path.";
                 }
@@ -257,6 +261,28 @@ namespace LoadDVD
                 return -1;
             }
         }
+
+        /// <summary>
+        /// Mono finds xdg-open for a file that is no program, but does not start it (6.8), so on
+        /// Unix it is started here, as the runtime means to: it opens the file or address with its
+        /// default program. True when it did, or still runs after a few seconds (xdg-open waits on
+        /// a program that it starts itself).
+        /// </summary>
+        static bool XdgOpen(string filepath, string parms)
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Unix) return false;
+            try
+            {
+                // MONO_IOMAP lets the code's paths keep their backslashes; xdg-open needs slashes.
+                Process p = Process.Start(new ProcessStartInfo("xdg-open", "\"" + filepath.Replace('\\', '/') + "\" " + parms) { UseShellExecute = false });
+                return !p.WaitForExit(5000) || p.ExitCode == 0;
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+                return false;
+            }
+        }
+
         public static void OpenNotesPath(ref string notes, ref int disc, string driveover)
         {
             string filepath = "";
@@ -774,8 +800,8 @@ namespace LoadDVD
                         {
                             try
                             {
-                                // An entry with the side but no matching disc counts only when
-                                // disc is 1.
+                                // An entry with the side but no matching disc counts only for
+                                // the first disc (0).
                                 nd = xml.SelectSingleNode("/Doc/a[@side=\"" + Side + "\"]");
                             }
                             catch
@@ -785,7 +811,7 @@ namespace LoadDVD
                             {
                                 if (nd.Attributes["href"] == null)
                                 {
-                                    if (disc == 1)
+                                    if (disc == 0)
                                     {
                                         filepath = nd.InnerText;
                                     }
@@ -796,7 +822,7 @@ namespace LoadDVD
                                 }
                                 else
                                 {
-                                    if (disc == 1)
+                                    if (disc == 0)
                                     {
                                         filepath = nd.Attributes["href"].Value;
                                     }
@@ -811,8 +837,8 @@ namespace LoadDVD
                                 try
                                 {
                                     // As a last resort the first entry is used. Its text is
-                                    // returned when it has no href, but its href only for disc 1
-                                    // and side A.
+                                    // returned when it has no href, but its href only for the
+                                    // first disc (0) and side A.
                                     nd = xml.SelectSingleNode("/Doc/a");
                                 }
                                 catch
@@ -826,7 +852,7 @@ namespace LoadDVD
                                     }
                                     else
                                     {
-                                        if ((disc == 1 & Side == "A"))
+                                        if ((disc == 0 & Side == "A"))
                                         {
                                             filepath = nd.Attributes["href"].Value;
                                         }
