@@ -118,17 +118,15 @@ namespace Tests
             }
         }
 
-        /// <summary>A path that isn't there, and none at all, are notified.</summary>
-        [Theory]
-        [InlineData("[filepath disc=1]DIR/gone.mkv[/filepath]", "Error Playing File.", "DIR/gone.mkv")]
-        [InlineData("No path.", "Nothing To Do", "Filepath is empty.")]
-        public void P4_UnplayablePathIsNotified(string notes, string caption, string text)
+        /// <summary>A path that isn't there is notified.</summary>
+        [Fact]
+        public void P4_UnplayablePathIsNotified()
         {
-            HostApi host = Start("file", notes);
+            HostApi host = Start("file", "[filepath disc=1]DIR/gone.mkv[/filepath]");
             try
             {
                 Play(host, "1: Feature");
-                Assert.Equal((caption, text.Replace("DIR/", dir)), host.Notifications.Single());
+                Assert.Equal(("Error Playing File.", dir + "gone.mkv"), host.Notifications.Single());
                 Assert.Empty(Recorded("played.txt", 0));
             }
             finally
@@ -176,8 +174,8 @@ namespace Tests
         [InlineData("rs232 a b", "7", true, true, "usbirt 7 [rs232] [a] [b]|rs232 7 [a] [b]")]
         public void P6_ScriptLocationsRunTheUsersScripts(string location, string slot, bool playAV, bool playValue, string runs)
         {
-            foreach (string s in Scripts) Recorder(LoadDVD.c.mcpath + s + ".bat", s);
             HostApi host = Start(location, "[filepath disc=1]DIR/alien.mkv[/filepath]", slot, settings: s => { s.PlayAV = playAV; s.PlayValue = playValue; });
+            foreach (string s in Scripts) Recorder(LoadDVD.c.mcpath + s + ".bat", s);
             try
             {
                 Play(host, "1: Feature");

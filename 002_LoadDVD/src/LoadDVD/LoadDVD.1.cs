@@ -12,11 +12,11 @@ namespace LoadDVD
         internal ChangerDelay CX777ES1 = new ChangerDelay(), CX777ES2 = new ChangerDelay(), CX777ES3 = new ChangerDelay();
         internal ChangerDelay CX960BDP1 = new ChangerDelay(), CX960BDP2 = new ChangerDelay(), CX960BDP3 = new ChangerDelay();
 
-        // Placeholders until playing files (P4) and changers (P8) land.
+        // Placeholders until playing from changers (P8) lands.
         /// <summary>
         /// Plays a path for the disc in this.disc: in the hosted player when it is on (Pro), else
         /// with its default program, through the "open" verb and then "play". Returns "" when it
-        /// plays, else the error text; a path that can't be played is also notified.
+        /// plays, else the error text; a path that is given and can't be played is also notified.
         /// </summary>
         internal string PlayMedia(string filepath)
         {
@@ -55,8 +55,8 @@ namespace LoadDVD
                 }
                 else if (filepath == "")
                 {
+                    // Refused quietly: the automation paths hand on "" when their codes hold no path.
                     errmsg = "Filepath is empty.";
-                    DVDProfilerAPI.ShowNotification(errmsg, "Nothing To Do");
                 }
                 else
                 {
