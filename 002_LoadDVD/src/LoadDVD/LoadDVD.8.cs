@@ -335,7 +335,7 @@ namespace LoadDVD
 			switch (iCat)
 			{
 				case "N":
-				link += "\"0\"";
+				link += "\"0\" ";
 				break;
 				case "O":
 				if(cat.Length > 1)
@@ -480,7 +480,7 @@ namespace LoadDVD
 			string fileContent = System.IO.File.ReadAllText(openFileDialog1.FileName,Encoding.GetEncoding(1252));
 			// Angle brackets and ampersands are turned into character references so that CSV text
 			// cannot add XML markup to the link element.
-			fileContent = fileContent.Replace("<","&#60;").Replace(">","&#62;").Replace("&","&#38;");
+			fileContent = fileContent.Replace("&","&#38;").Replace("<","&#60;").Replace(">","&#62;");
 			// ASCIIEncoding writes '?' in place of any character outside ASCII.
 			byte[] byteArray = asciiEncoding.GetBytes(fileContent);
 			Stream FileContents = new MemoryStream(byteArray);
@@ -491,7 +491,7 @@ namespace LoadDVD
 			TFColl.HasFieldsEnclosedInQuotes = true;
 			ArrayList arrList = new ArrayList();
 			int colMax = -1;
-			int colCat = 0;
+			int colCat = -1;
 			int colLink = -1;
 			int colUse = -1;
 			int colText = -1;
@@ -562,6 +562,11 @@ namespace LoadDVD
 				// Start at 1 to skip the header row.
 				for(var i=1;i<arrList.Count;i++)
 				{
+					//check for cancel
+					if ((String)BulkImportForm.cancel.Tag == "cancel")
+					{ 
+						break;
+					}
 					string[] rowCells = new string[((ArrayList)arrList[i]).Count];
 					((ArrayList)arrList[i]).CopyTo(rowCells,0);
 										
@@ -625,11 +630,6 @@ namespace LoadDVD
 					{
 						if(!DVDsNotFound.Contains(sUpc)) DVDsNotFound = DVDsNotFound + sUpc + "\r\n"; 
 					}
-					}
-					//check for cancel
-					if ((String)BulkImportForm.cancel.Tag == "cancel")
-					{ 
-						break;
 					}
 				}
 				BulkImportForm.progressBar1.Value = 100;
