@@ -50,9 +50,9 @@ namespace Tests
             Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
         }
 
-        /// <summary>A script that records its name and its arguments, each in brackets, as a line of scripts.txt.</summary>
+        /// <summary>A script that records its name and its arguments, each in brackets, as a line of scripts.txt (one write, as scripts may run at once).</summary>
         void Recorder(string path, string name) =>
-            Script(path, "f=" + dir + "scripts.txt; printf " + name + ": >> $f; for a; do printf ' [%s]' \"$a\" >> $f; done; echo >> $f");
+            Script(path, "l=" + name + ":; for a; do l=\"$l [$a]\"; done; echo \"$l\" >> " + dir + "scripts.txt");
 
         /// <summary>The host with the plug-in, the settings changed, and the profile's disc and notes set before it is selected.</summary>
         HostApi Start(string location, string notes, string slot = "", string sideB = null, Action<LoadDVD.Settings> settings = null)
