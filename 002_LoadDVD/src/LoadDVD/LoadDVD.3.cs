@@ -50,6 +50,8 @@ namespace LoadDVD
             // click.
             AutoSlot.dacal = false;
             AutoSlot.cx995v = false;
+            AutoSlot.cx985 = false;
+            AutoSlot.cx875p = false;
             AutoSlot.CX860 = false;
             AutoSlot.CX850d = false;
             AutoSlot.cx777es = false;
@@ -65,6 +67,7 @@ namespace LoadDVD
                 AutoSlot.maxslot = 150; // 150 Max
                 AutoSlot.device = "dacal";
                 AutoSlot.maxchgr = 127;  
+                AutoSlot.dacal = true;
             }
             else if (config.DefaultChanger == "DefaultAuto")
             {

@@ -147,15 +147,14 @@ namespace LoadDVD
             }
             else
             {
-                // With an AutoSlot device and no stored location, the configured default changer
-                // name becomes the location. The "sony" prefix is removed so the name lines up
-                // with the prefix tests, for example "SonyCX777ES" becomes "cx777es". Location
-                // itself stays "", and each changer branch reads that as the signal to compute the
-                // slot from the collection number.
+                // With an AutoSlot device and no stored location, the default changer's device name
+                // becomes the location, so that it lines up with the prefix tests, for example
+                // "changer" for "SonyVGPXL1B". Location itself stays "", and each changer branch
+                // reads that as the signal to compute the slot from the collection number.
                 if (location == "")
                 {
                     // Default to Sony specific Technology
-                    location = config.DefaultChanger.ToLower().Replace("sony", "");
+                    location = AutoSlot.device;
                 }
             }
             try
