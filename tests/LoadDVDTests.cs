@@ -19,18 +19,22 @@ namespace Tests
     {
         /// <summary>
         /// A host over a fresh copy of the test collection, with the plug-in's settings at their
-        /// defaults. The test host runs from the SDK's folder, so the plug-in's folder is pointed
-        /// at Plugins/LoadDVD/ in the test output.
+        /// defaults.
         /// </summary>
         internal static HostApi NewHost()
         {
-            LoadDVD.c.mcpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "LoadDVD") + "/";
-            string collection = Path.Combine(Path.GetTempPath(), "LoadDVDTests-" + Guid.NewGuid().ToString("N") + ".xml");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "collection.xml"), collection);
+            string collection = Path.Combine(Temp, "collection.xml");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "collection.xml"), collection, true);
             Defaults(new LoadDVD.Settings());
             Defaults(new LoadDVD.avdConfig());
             return new HostApi(collection);
         }
+
+        /// <summary>The test host runs from the SDK's folder: the plug-in's folder is pointed at Plugins/LoadDVD/ in the test output before a test uses it.</summary>
+        static LoadDVDTests() => LoadDVD.c.mcpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "LoadDVD") + "/";
+
+        /// <summary>This run's folder (lower case, as the plug-in lower-cases the paths it plays): a test's files, and the collection copy that each new host overwrites.</summary>
+        internal static readonly string Temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "loaddvdtests-" + System.Diagnostics.Process.GetCurrentProcess().Id)).FullName;
 
         /// <summary>Saves every setting at its default (Mono's Reset keeps what a run saved).</summary>
         static void Defaults(ApplicationSettingsBase settings)
@@ -136,7 +140,7 @@ namespace Tests
         [Fact]
         public void P3_AddFilePathToDiscTwo()
         {
-            string file = Path.Combine(Path.GetTempPath(), "LoadDVDTests disc2.mkv");
+            string file = Path.Combine(Temp, "disc2.mkv");
             File.WriteAllText(file, "");
             HostApi host = Start(out LoadDVD.LoadDVD plugin);
             try
