@@ -1698,7 +1698,7 @@ namespace LoadDVD
                             rs232com.send_NUMERIC_KEY_2();
                             break;
                         case "NUMERIC 3":
-                            rs232com.send_NUMERIC_KEY_4();
+                            rs232com.send_NUMERIC_KEY_3();
                             break;
                         case "NUMERIC 4":
                             rs232com.send_NUMERIC_KEY_4();
@@ -1926,6 +1926,7 @@ namespace LoadDVD
 
             CISIP rs232com = new CISIP();
             rs232com.changerDev = chgrType;
+            rs232com.portname = portname;
             try
             {
                 if (rs232com.init_sony())
@@ -1943,7 +1944,7 @@ namespace LoadDVD
                             rs232com.send_NUMERIC_KEY_2();
                             break;
                         case "NUMERIC 3":
-                            rs232com.send_NUMERIC_KEY_4();
+                            rs232com.send_NUMERIC_KEY_3();
                             break;
                         case "NUMERIC 4":
                             rs232com.send_NUMERIC_KEY_4();

@@ -1,51 +1,60 @@
 using System;
+using System.Net.Sockets;
 
 namespace MelvoVan
 {
     /// <summary>
-    /// The Sony CX7000ES command set over TCP/IP, the twin of RS232Comm (job P18, [MCH] on a
-    /// "cx7kip" device); a placeholder until that job lands.
+    /// The Sony CX7000ES reached over TCP/IP: RS232Comm's commands and frames, sent to portname,
+    /// the changer list's connect value "host:port", instead of a serial port. Like a serial
+    /// frame, each frame opens its own connection and waits up to a second for the acknowledgement.
     /// </summary>
-    public class CISIP
+    public class CISIP : RS232Comm
     {
-        internal byte changerDev;
+        private TcpClient Connect()
+        {
+            int colon = portname.IndexOf(":");
+            TcpClient client = new TcpClient(portname.Substring(0, colon), Int32.Parse(portname.Substring(colon + 1)));
+            client.ReceiveTimeout = 1000;
+            return client;
+        }
 
-        internal bool init_sony() { throw new NotImplementedException(); }
-        internal bool send_NUMERIC_KEY_0() { throw new NotImplementedException(); }
-        internal bool send_NUMERIC_KEY_1() { throw new NotImplementedException(); }
-        internal bool send_NUMERIC_KEY_2() { throw new NotImplementedException(); }
-        internal bool send_NUMERIC_KEY_4() { throw new NotImplementedException(); }
-        internal bool send_NUMERIC_KEY_5() { throw new NotImplementedException(); }
-        internal bool send_NUMERIC_KEY_6() { throw new NotImplementedException(); }
-        internal bool send_NUMERIC_KEY_7() { throw new NotImplementedException(); }
-        internal bool send_NUMERIC_KEY_8() { throw new NotImplementedException(); }
-        internal bool send_NUMERIC_KEY_9() { throw new NotImplementedException(); }
-        internal bool send_ONE_ALL_DISCS() { throw new NotImplementedException(); }
-        internal bool send_ANGLE() { throw new NotImplementedException(); }
-        internal bool send_AUDIO() { throw new NotImplementedException(); }
-        internal bool send_CLEAR() { throw new NotImplementedException(); }
-        internal bool send_CURSOR_DOWN() { throw new NotImplementedException(); }
-        internal bool send_CURSOR_LEFT() { throw new NotImplementedException(); }
-        internal bool send_CURSOR_RIGHT() { throw new NotImplementedException(); }
-        internal bool send_CURSOR_UP() { throw new NotImplementedException(); }
-        internal bool send_ENTER() { throw new NotImplementedException(); }
-        internal bool send_DISK_PLUS() { throw new NotImplementedException(); }
-        internal bool send_DISK_MINUS() { throw new NotImplementedException(); }
-        internal bool send_NEXT() { throw new NotImplementedException(); }
-        internal bool send_PREVIOUS() { throw new NotImplementedException(); }
-        internal bool send_PAUSE() { throw new NotImplementedException(); }
-        internal bool send_PLAY() { throw new NotImplementedException(); }
-        internal bool send_STOP() { throw new NotImplementedException(); }
-        internal bool send_RETURN() { throw new NotImplementedException(); }
-        internal bool send_FWD_SCAN_SLOW() { throw new NotImplementedException(); }
-        internal bool send_REV_SCAN_SLOW() { throw new NotImplementedException(); }
-        internal bool send_SUBTITLE() { throw new NotImplementedException(); }
-        internal bool send_TEST() { throw new NotImplementedException(); }
-        internal bool send_TOP_MENU() { throw new NotImplementedException(); }
-        internal bool send_FOLDER() { throw new NotImplementedException(); }
-        internal bool send_Generic(byte cmd) { throw new NotImplementedException(); }
-        internal bool send_OPEN_SET(int value) { throw new NotImplementedException(); }
-        internal bool send_POWER_SET(int value) { throw new NotImplementedException(); }
-        internal bool send_DISC_DIRECT_SET(int disc, int track, int chapter, byte control) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Reports whether the changer accepts a connection.
+        /// </summary>
+        internal override Boolean init_sony()
+        {
+            try
+            {
+                using (Connect()) return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Sends one frame, its last byte set to the checksum as on the serial line, and returns
+        /// true only if the reply starts with the acknowledgement 0xFD.
+        /// </summary>
+        internal override Boolean simple_send_ack(byte[] buf)
+        {
+            int crc = 0;
+            for (int i = 1; i < buf[1] + 2; i++) crc += buf[i];
+            buf[buf[1] + 2] = (byte)-crc;
+            try
+            {
+                using (TcpClient client = Connect())
+                {
+                    NetworkStream stream = client.GetStream();
+                    stream.Write(buf, 0, buf.Length);
+                    return stream.ReadByte() == 0xfd;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
     }
 }

@@ -99,7 +99,7 @@ namespace MelvoVan
         /// Tries to open the configured port once and reports whether it opened; the port is closed
         /// again on leaving the using block, so this only probes that the port exists and is free.
         /// </summary>
-        internal Boolean init_sony()
+        internal virtual Boolean init_sony()
         {
 
             Boolean retVal = false;
@@ -145,7 +145,7 @@ namespace MelvoVan
         /// opens and closes its own port. The last byte of buf is overwritten with the checksum, so
         /// the caller's array is changed.
         /// </summary>
-        internal Boolean simple_send_ack(byte[] buf)
+        internal virtual Boolean simple_send_ack(byte[] buf)
         {
             Boolean retVal = false;
             
