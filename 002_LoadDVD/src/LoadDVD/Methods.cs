@@ -1191,7 +1191,9 @@ namespace LoadDVD
                     }
                     catch
                     {
+                        // Another pass only helps while a disc=N is left to quote.
                         zz = "";
+                        if (!rg2.IsMatch(strg, pt1)) break;
                     }
 
 
