@@ -324,7 +324,7 @@ namespace LoadDVD
                     break;
 
                 // Clipboard text is run as button codes only while automation is on. Plugin mode
-                // is set before processing.
+                // and the engine's profile are set before processing.
                 case 9: //clipload
                     {
                         if (AutoOn)
@@ -336,6 +336,7 @@ namespace LoadDVD
                                 String s = Clipboard.GetText();
                                 String error;
                                 avEngine.PluginMode = true;
+                                avengine.dvdid = dvdid;
                                 avengine.ProcessButtonCodes(s, dvdid, 0, out error); 
                             }
 

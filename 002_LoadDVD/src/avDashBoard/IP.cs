@@ -92,6 +92,9 @@ namespace avDashBoard
                 listener.Stop(); // Stop listening for connections
                 listener = null;
             }
+            // Waits for that, or a StartServer right after would set running again and leave the
+            // old thread serving the new listener with its interrupt still pending.
+            foreach (Thread t in threads) if (t != null) t.Join(1000);
         }
 
         internal static void Service()
