@@ -25,6 +25,8 @@ namespace Tests
         internal static HostApi NewHost()
         {
             LoadDVD.c.mcpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "LoadDVD") + "/";
+            // The built-in automation tables, until a test loads its own.
+            File.Delete(LoadDVD.c.mcpath + "Automation.xml");
             string collection = Path.Combine(Path.GetTempPath(), "LoadDVDTests-" + Guid.NewGuid().ToString("N") + ".xml");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "collection.xml"), collection);
             Defaults(new LoadDVD.Settings());
@@ -49,7 +51,7 @@ namespace Tests
             return host;
         }
 
-        static string[] Menus(HostApi host, string path) =>
+        internal static string[] Menus(HostApi host, string path) =>
             host.MenuItems.Where(m => m.Path == path).Select(m => m.Caption + " " + m.EventID).ToArray();
 
         /// <summary>Whether something listens on the port, on any of this machine's addresses.</summary>

@@ -17,6 +17,9 @@ namespace Tests
 
         public static string Port => Environment.GetEnvironmentVariable("SONY_PORT");
 
+        /// <summary>The stand-in's TCP port on 127.0.0.1.</summary>
+        public static string TcpPort => Environment.GetEnvironmentVariable("SONY_TCP_PORT");
+
         public static void Clear() => File.WriteAllText(Path.Combine(Dir, "record.txt"), "");
 
         /// <summary>The frames received since Clear, in hex.</summary>
