@@ -23,6 +23,8 @@ namespace Tests
         /// </summary>
         internal static HostApi NewHost()
         {
+            // The built-in automation tables, until a test loads its own.
+            File.Delete(LoadDVD.c.mcpath + "Automation.xml");
             string collection = Path.Combine(Temp, "collection.xml");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "collection.xml"), collection, true);
             Defaults(new LoadDVD.Settings());
@@ -53,7 +55,7 @@ namespace Tests
             return host;
         }
 
-        static string[] Menus(HostApi host, string path) =>
+        internal static string[] Menus(HostApi host, string path) =>
             host.MenuItems.Where(m => m.Path == path).Select(m => m.Caption + " " + m.EventID).ToArray();
 
         /// <summary>Whether something listens on the port, on any of this machine's addresses.</summary>
