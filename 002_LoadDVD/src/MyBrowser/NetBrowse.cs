@@ -12,6 +12,15 @@ namespace MyBrowser
         private const int OLECMDEXECOPT_DONTPROMPTUSER = 2;
 
         /// <summary>
+        /// The page's address; null opens a blank page, as the Windows control does (Mono's throws).
+        /// </summary>
+        public new Uri Url
+        {
+            get { return base.Url; }
+            set { base.Url = value ?? new Uri("about:blank"); }
+        }
+
+        /// <summary>
         /// Zooms the page to percent through the browser's optical zoom command.
         /// </summary>
         public void Zoom(int percent)
