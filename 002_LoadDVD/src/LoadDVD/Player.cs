@@ -1091,8 +1091,8 @@ namespace LoadDVD
         /// </summary>
         internal bool bypasschange = true;
         /// <summary>
-        /// Sorted texts of the items already in listView1. It must stay sorted because
-        /// AddUniqueItemToList finds duplicates with BinarySearch.
+        /// Texts of the items already in listView1, which AddUniqueItemToList checks for
+        /// duplicates. SavePlayList puts it in display order when it is also LoadDVD.savelist.
         /// </summary>
         internal ArrayList listviewtext = new ArrayList();
         string savedoc = "";
@@ -2187,13 +2187,13 @@ namespace LoadDVD
             if (ix > 0)
             {
                 string temp1 = "\"" + url + "\"";
-                ix = config.unmountCmd.ToLower().IndexOf(".exe");
                 // In mountCmd, %d is replaced by the drive letter, %f by the quoted image path and
                 // %programs% by the Program Files folder. The text up to ".exe" is the program and
                 // the rest is its arguments.
                 string f1 = config.mountCmd.Substring(0, ix + 4).Replace("%d", config.mountDrive).Replace("%f", temp1);
                 string a1 = config.mountCmd.Substring(ix + 4).Replace("%d", config.mountDrive).Replace("%f", temp1);
                 f1 = f1.Replace("%programs%", Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles));
+                ix = config.unmountCmd.ToLower().IndexOf(".exe");
                 if (ix > 0)
                 {
                     Process unmountapp = new Process();
@@ -2287,7 +2287,10 @@ namespace LoadDVD
         internal void Player_Load(object sender, EventArgs e)
         {
             ZoomValue.Enabled = true;
+            // Clearing the list empties the saved list too, so it is kept aside to come back.
+            ArrayList saved = new ArrayList(LoadDVD.savelist);
             clearListToolStripMenuItem_Click(sender, e);
+            LoadDVD.savelist = saved;
             config.Reload();
             smallToolStripMenuItem.Checked = false;
             mediumToolStripMenuItem.Checked = true;
@@ -2558,7 +2561,7 @@ namespace LoadDVD
             string saveitem = item;
             TranslateUrl(ref item, LoadDVD.CurrentPlayer);
             playertype whichone = WhichPlayer(saveitem);
-            if (listviewtext.BinarySearch(saveitem) >= 0) return;
+            if (listviewtext.Contains(saveitem)) return;
             if (insert)
             {
                 ix = rnd.Next(listView1.Items.Count - 1);
@@ -2864,13 +2867,12 @@ namespace LoadDVD
                 {
                     if (l.Trim().ToLower().IndexOf("<li>") >= 0)
                     {
-                        // + 4 skips "<li>". Lines saved as HTML keep their " ( 0: 0) " suffix in
-                        // the added text.
+                        // + 4 skips "<li>". The " ( 0: 0) " duration that saving adds is dropped.
                         int ix = l.Trim().ToLower().IndexOf("<li>") + 4;
                         int ix2 = l.Trim().ToLower().IndexOf("</li>", ix);
                         if (ix2 >= ix)
                         {
-                            string url = l.Trim().Substring(ix, ix2 - ix);
+                            string url = l.Trim().Substring(ix, ix2 - ix).Replace(" ( 0: 0) ", "");
                             if (url != "")
                             {
                                 if (makerandom && listView1.Items.Count != 0)
@@ -3478,7 +3480,7 @@ namespace LoadDVD
                             CCImage = BytesToImage(info);
 
                             path = substituteVars(config.headshots) + @"\" + FileNameFromCreditName(FirstName, MiddleName, LastName, BYear) + ".jpg";
-                            CCImage.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg);
+                            using (FileStream jpg = File.Create(path)) CCImage.Save(jpg, System.Drawing.Imaging.ImageFormat.Jpeg);
 
                             if (makerandom && listView1.Items.Count != 0)
                             {
@@ -3557,7 +3559,7 @@ namespace LoadDVD
                             test.CopyTo(info, 0);
                             CCImage = BytesToImage(info);
                             path = substituteVars(config.headshots) + @"\" + FileNameFromCreditName(FirstName, MiddleName, LastName, BYear) + ".jpg";
-                            CCImage.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg);
+                            using (FileStream jpg = File.Create(path)) CCImage.Save(jpg, System.Drawing.Imaging.ImageFormat.Jpeg);
 
                             if (makerandom && listView1.Items.Count != 0)
                             {
