@@ -32,8 +32,13 @@ namespace Tests
             return new HostApi(collection);
         }
 
-        /// <summary>The test host runs from the SDK's folder: the plug-in's folder is pointed at Plugins/LoadDVD/ in the test output before a test uses it.</summary>
-        static LoadDVDTests() => LoadDVD.c.mcpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "LoadDVD") + "/";
+        /// <summary>The test host runs from the SDK's folder: the plug-in's folder is pointed at Plugins/LoadDVD/ in the test output before a test uses it.
+        /// Mono's file dialog falls back to the desktop folder when the one it remembers is gone, and shows an error box when that is missing too.</summary>
+        static LoadDVDTests()
+        {
+            LoadDVD.c.mcpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "LoadDVD") + "/";
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+        }
 
         /// <summary>This run's folder (lower case, as the plug-in lower-cases the paths it plays): a test's files, and the collection copy that each new host overwrites.</summary>
         internal static readonly string Temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "loaddvdtests-" + System.Diagnostics.Process.GetCurrentProcess().Id)).FullName;

@@ -316,7 +316,7 @@ namespace Tests
             string c1 = NewFile(Path.Combine("credits", "c1.jpg")), heads = Path.Combine(dir, "heads"), first = "Ann" + Guid.NewGuid().ToString("N");
             Directory.CreateDirectory(Path.Combine(dir, "docs"));
             // The host's headshot of the cast member, beside the collection.
-            string hostHeadshot = Path.Combine(Path.GetTempPath(), "Headshots", first + "_Lee_1970.jpg");
+            string hostHeadshot = Path.Combine(LoadDVDTests.Temp, "Headshots", first + "_Lee_1970.jpg");
             Directory.CreateDirectory(Path.GetDirectoryName(hostHeadshot));
             using (System.Drawing.Bitmap photo = new System.Drawing.Bitmap(8, 8))
             using (FileStream jpg = File.Create(hostHeadshot))

@@ -141,13 +141,7 @@ namespace Host
         public void SetInitialSize(int width, int height) => ClientSize = new Size(width, height);
         public void ShowWindow() => Show();
         public void HideWindow() => Hide();
-        public void CloseWindow() => Close();
-
-        /// <summary>Puts a control in the window: SetParent on its handle can't do that under Mono.</summary>
-        public void Adopt(Control control)
-        {
-            control.Parent = this;
-            control.Dock = DockStyle.Fill;
-        }
+        /// <summary>A window closed already stays closed.</summary>
+        public void CloseWindow() { if (!IsDisposed) Close(); }
     }
 }
