@@ -284,6 +284,37 @@ namespace Tests
             Assert.Equal(new[] { "greetings", "greetings" }, Spoken(speech()));
         }
 
+        /// <summary>The Automation Editor (Pro) saves what is edited in it: an action added there runs and is in the automation file.</summary>
+        [Fact]
+        public void P17_AutomationEditorSavesAnAddedAction()
+        {
+            LoadDVD.LoadDVD.ProVersion = true;
+            HostApi host = LoadDVDTests.Start(out LoadDVD.LoadDVD plugin);
+            Func<string> beeps = Since("beep.log");
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                LoadDVD.ediAuto editor = Application.OpenForms.OfType<LoadDVD.ediAuto>().FirstOrDefault(f => f.Visible);
+                if (editor == null) return;
+                timer.Dispose();
+                editor.actions.Rows.Add("beep", "[TON] 333");
+                editor.Close();
+            };
+            try
+            {
+                timer.Start();
+                Assert.True(host.Click("Tools\\Automation", "Automation Editor"));
+                Assert.False(Engine("[beep]", out string media));
+                Assert.Equal("Beep 333 Hz 500 ms\n", beeps());
+                Assert.Contains("[TON] 333", File.ReadAllText(LoadDVD.c.mcpath + "Automation.xml"));
+            }
+            finally
+            {
+                host.Quit();
+                LoadDVD.LoadDVD.ProVersion = false;
+            }
+        }
+
         [Theory]
         [InlineData("[DEV] tv[KEY] power", "uirt.log", "repeat=3 code=" + Power + "\n")]
         [InlineData("[DEV] tv[ZON] 2[RPT] 2[KEY] power[ZON] ALL", "uirt.log", "repeat=2 code=Z2" + Power + "\n")]

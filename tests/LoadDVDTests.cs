@@ -32,9 +32,10 @@ namespace Tests
             return new HostApi(collection);
         }
 
-        /// <summary>The test host runs from the SDK's folder: the plug-in's folder is pointed at Plugins/LoadDVD/ in the test output before a test uses it.
+        /// <summary>The test host runs from the SDK's folder: the plug-in's folder is pointed at Plugins/LoadDVD/ in the test output before the plug-in's types start (Mono may start them as it compiles a test).
         /// Mono's file dialog falls back to the desktop folder when the one it remembers is gone, and shows an error box when that is missing too.</summary>
-        static LoadDVDTests()
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init()
         {
             LoadDVD.c.mcpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "LoadDVD") + "/";
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
@@ -169,4 +170,11 @@ namespace Tests
             Assert.Equal(new[] { "12", "", "14" }, saved.Element("Discs").Elements("Disc").Select(d => (string)d.Attribute("Slot")));
         }
     }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>Not in net48: the compiler takes it by name.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    sealed class ModuleInitializerAttribute : Attribute { }
 }

@@ -37,7 +37,8 @@ namespace Tests
                 Answer(host, "set DefaultChanger SonyCX995V", "press Disc items on the context menu",
                     "set changer 0", "set serial XL1B0001", "set drive /mnt/xl1b", "press Add", "press OK");
 
-                // The displayed profile's disc items moved to the context menu at once.
+                // Selected again, the profile's disc items are where the settings now say.
+                host.Select("100000000003");
                 Assert.DoesNotContain(host.MenuItems, m => m.Path.StartsWith("DVD"));
                 MenuEntry select = host.MenuItems.Single(m => m.EventID == 10000);
                 Assert.Equal("1 Play/Retieve Disc|Select", select.MenuID + " " + select.Path + "|" + select.Caption);

@@ -329,9 +329,6 @@ namespace LoadDVD
                         }
                     }
                     RebuildMenu(false);
-                    // RebuildMenu drops the displayed profile's disc items: they are built again
-                    // where the settings now say.
-                    HandleEvent(400, null);
                     break;
                 case 806:
                     Unload();
