@@ -148,6 +148,7 @@ namespace Tests
                 HostWindow window = host.Windows.Single();
                 Assert.Equal("Media Player", window.Text);
                 Assert.True(window.Visible && plugin.player.Visible);
+                Assert.Same(window, plugin.player.Parent);
                 Assert.True(new LoadDVD.Settings().UsePlayer);
 
                 Assert.True(host.Click("DVD", "Play Files From Playlist"));

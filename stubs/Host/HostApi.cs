@@ -127,6 +127,7 @@ namespace Host
         {
             Plugins.Add(plugin);
             events[plugin] = new HashSet<int>();
+            HostWindow.Hook(Path.GetDirectoryName(plugin.GetType().Assembly.Location));
             if (plugin is IDVDProfilerPluginInfo info) Console.WriteLine("plug-in " + Info(info));
             Call(plugin, () => plugin.Load(this));
         }

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Valsafen.DVDProfilerPlugin;
@@ -129,15 +130,52 @@ namespace Host
         }
     }
 
-    /// <summary>A host window that holds a plug-in's control.</summary>
+    /// <summary>A host window that holds a plug-in's control, put into it by user32's SetParent.</summary>
     public class HostWindow : Form, IDVDProfilerPluginHostWindow
     {
         public HostWindow(string caption)
         {
             Text = caption;
+            // The plug-in's control outlives its window: the plug-in disposes it itself.
+            FormClosed += (s, e) => Controls.Clear();
         }
 
         public int GetWindowHandle() => Handle.ToInt32();
+
+        delegate IntPtr ParentHook(IntPtr child, IntPtr parent);
+        delegate void SetParentHook(ParentHook hook);
+        static readonly ParentHook adopt = Adopt;
+        [DllImport("libdl.so.2")] static extern IntPtr dlopen(string file, int mode);
+        [DllImport("libdl.so.2")] static extern IntPtr dlsym(IntPtr library, string name);
+
+        /// <summary>Hands the user32 stand-in beside a plug-in (the instance that the plug-in's imports use) the host's SetParent.</summary>
+        internal static void Hook(string folder)
+        {
+            IntPtr library = dlopen(Path.Combine(folder, "libuser32.so"), 2);
+            IntPtr set = library == IntPtr.Zero ? IntPtr.Zero : dlsym(library, "SetParentHook");
+            if (set != IntPtr.Zero) Marshal.GetDelegateForFunctionPointer<SetParentHook>(set)(adopt);
+        }
+
+        /// <summary>
+        /// SetParent into a host window: the control becomes the window's child and fills it; the previous parent is
+        /// returned. The window is shown first: Mono raises a child form's Load only once its parent shows, and the
+        /// plug-in shows its form and starts playing before it shows the window. The window sizes the control: an
+        /// auto-sized form that fills a window resizes against it without end under Mono.
+        /// </summary>
+        static IntPtr Adopt(IntPtr child, IntPtr parent)
+        {
+            HostWindow window = Control.FromHandle(parent) as HostWindow;
+            Control control = Control.FromHandle(child);
+            if (window == null || control == null) return IntPtr.Zero;
+            IntPtr was = control.Parent?.Handle ?? IntPtr.Zero;
+            window.Show();
+            if (control is Form form) form.TopLevel = false;
+            control.AutoSize = false;
+            control.Parent = window;
+            control.Dock = DockStyle.Fill;
+            return was;
+        }
+
         public void SetInitialSize(int width, int height) => ClientSize = new Size(width, height);
         public void ShowWindow() => Show();
         public void HideWindow() => Hide();
