@@ -61,6 +61,7 @@ namespace Tests
                 Assert.True(host.Click(path, caption));
             }
             Assert.Equal(0, host.Dialogs.Pending);
+            File.Delete(csv);
             return said;
         }
 
