@@ -24,36 +24,8 @@ namespace LoadDVD
             string errmsg = "";
             try
             {
-                if (config.UsePlayer & ProVersion)
-                {
-                    if (System.IO.File.Exists(filepath))
-                    {
-                        // A file for the media player replaces the player list before it is shown.
-                        if (player.WhichPlayer(filepath) == 0)
-                        {
-                            player.clearListToolStripMenuItem_Click(new object(), new EventArgs());
-                            player.AddUniqueItemToList(false, 0, filepath);
-                        }
-                        ShowPlayerFile(true, savelist, filepath);
-                    }
-                    else
-                    {
-                        switch (player.WhichPlayer(filepath))
-                        {
-                            // Addresses for the web players open the player on the disc.
-                            case Player.playertype.youtube:
-                            case Player.playertype.vevo:
-                            case Player.playertype.hulu:
-                            case Player.playertype.web:
-                            case Player.playertype.Flash:
-                                ShowPlayer(true, savelist, dvdid, disc);
-                                break;
-                            default:
-                                DVDProfilerAPI.ShowNotification(filepath, "Error Playing File.");
-                                break;
-                        }
-                    }
-                }
+                // The player branch of PlayFromFileDOld: it never reaches PlayMedia again.
+                if (config.UsePlayer & ProVersion) PlayFromFileDOld(filepath, disc);
                 else if (filepath == "")
                 {
                     // Refused quietly: the automation paths hand on "" when their codes hold no path.
