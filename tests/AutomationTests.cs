@@ -218,9 +218,11 @@ namespace Tests
             try
             {
                 Assert.True(host.Click("Tools\\Automation", "Turn Automation Off"));
-                // Run Clipboard Action stays, and runs nothing while automation is off.
-                Assert.Equal(new[] { "Run Clipboard Action 9", "Turn Automation On 7" }, LoadDVDTests.Menus(host, "Tools\\Automation"));
-                Run(host, "[SAY] off");
+                Assert.Equal(new[] { "Turn Automation On 7" }, LoadDVDTests.Menus(host, "Tools\\Automation"));
+                // An Automation profile's codes don't run while it is off.
+                host.Profile(One).SetElementValue("CustomMediaType", "Automation");
+                host.Profile(One).Element("Discs").Element("Disc").SetAttributeValue("Location", "[SAY] off");
+                host.Select(One);
             }
             finally
             {
@@ -231,12 +233,16 @@ namespace Tests
             try
             {
                 Assert.Equal(new[] { "Turn Automation On 7" }, LoadDVDTests.Menus(again, "Tools\\Automation"));
+                // Turned on, it gives the items that Load gives, and the clipboard's codes run.
+                Assert.True(again.Click("Tools\\Automation", "Turn Automation On"));
+                Assert.Equal(new[] { "Turn Automation Off 7", "Run Clipboard Action 9", "Load Automation File 8" }, LoadDVDTests.Menus(again, "Tools\\Automation"));
+                Run(again, "[SAY] on again");
             }
             finally
             {
                 again.Quit();
             }
-            Assert.Equal("", speech());
+            Assert.Equal(new[] { "on again" }, Spoken(speech()));
         }
 
         [Fact]
@@ -447,14 +453,19 @@ namespace Tests
             {
                 int port = Serve();
                 Assert.Equal(host.GetDisplayedDVD().GetXML(true), Ask(port, "[XML]"));
-                // [PLY] 1A clicks the play item of disc 1 side A, so the disc gets a side B.
-                host.Profile(One).Element("Discs").Element("Disc").SetAttributeValue("DescriptionSideB", "Extras");
-                host.Profile(One).Element("Discs").Element("Disc").SetAttributeValue("Location", "greet");
-                host.Select(One);
-                Console.SetOut(output);
-                Assert.Equal("", Ask(port, "[PLY] 1A"));
-                Console.SetOut(console);
-                Assert.Contains("event 100 " + host.MenuItems.Single(m => m.Caption == "1:(A) Feature").EventID, output.ToString());
+                // [PLY] 1A clicks the play item of disc 1 side A, of a one-sided disc and of one with a side B.
+                XElement disc = host.Profile(One).Element("Discs").Element("Disc");
+                disc.SetAttributeValue("Location", "greet");
+                foreach (string item in new[] { "1: Feature", "1:(A) Feature" })
+                {
+                    if (item != "1: Feature") disc.SetAttributeValue("DescriptionSideB", "Extras");
+                    host.Select(One);
+                    output.GetStringBuilder().Clear();
+                    Console.SetOut(output);
+                    Assert.Equal("", Ask(port, "[PLY] 1A"));
+                    Console.SetOut(console);
+                    Assert.Contains("event 100 " + host.MenuItems.Single(m => m.Caption == item).EventID, output.ToString());
+                }
                 Assert.Equal("", Ask(port, "[DVD] " + Three));
                 Assert.Equal(Three, host.DisplayedID);
                 Assert.Equal("", Ask(port, "[RCF] " + commands));
@@ -477,6 +488,8 @@ namespace Tests
             {
                 int port = Serve();
                 Assert.Equal("", Ask(port, "[SAY] outside"));
+                // The check holds for the server's line alone: a local run after it runs.
+                Run(host, "[SAY] local");
                 LoadDVD.LoadDVD.ProVersion = true;
                 Assert.Equal("", Ask(port, "[SAY] outside pro"));
             }
@@ -485,7 +498,7 @@ namespace Tests
                 LoadDVD.LoadDVD.ProVersion = false;
                 host.Quit();
             }
-            Assert.Equal(new[] { "outside pro" }, Spoken(speech()));
+            Assert.Equal(new[] { "local", "outside pro" }, Spoken(speech()));
         }
 
         [Theory]

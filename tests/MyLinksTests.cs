@@ -96,6 +96,8 @@ namespace Tests
                 {
                     "upcean,linkurl,linkdesc,linkcat,linkuse",
                     Two + ",http://127.0.0.1/two.html,Two,Re,I",
+                    // A row without a code is passed by.
+                    ",http://127.0.0.1/empty.html,Empty,T,T",
                     "999999999999,http://127.0.0.1/none.html,None,T,T",
                     Three + ",http://127.0.0.1/three.html,Three,Ga,M",
                 }, clear ? new[] { "press Clear Existing My Links", "press Start" } : new[] { "press Start" });
@@ -191,9 +193,10 @@ namespace Tests
                 string said = Import(host, "Tools", "Import FilePaths", new[]
                 {
                     "profileID,location,disc,slot,notes",
+                    // Empty notes: the disc is set, no notes added, and the next rows come in.
+                    One + ",cx995v1,2,7,",
                     Three + ",file,2,,\"[filepath disc=\"\"2\"\"]/media/two.mkv[/filepath]\"",
                     "999999999999,file,1,,Lost",
-                    One + ",cx995v1,2,7,Changer",
                 });
                 Assert.Contains("UPCs Not Found: | -------------------------------- | 999999999999", said);
                 Assert.Equal(new[] { One, Three }, host.Flagged.OrderBy(id => id));
@@ -207,7 +210,7 @@ namespace Tests
             string Discs(XElement p) => string.Join(" | ", p.Descendants("Disc").Select(d => d.Attribute("DescriptionSideA").Value + "," + d.Attribute("Location").Value + "," + d.Attribute("Slot").Value));
             Assert.Equal("Three discs.\r\n[filepath disc=\"2\"]/media/two.mkv[/filepath]", (string)saved[2].Element("Notes"));
             Assert.Equal("Feature,,12 | Extras,file,13 | Bonus,,14", Discs(saved[2]));
-            Assert.Equal("Changer", (string)saved[0].Element("Notes"));
+            Assert.Equal("", (string)saved[0].Element("Notes"));
             Assert.Equal("Main Feature,, | Bonus Materials,cx995v1,7", Discs(saved[0]));
         }
 

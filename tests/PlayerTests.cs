@@ -26,9 +26,9 @@ namespace Tests
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
         }
 
-        /// <summary>A click on the video at x, y (the player's click zones).</summary>
-        static void Zone(LoadDVD.Player player, int x, int y) =>
-            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(player.axWindowsMediaPlayer1, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+        /// <summary>A click on the video at x, y (the player's click zones), on the media player surface or another.</summary>
+        static void Zone(LoadDVD.Player player, int x, int y, Control surface = null) =>
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(surface ?? player.axWindowsMediaPlayer1, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
 
         /// <summary>
         /// Runs a test on a Pro host, settings changed first, with profile 2 shown, Tools\Play Using
@@ -314,7 +314,7 @@ namespace Tests
         public void P32_SlideshowsPlayThePhotoFoldersAndTheDisplayedDVDsHeadshots()
         {
             string s1 = NewFile(Path.Combine("scenes", "s1.jpg")), s2 = NewFile(Path.Combine("scenes", "100000000009", "s2.jpg"));
-            string c1 = NewFile(Path.Combine("credits", "c1.jpg")), heads = Path.Combine(dir, "heads"), first = "Ann" + Guid.NewGuid().ToString("N");
+            string c1 = Path.Combine(dir, "credits", "c1.jpg"), heads = Path.Combine(dir, "heads"), first = "Ann" + Guid.NewGuid().ToString("N");
             Directory.CreateDirectory(Path.Combine(dir, "docs"));
             // The host's headshot of the cast member, beside the collection.
             string hostHeadshot = Path.Combine(LoadDVDTests.Temp, "Headshots", first + "_Lee_1970.jpg");
@@ -330,6 +330,12 @@ namespace Tests
                     Click(player, "All Scene Photos");
                     Assert.Equal(Set(s1, s2), Set(Rows(player)));
                     Assert.Equal(Rows(player)[0], player.axWindowsMediaPlayer1.Text);
+                    // A credit photo folder that isn't there ends in the search's error box; the scenes still play.
+                    host.Dialogs.Queue("press OK");
+                    Click(player, "All Credit and Scene Photos");
+                    Assert.Equal(0, host.Dialogs.Pending);
+                    Assert.Equal(Set(s1, s2), Set(Rows(player)));
+                    NewFile(c1);
                     Click(player, "All Credit and Scene Photos");
                     Assert.Equal(Set(c1, s1, s2), Set(Rows(player)));
 
@@ -416,6 +422,9 @@ namespace Tests
                 Assert.True(plugin.player.axWindowsMediaPlayer2.Visible);
                 Assert.Equal(drive + ":\\VIDEO_TS\\VIDEO_TS.IFO", plugin.player.axWindowsMediaPlayer2.Text);
                 Assert.Equal(new[] { "unmount " + drive, "mount " + drive + " " + image }, File.ReadAllLines(log));
+                // The top left corner of the DVD surface brings the list back.
+                Zone(plugin.player, 10, 10, plugin.player.axWindowsMediaPlayer2);
+                Assert.True(plugin.player.listView1.Visible && !plugin.player.axWindowsMediaPlayer2.Visible);
             }, s =>
             {
                 s.mountCmd = mount + " %d %f";

@@ -360,12 +360,13 @@ namespace LoadDVD
 
                     break;
  
-                // Automation toggle. All three automation items are removed first, then
+                // Automation toggle. All four automation items are removed first, then
                 // re-registered so the label shows the action the next click will take.
                 case 7:
 
                 { // automation toggle
                     UnregisterMenuItem(ref MenuAutoOn);
+                    UnregisterMenuItem(ref MenuRunClipAction);
                     UnregisterMenuItem(ref MenuAuto);
                     UnregisterMenuItem(ref MenuLoad);
 
@@ -378,6 +379,7 @@ namespace LoadDVD
                     {
                         AutoOn = true;
                         MenuAutoOn = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Turn Automation Off", 7);
+                        MenuRunClipAction = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Run Clipboard Action", 9);
                     }
                     // When automation is on, Pro users get the editor and other users only the
                     // file loader.

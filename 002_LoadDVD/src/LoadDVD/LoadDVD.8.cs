@@ -244,18 +244,17 @@ namespace LoadDVD
 					((ArrayList)arrList[i]).CopyTo(rowCells,0);
 					int iDisc = 0;
 					// Removes a leading apostrophe, then a surrounding quote, from the code cell.
-					// An empty code cell throws here, and the outer catch then ends the import.
-					if(rowCells[colMax].Substring(0,1)=="'") rowCells[colMax] = rowCells[colMax].Substring(1);
-					if(rowCells[colMax].Substring(0,1)=="\"") rowCells[colMax] = rowCells[colMax].Substring(1);
-					if(rowCells[colMax].Substring(rowCells[colMax].Length - 1, 1)=="\"") rowCells[colMax] = rowCells[colMax].Substring(0, rowCells[colMax].Length - 1);
+					if(rowCells[colMax].StartsWith("'", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(1);
+					if(rowCells[colMax].StartsWith("\"", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(1);
+					if(rowCells[colMax].EndsWith("\"", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(0, rowCells[colMax].Length - 1);
 					
 					string sUpc = rowCells[colMax];
 					string sDisc = rowCells[colDisc];
 					// Apostrophes and quotes are removed anywhere in the location and slot values.
 					string sLocation = rowCells[colLocation].Replace("'", "").Replace("\"", "");
 					string sSlot = rowCells[colSlot].Replace("'","").Replace("\"","");
-					if(rowCells[colNotes].Substring(0,1)=="\"") rowCells[colNotes] = rowCells[colNotes].Substring(1);
-					if(rowCells[colNotes].Substring(rowCells[colNotes].Length - 1, 1)=="\"") rowCells[colNotes] = rowCells[colNotes].Substring(0, rowCells[colNotes].Length - 1);
+					if(rowCells[colNotes].StartsWith("\"", StringComparison.Ordinal)) rowCells[colNotes] = rowCells[colNotes].Substring(1);
+					if(rowCells[colNotes].EndsWith("\"", StringComparison.Ordinal)) rowCells[colNotes] = rowCells[colNotes].Substring(0, rowCells[colNotes].Length - 1);
 					string sNotes = rowCells[colNotes];
 					// A disc number that is not numeric is reported and treated as disc 1.
 					if(!int.TryParse(sDisc, out iDisc)) //fail
@@ -570,9 +569,9 @@ namespace LoadDVD
 					string[] rowCells = new string[((ArrayList)arrList[i]).Count];
 					((ArrayList)arrList[i]).CopyTo(rowCells,0);
 										
-					if(rowCells[colMax].Substring(0,1)=="'") rowCells[colMax] = rowCells[colMax].Substring(1);
-					if(rowCells[colMax].Substring(0,1)=="\"") rowCells[colMax] = rowCells[colMax].Substring(1);
-					if(rowCells[colMax].Substring(rowCells[colMax].Length - 1, 1)=="\"") rowCells[colMax] = rowCells[colMax].Substring(0, rowCells[colMax].Length - 1);
+					if(rowCells[colMax].StartsWith("'", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(1);
+					if(rowCells[colMax].StartsWith("\"", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(1);
+					if(rowCells[colMax].EndsWith("\"", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(0, rowCells[colMax].Length - 1);
 					
 					// Dashes are removed from the code and it is upper-cased before lookup.
 					string sUpc = rowCells[colMax].Replace("-","").ToUpper();

@@ -1137,6 +1137,7 @@ namespace LoadDVD
             listView1.Columns[0].AutoResize(ColumnHeaderAutoResizeStyle.ColumnContent);
 
             axWindowsMediaPlayer1.MouseDownEvent += new AxWMPLib._WMPOCXEvents_MouseDownEventHandler(axWindowsMediaPlayer1_MouseDownEvent);
+            axWindowsMediaPlayer2.MouseDownEvent += new AxWMPLib._WMPOCXEvents_MouseDownEventHandler(axWindowsMediaPlayer2_MouseDownEvent);
 
             webBrowser1.AllowNavigation = true;
             webBrowser1.ScriptErrorsSuppressed = true;
@@ -2605,9 +2606,9 @@ namespace LoadDVD
             IWshRuntimeLibrary.IWshURLShortcut link;
             ArrayList dirs = new ArrayList();
             dirs.Add(sDir);
-            dirs.AddRange(Directory.GetDirectories(sDir));
             try
             {
+                dirs.AddRange(Directory.GetDirectories(sDir));
                 foreach (object diritem in dirs)
                 {
                     string dir = (string)diritem;

@@ -737,7 +737,7 @@ namespace LoadDVD
                                     {
                                         var mNode = ((string[])LoadDVD.menusByDisc[im])[0];
                                         var mDesc = ((string[])LoadDVD.menusByDisc[im])[1];
-                                        if (mDesc.Contains(irepeat + ":(" + sidea + ")"))
+                                        if (mDesc.Contains(irepeat + ":(" + sidea + ")") | (sidea == "A" & mDesc.StartsWith(irepeat + ": ", StringComparison.Ordinal)))
                                         {
                                            LoadDVD.DVDProfilerAPI.TriggerMenuItem(LoadDVD.menuFormID, 
                                            LoadDVD.menuID, mNode, mDesc);

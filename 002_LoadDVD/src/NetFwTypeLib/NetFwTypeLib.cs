@@ -4,12 +4,13 @@ namespace NetFwTypeLib {
 	
 	
 	/// <summary>
-	/// Declared without an interface-type attribute, so it is a dual interface and members keep
-	/// their vtable order; reordering declarations breaks calls even though DispIds stay the same.
+	/// Bound through IDispatch, so calls go by DispId and members left out or declared in another
+	/// order than Windows' vtable still reach the right ones.
 	/// </summary>
 	[
 	ComImport(),
-	GuidAttribute("C0E9D7FA-E07E-430A-B19A-090CE82D92E2")
+	GuidAttribute("C0E9D7FA-E07E-430A-B19A-090CE82D92E2"),
+	InterfaceType(ComInterfaceType.InterfaceIsIDispatch)
 ]
 public interface INetFwOpenPorts : System.Collections.IEnumerable {
         [DispId(2)]
@@ -50,7 +51,8 @@ public interface INetFwPolicy {
     
     [
     ComImport(),
-    GuidAttribute("174A0DDA-E9F9-449D-993B-21AB667CA456")
+    GuidAttribute("174A0DDA-E9F9-449D-993B-21AB667CA456"),
+    InterfaceType(ComInterfaceType.InterfaceIsIDispatch)
 ]
 public interface INetFwProfile {
         

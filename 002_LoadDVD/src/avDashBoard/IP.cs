@@ -140,6 +140,7 @@ namespace avDashBoard
                         // ProcessButtonCodes sets in response.
                         response = "ERR";
                     }
+                    LoadDVD.LoadDVD.FromExternal = false;
                     sw.WriteLine(response);
                 }
                 catch
