@@ -456,9 +456,9 @@ namespace Tests
                 // [PLY] 1A clicks the play item of disc 1 side A, of a one-sided disc and of one with a side B.
                 XElement disc = host.Profile(One).Element("Discs").Element("Disc");
                 disc.SetAttributeValue("Location", "greet");
-                foreach (string item in new[] { "1: Feature", "1:(A) Feature" })
+                foreach ((string sideB, string item) in new[] { ((string)null, "1: Feature"), ("Extras", "1:(A) Feature") })
                 {
-                    if (item != "1: Feature") disc.SetAttributeValue("DescriptionSideB", "Extras");
+                    disc.SetAttributeValue("DescriptionSideB", sideB);
                     host.Select(One);
                     output.GetStringBuilder().Clear();
                     Console.SetOut(output);
