@@ -142,7 +142,7 @@ namespace MelvoVan
                     // Reads only what has arrived at the moment of polling; the reply counts as an
                     // acknowledgement only if its first byte is 0xFD.
                     byte[] resp = new byte[m_CommPort.BytesToRead];
-                    m_CommPort.Read(resp, 0, m_CommPort.BytesToRead);
+                    m_CommPort.Read(resp, 0, resp.Length);
                     if (resp[0] == 0xfd)
                         retVal = true;
 
