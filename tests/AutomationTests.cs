@@ -141,11 +141,15 @@ namespace Tests
         {
             Task<string> reply = Task.Run(() =>
             {
-                using (TcpClient client = new TcpClient("127.0.0.1", port))
+                using (TcpClient client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 5000 })
                 {
                     NetworkStream stream = client.GetStream();
                     if (line != null) new StreamWriter(stream) { AutoFlush = true }.WriteLine(line);
-                    return new StreamReader(stream).ReadLine();
+                    StreamReader reader = new StreamReader(stream);
+                    string answer = reader.ReadLine();
+                    // The server closes the connection once it has answered.
+                    Assert.Null(reader.ReadLine());
+                    return answer;
                 }
             });
             Assert.True(Until(() => reply.IsCompleted));
@@ -203,6 +207,14 @@ namespace Tests
                 profile.Element("Discs").Element("Disc").SetAttributeValue("Location", "[SAY] automated");
                 host.Select(One);
                 Assert.Equal(new[] { "automated" }, Spoken(speech()));
+                // A disc number past the profile's discs (the third disc's file item, cancelled) plays its first.
+                host.Select(Three);
+                host.Dialogs.Queue("press Cancel");
+                Assert.True(host.Click("Tools\\FilePath\\Add", "Disc3"));
+                profile.Element("Discs").Element("Disc").SetAttributeValue("Location", "action");
+                profile.SetElementValue("Notes", "<action disc=1>[SAY] first disc</action>");
+                host.Select(One);
+                Assert.Equal(new[] { "automated", "first disc" }, Spoken(speech()));
             }
             finally
             {
@@ -349,15 +361,17 @@ namespace Tests
         [InlineData("[MCH][SR#] cx7kip2[DSC] 5[CMD] MOUNT", "02 09 81 4A 00 05 00 00 00 00 00 27")]
         [InlineData("[MCH][SR#] cx7kcom1[CMD] NUMERIC 3", "02 02 80 03 7B")]
         [InlineData("[MCH][SR#] cx7kip2[CMD] NUMERIC 3", "02 02 81 03 7A")]
-        public void P18_MchSendsTheFrameToTheSerialOrIpChanger(string codes, string frame)
+        // Each command takes only the parameters right after it.
+        [InlineData("[MCH][SR#] cx7kip2[CMD] NUMERIC 3[MCH][SR#] cx7kip2[CMD] NUMERIC 5", "02 02 81 03 7A", "02 02 81 05 78")]
+        public void P18_MchSendsTheFrameToTheSerialOrIpChanger(string codes, params string[] frames)
         {
             HostApi host = Start(None);
             SonyChanger.Clear();
             try
             {
                 Run(host, codes);
-                Assert.True(Until(() => SonyChanger.Frames().Length > 0));
-                Assert.Equal(new[] { frame }, SonyChanger.Frames());
+                Assert.True(Until(() => SonyChanger.Frames().Length >= frames.Length));
+                Assert.Equal(frames, SonyChanger.Frames().OrderBy(f => f, StringComparer.Ordinal));
                 // The worker reads the acknowledgement before it lets the port go.
                 Thread.Sleep(300);
             }
@@ -549,9 +563,13 @@ namespace Tests
         // One disc=N is quoted a pass.
         [InlineData("<action disc=1>[SAY] a</action><action disc=2>[SAY] b</action>", 1, "[SAY] b")]
         [InlineData("<action>[SAY] a</action>", 1, "")]
-        public void ActionOfTheNotesForTheDisc(string notes, int disc, string action)
+        // disc=1 is quoted apart from disc=10.
+        [InlineData("<action disc=1>[SAY] a</action><action disc=10>[SAY] j</action>", 0, "[SAY] a")]
+        // Side B: the action of the disc and side, whichever comes first.
+        [InlineData("<action disc=1 side=\"A\">[SAY] a</action><action disc=2 side=\"B\">[SAY] b</action>", 1, "[SAY] b", "B")]
+        public void ActionOfTheNotesForTheDisc(string notes, int disc, string action, string side = "A")
         {
-            Task<string> found = Task.Run(() => LoadDVD.Methods.GetAutomation(ref disc, ref notes));
+            Task<string> found = Task.Run(() => side == "A" ? LoadDVD.Methods.GetAutomation(ref disc, ref notes) : LoadDVD.Methods.GetAutomationSideB(ref disc, ref notes));
             Assert.True(found.Wait(5000));
             Assert.Equal(action, found.Result);
         }

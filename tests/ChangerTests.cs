@@ -129,6 +129,9 @@ namespace Tests
             {
                 Play(host, "cx7kcom1 " + SonyChanger.Port, "234");
                 Assert.Contains(("I/O Error", "Sony Changer Not Available"), host.Notifications);
+                // The load reports the failure, as it does for a port that won't open.
+                Assert.Equal(-1, new LoadDVD.LoadDVD().PlaySerialChgr(234, 0x80, SonyChanger.Port));
+                Assert.Equal(-1, new LoadDVD.LoadDVD().PlaySerialChgr(234, 0x80, "/dev/nosuchport"));
             }
             finally
             {
@@ -173,6 +176,35 @@ namespace Tests
             {
                 host.Quit();
                 File.WriteAllText(map, "");
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void VaioSideBWithoutAMapRowWaitsForItsOwnFile()
+        {
+            string file = Path.Combine(LoadDVDTests.Temp, "sideb.mkv");
+            File.WriteAllText(file, "");
+            HostApi host = Start();
+            try
+            {
+                XElement profile = host.Profile(Profile), disc = profile.Element("Discs").Element("Disc");
+                disc.SetAttributeValue("Location", "changer0 file");
+                disc.SetAttributeValue("Slot", "5");
+                disc.SetAttributeValue("DescriptionSideB", "Extras");
+                profile.SetElementValue("Notes", "[filepath disc=\"1\"]/nosuch/a.mkv[/filepath][filepath disc=\"1\" side=\"B\"]" + file + "[/filepath]");
+                host.Select(Profile);
+                MenuEntry sideB = host.MenuItems.Single(m => m.Caption.StartsWith("1:(B)"));
+                host.Dialogs.Queue("press OK");
+                Stopwatch watch = Stopwatch.StartNew();
+                host.Click(sideB.Path, sideB.Caption);
+                Assert.InRange(watch.ElapsedMilliseconds, 0, 30000);
+                // No error but the player's, if this machine has none for the file.
+                Assert.All(host.Notifications, n => Assert.Equal(("Error Playing File.", file), n));
+            }
+            finally
+            {
+                host.Quit();
                 File.Delete(file);
             }
         }

@@ -122,8 +122,8 @@ namespace CDInfo
                 foreach (ManagementObject queryObj in searcher.Get())
                 {
                     cd = new CDrom();
-                    cd.deviceID = queryObj["DeviceID"].ToString() ?? "";
-                    cd.drive = queryObj["Drive"].ToString() ?? "";
+                    cd.deviceID = queryObj["DeviceID"]?.ToString() ?? "";
+                    cd.drive = queryObj["Drive"]?.ToString() ?? "";
                     if (queryObj["VolumeName"] == null) cd.volume = ""; else cd.volume = queryObj["VolumeName"].ToString();
                     a.Add(cd);
                 }

@@ -148,10 +148,11 @@ namespace LoadDVD
                             }
                             break;
                         case 1: // any other disc menu item from specific profile
-                            // Only the disc number is stored here. The automation branch of event
-                            // 400 reads it to choose which disc to play, and falls back to disc 0
-                            // when it is past the disc count.
-                            disc = (int)EventData - -1000; // used by the new set disc code
+                            // Only the disc number is stored here, counted from the -2001 base of
+                            // these items. The automation branch of event 400 reads it to choose
+                            // which disc to play, and falls back to disc 0 when it is past the
+                            // disc count.
+                            disc = (int)EventData - -2001; // used by the new set disc code
                             break;
 
                         case 2:  // Bulk MyLinks Import
@@ -393,7 +394,7 @@ namespace LoadDVD
                                 if (disc < dvdid.GetDiscCount())
                                     DiscIndex = disc;
                                 else
-                                    DiscIndex = 0;
+                                    DiscIndex = disc = 0;
                                 dvdid.GetDiscByIndex(DiscIndex, out DescriptionSideA, out DescriptionSideB, out LabelSideA, out LabelSideB, out DiscIDSideA, out DiscIDSideB, out DualLayeredSideA, out DualLayeredSideB, out Location, out Slot);
                             }
                         }

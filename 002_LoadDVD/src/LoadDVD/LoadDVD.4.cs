@@ -23,10 +23,6 @@ namespace LoadDVD
             int ri = i - 1;
             string szFile = "";
 
-            // This is captured before the slots are cleared below. Items are registered only when
-            // the side-A slot was empty on entry, and the flag is passed back through ref to the
-            // caller.
-            blankmenuid = (MenuTokenLoadDiscs[2 * i] == "");
             // Both sides are unregistered even when the title now has only side A, so no stale
             // side-B entry is left over from the previous title.
             DVDProfilerAPI.UnregisterMenuItem(MenuTokenLoadDiscs[2 * i]);
@@ -36,6 +32,9 @@ namespace LoadDVD
 
             if (MenuTokenLoadDiscs[1 + 2 * i] != "")
                 MenuTokenLoadDiscs[1 + 2 * i] = "";
+            // This is captured once the slots are cleared, so the items are registered again on
+            // every rebuild; the flag is passed back through ref to the caller.
+            blankmenuid = (MenuTokenLoadDiscs[2 * i] == "");
 
 
             dvdid.GetDiscByIndex(ri,
@@ -347,7 +346,6 @@ namespace LoadDVD
             int ri = i - 1;
             string szFile = "";
 
-            blankmenuid = (MenuTokenLoadDiscs[2 * i] == "");
             DVDProfilerAPI.UnregisterMenuItem(MenuTokenLoadDiscs[2 * i]);
             DVDProfilerAPI.UnregisterMenuItem(MenuTokenLoadDiscs[1 + 2 * i]);
             if (MenuTokenLoadDiscs[2 * i] != "")
@@ -355,6 +353,7 @@ namespace LoadDVD
 
             if (MenuTokenLoadDiscs[1 + 2 * i] != "")
                 MenuTokenLoadDiscs[1 + 2 * i] = "";
+            blankmenuid = (MenuTokenLoadDiscs[2 * i] == "");
 
 
             dvdid.GetDiscByIndex(ri,

@@ -214,7 +214,7 @@ namespace LoadDVD
 
         /// <summary>
         /// Runs the serial disc load on a background worker while this thread keeps the UI
-        /// responsive. It returns -1 only when the time limit expires first.
+        /// responsive. It returns -1 when the time limit expires first or the changer fails.
         /// </summary>
         public int PlaySerialChgr(int disc, byte changerDev, string port)
         {
@@ -229,20 +229,22 @@ namespace LoadDVD
                 playLongWorker.WorkerSupportsCancellation = true;
                 System.Windows.Forms.Timer toLongTimer = new System.Windows.Forms.Timer();
                 toLongTimer.Tick += new EventHandler(toolong_Tick);
-                // 35000 ms is the longest this call waits for the background serial work, counted
-                // from just before the worker starts.
-                toLongTimer.Interval = 35000;
+                // 45000 ms is the longest this call waits for the background serial work, counted
+                // from just before the worker starts: longer than the worker's 35 s power-on wait
+                // and the exchanges around it.
+                toLongTimer.Interval = 45000;
                 toLongTimer.Start();
                 // DoWork reads this array by position: 0 is the result seed, 1 the changer device,
                 // 2 the port name and 3 the disc. The order must stay in step with those casts.
-                playLongWorker.RunWorkerAsync(new object[] { retVal, changerDev, port, disc });
+                object[] args = new object[] { retVal, changerDev, port, disc };
+                playLongWorker.RunWorkerAsync(args);
                 // The caller's thread keeps pumping messages here. A Windows Forms timer only
                 // ticks through the message loop, so without DoEvents the timeout could never
                 // fire.
                 while (playLongWorker.IsBusy)
                 {
                     System.Windows.Forms.Application.DoEvents();
-                    // The tick handler stops the timer, so Enabled turning false means the 35
+                    // The tick handler stops the timer, so Enabled turning false means the 45
                     // second limit ran out. That is reported as -1.
                     if (!toLongTimer.Enabled)
                     {
@@ -250,6 +252,7 @@ namespace LoadDVD
                         break;
                     }
                 }
+                if (retVal == 0) retVal = (int)args[0];
             }
             return retVal;
         }
@@ -303,6 +306,9 @@ namespace LoadDVD
                     LoadDVD.DVDProfilerAPI.ShowNotification("Sony Changer Not Available", "I/O Error");
                 }
             }
+            else d = -1;
+            // The result goes back in the seed's slot, where PlaySerialChgr reads it.
+            ((object[])e.Argument)[0] = d;
         }
         private void toolong_Tick(object sender, EventArgs e)
         {

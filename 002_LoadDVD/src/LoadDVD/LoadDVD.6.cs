@@ -521,10 +521,10 @@ namespace LoadDVD {
 		}
 
 		 private void BuildPlayer(ArrayList playlist, bool useURL, int disc, string notes) {
-			// A disposed player starts at the origin. A live one keeps its position, although only
-			// the location is applied later.
+			// A disposed player is made anew at the origin. A live one keeps its position, although
+			// only the location is applied later.
 			if (player.IsDisposed) {
-				player.CreateControl();
+				player = new Player();
 				bounds[0] = 0;
 				bounds[1] = 0;
 				bounds[2] = 0;

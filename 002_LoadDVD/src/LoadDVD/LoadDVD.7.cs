@@ -1054,15 +1054,15 @@ namespace LoadDVD
                                                                             if (ifile > "changer".Length)
                                                                             {
                                                                                 strpath = "";
-                                                                                if (VAIOlist.Items.Count > 0)
+                                                                                if (VAIOlist.Items.Count > ichgrnum)
                                                                                 {
                                                                                     // Column 2 of the list row for this changer holds
                                                                                     // the drive path. The row index is the changer
                                                                                     // number counting from 0.
                                                                                     strpath = VAIOlist.Items[ichgrnum].SubItems[2].Text;
                                                                                 }
-                                                                                strfilePath = Methods.GetFilePath(ref disc, ref notes).ToLower();
-                                                                                DriveInfo d_info = new DriveInfo(strpath);
+                                                                                strfilePath = ((discSide == "A") ? Methods.GetFilePath(ref disc, ref notes) : Methods.GetFilePathSideB(ref disc, ref notes)).ToLower();
+                                                                                DriveInfo d_info = (strpath == "") ? null : new DriveInfo(strpath);
                                                                                 i = 0;
                                                                                 // The newly mounted disc can take time to become
                                                                                 // readable. The loop checks every 500 ms and gives

@@ -624,9 +624,9 @@ namespace LoadDVD
                             DVDProfilerAPI.TriggerMenuItem(0, 0, "Online\\Online Profile Links", "Copy Online Links");
                             if(EventException != "Menu item is disabled")
                             {
-                                // When the menu is enabled but nothing reaches the clipboard, the
-                                // title is collected, whatever the value of not.
-                                if (!Clipboard.ContainsText()) collect.Add(pid);
+                                // When the menu is enabled, a title without links on the clipboard
+                                // is collected for not, and one with links otherwise.
+                                if (Clipboard.ContainsText() != not) collect.Add(pid);
                             }
                         }
                         catch(Exception e1)
@@ -664,7 +664,7 @@ namespace LoadDVD
                             for (int jj = 0; jj < webrowser.Document.Links.Count; jj++)
                             {
                                 String sLink = dvdid.GetTitle().ToLower();
-                                switch (webrowser.Document.Links[jj].InnerText.ToLower())
+                                switch ((webrowser.Document.Links[jj].InnerText ?? "").ToLower())
                                 {
                                     case "edit and rate these links":
                                     case "contact us":

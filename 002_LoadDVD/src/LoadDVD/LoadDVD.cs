@@ -142,15 +142,14 @@ namespace LoadDVD
 
 		public LoadDVD()
         {
-            // Each constructed instance adds another handler, so several instances would show one
-            // box each per unhandled exception.
-            System.AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             webrowser.ScriptErrorsSuppressed = true;
   
 			
         }
         public void Load(Valsafen.DVDProfilerPlugin.IDVDProfilerAPI DVDProAPI)
         {
+            // The handler lives from Load to Unload, so a normal exit after Unload shows no box.
+            System.AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             avEngine.DVDPAPI = DVDProAPI;
             player = new Player();
             DVDProfilerAPI = DVDProAPI;
@@ -315,6 +314,7 @@ namespace LoadDVD
             // The hosted player window is closed before the server stops and the menus are
             // unregistered. The player control is disposed last.
             if ( HostWin != null) HostWin.CloseWindow();
+            System.AppDomain.CurrentDomain.UnhandledException -= new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             try
             {
                 avDashBoard.IP.StopServer();
@@ -518,11 +518,11 @@ namespace LoadDVD
                         {
                             HostWin = DVDProfilerAPI.CreateHostWindow("Media Player");
                         }
-                        // A disposed player control is created again and its load routine is rerun
-                        // before it is reparented.
+                        // A disposed player is made anew and its load routine is rerun before it
+                        // is reparented.
                         if (player.IsDisposed)
                         {
-                            player.CreateControl();
+                            player = new Player();
                             player.Player_Load(new Object(), new EventArgs());
                         }
                         // Win32 SetParent moves the player control inside the host-provided

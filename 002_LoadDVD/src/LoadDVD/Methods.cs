@@ -1120,9 +1120,9 @@ namespace LoadDVD
                     if (rg2.IsMatch(strg, pt1))
                     {
                         // Only the first disc=N in the notes is quoted per pass, and Replace
-                        // quotes every identical copy of that text.
+                        // quotes every copy of that text that no further digit follows.
                         string wn = strg.Substring(rg2.Match(strg).Index, rg2.Match(strg).Length);
-                        strg = strg.Replace(wn, wn.Replace("=", "=\"") + "\"");
+                        strg = Regex.Replace(strg, wn + "(?![0-9])", wn.Replace("=", "=\"") + "\"");
                     }
                     try
                     {
@@ -1228,9 +1228,9 @@ namespace LoadDVD
             return zz;
         }
         /// <summary>
-        /// Side-B form of GetAutomation. Only the first action in each parsed span is checked, and
-        /// it needs a matching disc plus side="B". Line breaks are kept, and a parse error stops
-        /// the search with "".
+        /// Side-B form of GetAutomation. The first action in the parsed span with a matching disc
+        /// and side="B" is taken. Line breaks are kept, and a parse error stops the search with ""
+        /// once no disc=N is left to quote.
         /// </summary>
         public static string GetAutomationSideB(ref int disc, ref string notes)
         {
@@ -1252,17 +1252,17 @@ namespace LoadDVD
                     if (rg2.IsMatch(strg))
                     {
                         string wn = strg.Substring(rg2.Match(strg).Index, rg2.Match(strg).Length);
-                        strg = strg.Replace(wn, wn.Replace("=", "=\"") + "\"");
+                        strg = Regex.Replace(strg, wn + "(?![0-9])", wn.Replace("=", "=\"") + "\"");
                     }
                     try
                     {
                         doc.LoadXml("<Doc>" + strg.Substring(rg.Match(strg, pt1).Index, rg.Match(strg, pt1).Length) + "</Doc>");
                         int nxti = rg.Match(strg, pt1).Index + rg.Match(strg, pt1).Length;
                         pt1 = nxti;
-                        XmlNode n = doc.SelectSingleNode("/Doc/action");
+                        XmlNode n = doc.SelectSingleNode("/Doc/action[number(@disc)=" + (disc + 1) + " and @side='B']");
                         // Upper-case ACTION is accepted as well, since this lookup is
                         // case-sensitive.
-                        if (n == null) n = doc.SelectSingleNode("/Doc/ACTION");
+                        if (n == null) n = doc.SelectSingleNode("/Doc/ACTION[number(@disc)=" + (disc + 1) + " and @side='B']");
                         if (n != null)
                         {
                             if (n.Attributes.Count == 0)
@@ -1304,8 +1304,9 @@ namespace LoadDVD
                     }
                     catch
                     {
+                        // Another pass only helps while a disc=N is left to quote.
                         zz = "";
-                        break;
+                        if (!rg2.IsMatch(strg)) break;
                     }
 
                 }

@@ -2942,15 +2942,14 @@ namespace LoadDVD
 
         /// <summary>
         /// Writes the checked rows in the chosen format. The format is picked from the extension in
-        /// the file name, and item texts are written as-is. A cancelled dialog leaves the file name
-        /// without a known extension, so nothing is written.
+        /// the file name, and item texts are written as-is. A cancelled dialog writes nothing.
         /// </summary>
         private void saveCheckedToPlayListToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (listView1.CheckedItems.Count == 0) return;
             saveFileDialog1.InitialDirectory = Playlists;
             saveFileDialog1.Filter = "WMP Playlist (*.wpl)|*.wpl|Generic M3U (*.m3u)|*.m3u|HTML (*.html)|*.html";
-            saveFileDialog1.ShowDialog();
+            if (saveFileDialog1.ShowDialog() != DialogResult.OK) return;
             if (saveFileDialog1.FileName.ToLower().Contains(".m3u"))
             {
                 System.Text.UTF8Encoding enc = new System.Text.UTF8Encoding();

@@ -192,7 +192,8 @@ namespace LoadDVD
 
         private void GetDevSerial(ref string devserial, ref string slotnumber, string[] sendcodes, ref int codeix)
         {
-            for (int ix = codeix; ix < sendcodes.Length; ix++)
+            // Only the segments right after codeix count; codeix ends on the last one taken.
+            for (int ix = codeix; ix < sendcodes.Length && ix <= codeix + 1; ix++)
             {
                 if (sendcodes[ix].ToUpper().IndexOf("SR#]") == 0)
                 {
@@ -205,7 +206,8 @@ namespace LoadDVD
 
         private void GetChgrParms(ref string devserial, ref string slotnumber, string[] sendcodes, ref int codeix)
         {
-            for (int ix = codeix; ix < sendcodes.Length; ix++)
+            // Only the segments right after codeix count; codeix ends on the last one taken.
+            for (int ix = codeix; ix < sendcodes.Length && ix <= codeix + 1; ix++)
             {
                 if (sendcodes[ix].ToUpper().IndexOf("SR#]") == 0)
                 {
@@ -329,8 +331,11 @@ namespace LoadDVD
                 }
                 return errorflag;
             }
+            int seg = -1;
             foreach (string acmd in sendcodes)
             {
+                // Segments that a command took as its parameters (ix moved past them) are skipped.
+                if (++seg < ix) continue;
                 Application.DoEvents();
                 if (gf && !(acmd.Trim().IndexOf("ROF]") == 0))
                 {
@@ -953,6 +958,8 @@ namespace LoadDVD
                                             noipaddr = false;
                                         }
                                     }
+                                    // The port is taken; a host name is looked up below without it.
+                                    newserver = newserver.Substring(0, ix2);
                                 }
                             }
                             if (!noipaddr)

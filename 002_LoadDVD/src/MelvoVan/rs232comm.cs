@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Data;
+using System.Linq;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
 using System.IO.Ports;
@@ -193,7 +194,7 @@ namespace MelvoVan
                         if (sp.BytesToRead > 0)
                         {
                             byte[] rbuf = new byte[sp.BytesToRead];
-                            sp.Read(rbuf, 0, sp.BytesToRead);
+                            sp.Read(rbuf, 0, rbuf.Length);
                             // Only the first received byte is checked. Any reply ends the wait, so
                             // a reply starting with anything else returns false at once.
                             if (rbuf[0] == 0xfd) // Ack
@@ -256,15 +257,15 @@ namespace MelvoVan
                     sp.Write(buf, 0, buf.Length);
 
                     // There is no break, so this always waits the full ten polls (about one
-                    // second) even after data arrives. Each read replaces rbuf, so only the bytes
-                    // from the last poll that found data are returned.
+                    // second) even after data arrives. Each read is added to rbuf, so a reply
+                    // spread over several polls comes back whole.
                     for (int i = 0; i < 10; i++)
                     {
                         Thread.Sleep(100);
                         if (sp.BytesToRead > 0)
                         {
-                            rbuf = new byte[sp.BytesToRead];
-                            sp.Read(rbuf, 0, sp.BytesToRead);
+                            byte[] chunk = new byte[sp.BytesToRead];
+                            rbuf = rbuf.Concat(chunk.Take(sp.Read(chunk, 0, chunk.Length))).ToArray();
                         }
                     }
                 }

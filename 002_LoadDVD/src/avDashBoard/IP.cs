@@ -36,7 +36,7 @@ namespace avDashBoard
         /// <summary>
         /// Listener address; the value is kept as given and the listener binds to it as is.
         /// </summary>
-        public static IPAddress ipaddress = new IPAddress(new byte[] { 127, 0, 0, 0 });
+        public static IPAddress ipaddress = new IPAddress(new byte[] { 127, 0, 0, 1 });
 
         internal static void StartServer(int port)
         {
@@ -146,6 +146,8 @@ namespace avDashBoard
                 catch
                 {
                 }
+                // The connection carries one line each way, so it is closed once answered.
+                if (soc != null) soc.Close();
             }
         }
 
