@@ -190,7 +190,7 @@ namespace Tests
             {
                 XElement profile = host.Profile(Profile), disc = profile.Element("Discs").Element("Disc");
                 disc.SetAttributeValue("Location", "changer0 file");
-                disc.SetAttributeValue("Slot", "5");
+                disc.SetAttributeValue("Slot", "7");
                 disc.SetAttributeValue("DescriptionSideB", "Extras");
                 profile.SetElementValue("Notes", "[filepath disc=\"1\"]/nosuch/a.mkv[/filepath][filepath disc=\"1\" side=\"B\"]" + file + "[/filepath]");
                 host.Select(Profile);

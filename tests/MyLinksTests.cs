@@ -147,14 +147,17 @@ namespace Tests
         [Fact]
         public void P24_ExportFlaggedMyLinksRows()
         {
-            HostApi host = Start(out LoadDVD.LoadDVD plugin, "<L URL=\"http://127.0.0.1/a.html\" D=\"A\" C=\"1\" U=\"2\" /><L URL=\"http://127.0.0.1/b.html\" C=\"9\" />");
+            HostApi host = Start(out LoadDVD.LoadDVD plugin, "<L URL=\"http://127.0.0.1/a.html\" D=\"A\" C=\"1\" U=\"2\" /><L URL=\"http://127.0.0.1/b.html\" C=\"9\" />"
+                + "<L URL=\"http://127.0.0.1/c.html\" D=\"say &quot;hi&quot;\" C=\"3\" U=\"1\" />");
             try
             {
                 Assert.True(host.Click("Tools\\Link Tools", "Export Flagged MyLinks ..."));
                 Assert.Equal(("Nothing To Do.", "Finished"), host.Notifications.Last());
                 Assert.Equal(Header
                     + "\"100000000002\",\"One Disc\",\"http://127.0.0.1/a.html\",\"A\",OF,I\r\n"
-                    + "\"100000000002\",\"One Disc\",\"http://127.0.0.1/b.html\",\"\",T,\"\"\r\n", ExportRows(plugin, host, Two));
+                    + "\"100000000002\",\"One Disc\",\"http://127.0.0.1/b.html\",\"\",T,\"\"\r\n"
+                    // A quote inside a field is doubled.
+                    + "\"100000000002\",\"One Disc\",\"http://127.0.0.1/c.html\",\"say \"\"hi\"\"\",T,T\r\n", ExportRows(plugin, host, Two));
             }
             finally
             {

@@ -190,6 +190,10 @@ namespace Tests
             NewFile(Path.Combine("folder", "skip.txt"));
             Run((host, plugin) =>
             {
+                // Flagged profiles without a link add nothing, and play nothing.
+                host.FlagDVDByProfileID("100000000001", true);
+                Click(plugin.player, "Load MyLinks from Flagged");
+                Assert.Empty(Rows(plugin.player));
                 host.Profile("100000000003").Add(XElement.Parse("<MyLinks><CustomLinks><L URL=\"http://127.0.0.1/Link+[DVD_TITLE]\" D=\"\" C=\"3\" U=\"1\" /></CustomLinks></MyLinks>"));
                 host.FlagDVDByProfileID("100000000003", true);
                 Pick(host, file);
@@ -441,6 +445,8 @@ namespace Tests
         [InlineData("<object><param name=\"movie\" value=\"http://www.vevo.com/VideoPlayer/Index?videoid=V1&playlist=false\"></param></object>", "vevo", "Index?videoid=V1&playlist=false&autoplay=1")]
         [InlineData("<object><param name=\"movie\" value=\"http://www.hulu.com/embed/H1\"></param></object>", "hulu", "src=\"http://www.hulu.com/embed/H1\" type")]
         [InlineData("<embed src=\"http://127.0.0.1/a.swf\" type=\"application/x-shockwave-flash\"></embed>", "Flash", "<embed src=\"http://127.0.0.1/a.swf\"")]
+        // Autoplay goes on the first http value, which keeps all its characters.
+        [InlineData("<object><param name=\"movie\" value=\"http://127.0.0.1/v.swf\"></param><embed src=\"http://127.0.0.1/v.swf\" type=\"application/x-shockwave-flash\"></embed></object>", "Flash", "value=\"http://127.0.0.1/v.swf?&autoplay=1\"")]
         [InlineData("http://127.0.0.1/page", "web", "http://127.0.0.1/page")]
         [InlineData("http://netflix.com/trailer", "wmp", "http://netflix.com/trailer")]
         [InlineData("/media/film.iso", "DVD", "M:\\VIDEO_TS\\VIDEO_TS.IFO")]

@@ -95,6 +95,7 @@ namespace CDInfo
                 if (device != (IntPtr)(-1))
                 {
                     VAIOChanger.VAIOChgr.GetStorageProperties(device, out desc);
+                    MelvoVan.RS232Comm.CloseHandle(device);
                     string b = new string(desc.RawDeviceProperties);
                     // The raw properties are NUL-separated: manufacturer, model, revision, serial.
                     // Fewer than four pieces makes the indexing throw.
@@ -111,7 +112,7 @@ namespace CDInfo
 
         public static void GetCDInfo2(out CDRomInfo.CDrom[] cdroms)
         {
-            cdroms = new CDRomInfo.CDrom[1];
+            cdroms = new CDRomInfo.CDrom[0];
             try
             {
                 ManagementObjectSearcher searcher =

@@ -50,9 +50,10 @@ namespace LoadDVD {
             // only the encoded signature is appended.
             string requesturl = url + "?" + normalizedRequestParameters + "&oauth_signature=" + o.UrlEncode(uri);
             Cursor.Current = Cursors.WaitCursor;
+            WebResponse response = null;
             try {
                 WebRequest request = WebRequest.Create(requesturl);
-                WebResponse response = request.GetResponse();
+                response = request.GetResponse();
                 StreamReader sr = new StreamReader(response.GetResponseStream());
                 // Reads up to 20 times at 100 ms intervals, about 2 seconds, before treating the
                 // response as empty.
@@ -73,7 +74,7 @@ namespace LoadDVD {
                     webreq.Url = new Uri(requesturl);
                     webreq.Navigate(requesturl);
 
-                    while (webreq.Document == null) {
+                    while (webreq.ReadyState != WebBrowserReadyState.Complete) {
                         Application.DoEvents();
                     }
                     // The body text is serialized as a string, then the XML declaration, string
@@ -82,6 +83,8 @@ namespace LoadDVD {
                     results = results.Replace("<?xml version=\"1.0\" encoding=\"utf-16\"?>", "").Replace("<string>", "").Replace("</string>", "").Trim().Replace("&lt;", "<").Replace("&gt;", ">");
                 }
             } catch (Exception) {
+            } finally {
+                if (response != null) response.Close();
             }
             Cursor.Current = Cursors.Default;
         }
@@ -142,8 +145,9 @@ namespace LoadDVD {
 
             XmlNode tempxml, idnode, yearnode;
             try {
-                // Double quotes in the edition become apostrophes because each XPath literal below
-                // is delimited by double quotes.
+                // Double quotes in the title and edition become apostrophes because each XPath
+                // literal below is delimited by double quotes.
+                dvdtitle = dvdtitle.Replace("\"", "'");
                 dvdedition = dvdedition.Replace("\"", "'");
                 if (dvdedition != "") {
                     // Accepts "title: edition" with or without a space after the colon.
@@ -161,7 +165,7 @@ namespace LoadDVD {
                         tempxml = node.ParentNode;
                         idnode = tempxml.SelectSingleNode("id");
                         yearnode = tempxml.SelectSingleNode("release_year");
-                        if (yearnode.InnerText==dvdproductionyear) {
+                        if (yearnode != null && yearnode.InnerText==dvdproductionyear) {
                             titleNode = node;
                             break;
                         }

@@ -113,7 +113,7 @@ namespace LoadDVD
                             dvdid.GetDiscByIndex(disc, out DescriptionSideA, out DescriptionSideB, out LabelSideA, out LabelSideB, out DiscIDSideA, out DiscIDSideB, out DualLayeredSideA, out DualLayeredSideB, out Location, out Slot);
                             OpenFileDialog dlg = new OpenFileDialog();
                             dlg.FileName = "";
-                            dlg.InitialDirectory = Environment.SpecialFolder.Personal.ToString();
+                            dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                             dlg.Multiselect = false;
                             dlg.CheckFileExists = true;
                             DialogResult dr = dlg.ShowDialog();

@@ -560,11 +560,11 @@ namespace LoadDVD
                                 }
                             }
                         }
-                    catch
+                    catch (Exception ex)
                     {
                         // Any failure while building the pop-up is reported as a notification
                         // instead of reaching the host.
-                        DVDProfilerAPI.ShowNotification(DVDProfilerAPI.GetLastError(), "Error");
+                        DVDProfilerAPI.ShowNotification(ex.Message, "Error");
                     }
                 }
                 else if (MenuEventID >= 10)

@@ -31,13 +31,15 @@ namespace LoadDVD {
 				try { File.WriteAllText(dloc, irCode); }
 				catch {};
 				string filePath = config.alternateIR;
-				int index = filePath.IndexOf(".");
+				Match ext = Regex.Match(filePath, @"\.\w{3}(\s|$)");
+				int index = ext.Success ? ext.Index : -1;
 				if (index < 0) { MessageBox.Show(irCode,"Invalid IR Driver Executable File Name"); }
 				else {
 					string opResult = "";
-					// This assumes a three-letter extension after the first dot. For example,
-					// "send.exe -c %irc%" gives index 4, so the path is "send.exe" and the
-					// arguments are "-c %irc%".
+					// This assumes a three-letter extension: the first dot followed by three
+					// letters and a space or the end, so dots in folder names are passed over.
+					// For example, "send.exe -c %irc%" gives index 4, so the path is "send.exe"
+					// and the arguments are "-c %irc%".
 					filePath = filePath.Substring(0,index + 4);
 					string args = config.alternateIR.Substring(index + 4).Trim();
 					SubstVars(ref args, dvdid, disc, 0, 0);
@@ -181,6 +183,7 @@ namespace LoadDVD {
 				ListViewItem vi = new ListViewItem(item);
 				VAIOlist.Items.Insert(i,vi);
 			}
+			frm.Dispose();
 			if (profileid != "") {
 				DVDProfilerAPI.RequeryDatabase();
 				DVDProfilerAPI.UpdateProfileInListDisplay(profileid);
@@ -203,6 +206,7 @@ namespace LoadDVD {
 				ListViewItem vi = new ListViewItem(item);
 				VAIOlist.Items.Insert(i,vi);
 			}
+			frm.Dispose();
 			DVDProfilerAPI.RequeryDatabase();
 		}
 
@@ -283,7 +287,7 @@ namespace LoadDVD {
 						st = 0;
 						end = pserie.Match(notes).Index;
 						if (pendserie.IsMatch(notes,end)) {
-							st = pendserie.Match(notes).Index;
+							st = pendserie.Match(notes,end).Index;
 							series.Add(notes.Substring(end,st-end + "[/series]".Length));
 							notes = notes.Substring(st + "[/series]".Length);
 						}
@@ -415,9 +419,9 @@ namespace LoadDVD {
 					str = str.Replace("%descriptionSideA%", "\"" + discDescriptionA + "\"").Replace("%descriptiondSideB%", "\"" + discDescriptionB + "\"");
 					str = str.Replace("%labelSideA%", "\"" + discLabelA + "\"").Replace("%labelSideB%", "\"" + discLabelB + "\"");
 					str = str.Replace("%discIDSideA%", "\"" + discProfileIDSideA + "\"").Replace("%discIDSideB%", "\"" + discProfileIDSideB + "\"");
-					str = str.Replace("%descriptionsides%", "\"" + discDescriptionA + "\"").Replace("%descriptiondsideb%", "\"" + discDescriptionB + "\"");
-					str = str.Replace("%labelSides%", "\"" + discLabelA + "\"").Replace("%labelsideb%", "\"" + discLabelB + "\"");
-					str = str.Replace("%discidsidea","\"" +  discProfileIDSideA + "\"").Replace("%discidsideb%", "\"" + discProfileIDSideB + "\"");
+					str = str.Replace("%descriptionsidea%", "\"" + discDescriptionA + "\"").Replace("%descriptiondsideb%", "\"" + discDescriptionB + "\"");
+					str = str.Replace("%labelsidea%", "\"" + discLabelA + "\"").Replace("%labelsideb%", "\"" + discLabelB + "\"");
+					str = str.Replace("%discidsidea%","\"" +  discProfileIDSideA + "\"").Replace("%discidsideb%", "\"" + discProfileIDSideB + "\"");
 				}
 				// Replace is case-sensitive, so the variables are replaced in both camel-case and
 				// lower-case spellings.

@@ -1175,7 +1175,7 @@ namespace LoadDVD
                                                                         // Unlike the usbirt call, this passes disc counting
                                                                         // from 0 and the collection number in place of the
                                                                         // slot. Every argument is quoted.
-                                                                        ec = Methods.OpenFile(strpath, "open", "\"" + StripQuotes(DescriptionSideA) + "\" \"" + StripQuotes(profileid) + "\" \"" + disc + "\" \"" + StripQuotes(dvdid.GetCollectionNumber()) + "\" \"" + StripQuotes(strtitle) + "\" \"" + StripQuotes(strfilePath) + "\" \"" + mediatype + "\"", 1, 0, ref file);
+                                                                        ec = Methods.OpenFile(strpath, "open", "\"" + StripQuotes(mcName) + "\" \"" + StripQuotes(profileid) + "\" \"" + disc + "\" \"" + StripQuotes(dvdid.GetCollectionNumber()) + "\" \"" + StripQuotes(strtitle) + "\" \"" + StripQuotes(strfilePath) + "\" \"" + mediatype + "\"", 1, 0, ref file);
                                                                     }
                                                                 }
                                                             }

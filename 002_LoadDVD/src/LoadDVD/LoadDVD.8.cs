@@ -39,7 +39,7 @@ namespace LoadDVD
 			// Codes are matched in upper case, so lower-case codes in the CSV still find their
 			// profiles.
 			try { DVDProfilerAPI.DVDByProfileID(out dvd, upcean, -1, -1); }
-            catch { DVDsNotFound = DVDsNotFound + upcean + "\r\n"; }
+            catch { }
 			
 			// A lookup that throws or returns no profile lists the code as not found and skips the
 			// row.
@@ -224,7 +224,7 @@ namespace LoadDVD
 				}
 				TFColl.Close();
 				// An empty file returns without updating anything.
-				if(rowCount==0) return;
+				if(rowCount==0) { BulkImportForm.Close(); return; }
 			}
 			catch (Exception ex)
 			{ 
@@ -343,9 +343,13 @@ namespace LoadDVD
 					{
 						link += "\"1\" ";
 					}
-					if (cat.Substring(1, 1).ToUpper() == "T")
+					else if (cat.Substring(1, 1).ToUpper() == "T")
 					{
 						link += "\"8\" ";
+					}
+					else
+					{
+						link += "\"3\" ";
 					}
 				}
 				else
@@ -372,6 +376,10 @@ namespace LoadDVD
 						{
 							link += "\"4\" ";
 						}
+						else
+						{
+							link += "\"3\" ";
+						}
 					}
 				}
 				else
@@ -391,6 +399,10 @@ namespace LoadDVD
 						if (cat.Substring(1, 1).ToUpper() == "A")
 						{
 							link += "\"7\" ";
+						}
+						else
+						{
+							link += "\"3\" ";
 						}
 					}
 				}
@@ -544,7 +556,7 @@ namespace LoadDVD
 					rowCount++;
 				}
 				TFColl.Close();
-				if(rowCount==0) return;
+				if(rowCount==0) { BulkImportForm.Close(); return; }
 			}
 			catch (Exception ex)
 			{ 
@@ -576,7 +588,7 @@ namespace LoadDVD
 					// Dashes are removed from the code and it is upper-cased before lookup.
 					string sUpc = rowCells[colMax].Replace("-","").ToUpper();
 					string sLink = rowCells[colLink];
-					string sText = rowCells[colText];
+					string sText = colText < 0 ? "" : rowCells[colText];
 					// If there is no description, the URL is used as the link text.
 					if(sText=="") sText = sLink;
 					string sCat = colCat < 0 ? "T" : rowCells[colCat];

@@ -89,6 +89,7 @@ namespace LoadDVD
         {
             if (pids.Length > 0)
             { 
+                webrowser.Dispose();
                 webrowser = new WebBrowser();
                 webrowser.CreateControl();
                 webrowser.ScriptErrorsSuppressed = true;
@@ -476,11 +477,11 @@ namespace LoadDVD
         internal void addlinks( string pid, ref string outfile, ref IDVDInfo exdvd,  string linkURL, string linkDesc, string linkCat, string linkUse )
         {
             
-            // Fields are wrapped in quotes, but quotes inside the title, URL or description are
-            // not escaped, so such a value breaks the CSV field boundaries.
-            outfile  += "\"" + pid + "\",\"" + exdvd.GetTitle() + "\"";
+            // Fields are wrapped in quotes, and quotes inside the title, URL or description are
+            // doubled, so such a value stays inside its CSV field.
+            outfile  += "\"" + pid + "\",\"" + (exdvd.GetTitle() ?? "").Replace("\"", "\"\"") + "\"";
             // Category and use codes are written without quotes, unlike the first four columns.
-            outfile  += ",\"" + linkURL + "\",\"" + linkDesc + "\"," + linkCat + "," + linkUse ;
+            outfile  += ",\"" + linkURL.Replace("\"", "\"\"") + "\",\"" + (linkDesc ?? "").Replace("\"", "\"\"") + "\"," + linkCat + "," + linkUse ;
             outfile  += "\r\n";
         }
 
@@ -489,10 +490,10 @@ namespace LoadDVD
         /// </summary>
         internal void FormatLinkEntry( string pid, XmlNode link, ref string outfile, ref IDVDInfo dvdid)
         {
-            outfile += "\"" + pid + "\",\"" + dvdid.GetTitle() + "\"";
+            outfile += "\"" + pid + "\",\"" + (dvdid.GetTitle() ?? "").Replace("\"", "\"\"") + "\"";
             // A missing attribute gives an empty quoted field, so every row keeps six columns.
-            outfile += (link.Attributes["URL"] != null ? ",\"" + link.Attributes["URL"].Value + "\"" : ",\"\"");
-            outfile += (link.Attributes["D"] != null ? ",\"" + link.Attributes["D"].Value + "\"" : ",\"\"");
+            outfile += (link.Attributes["URL"] != null ? ",\"" + link.Attributes["URL"].Value.Replace("\"", "\"\"") + "\"" : ",\"\"");
+            outfile += (link.Attributes["D"] != null ? ",\"" + link.Attributes["D"].Value.Replace("\"", "\"\"") + "\"" : ",\"\"");
 
             if (link.Attributes["C"] != null)
             {

@@ -35,10 +35,11 @@ namespace LoadDVD
             }
             catch { }
 
+            StreamReader sw = null;
             try
             {
                 FileStream fs = new FileStream(FileName, FileMode.Open, FileAccess.Read);
-                StreamReader sw = new StreamReader(fs);
+                sw = new StreamReader(fs);
 
                 sw.BaseStream.Seek(0, SeekOrigin.Begin);
                 string[] ssu = new string[numi];
@@ -83,6 +84,10 @@ namespace LoadDVD
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "Error reading: " + FileName);
+            }
+            finally
+            {
+                if (sw != null) sw.Close();
             }
         }
 
@@ -211,10 +216,10 @@ namespace LoadDVD
                 switch (result)
                 {
                     case 2:
+                    case 3:
                         errmsg = "The specified path was not found.";
                         break;
                     case 0:
-                    case 3:
                         errmsg = "The operating system is out of memory or resources.";
                         break;
                     case 11:
@@ -433,11 +438,12 @@ namespace LoadDVD
 
                     System.Threading.Thread.Sleep(1000);
                 }
-                // & binds tighter than |, so this reads as !foundit | (foundit & skip). It logs
-                // when the file was never found, or when every verb attempt threw.
-                if (!foundit | foundit & skip)
+                // & binds tighter than |, so this reads as !foundit | (foundit & skip) |
+                // result > 0. It logs when the file was never found, when every verb attempt
+                // threw, or when OpenFile returned an error code, with its message.
+                if (!foundit | foundit & skip | result > 0)
                 {
-                    runlog.LogMsg("Can't Open / Play!", true);
+                    runlog.LogMsg("Can't Open / Play! " + errmsg, true);
                 }
             }
         }
@@ -575,9 +581,9 @@ namespace LoadDVD
 
                     System.Threading.Thread.Sleep(1000);
                 }
-                if (!foundit | foundit & skip)
+                if (!foundit | foundit & skip | result > 0)
                 {
-                    runlog.LogMsg("Can't Open / Play!", true);
+                    runlog.LogMsg("Can't Open / Play! " + errmsg, true);
                 }
             }
         }

@@ -1129,6 +1129,8 @@ namespace LoadDVD
             openFileDialog1.FileName = "";
             saveFileDialog1.FileName = "";
 
+            // Removing the designer's Player_Load first keeps it from being attached twice.
+            this.Load -= new EventHandler(Player_Load);
             this.Load += new EventHandler(Player_Load);
             listView1.MouseClick += new MouseEventHandler(listView1_MouseClick);
                 listView1.MouseDoubleClick += new MouseEventHandler(listView1_MouseDoubleClick);
@@ -1620,7 +1622,7 @@ namespace LoadDVD
                 WMPLib.IWMPMedia media = playlist[n];
                 if (media.sourceURL.ToUpper().IndexOf("VIDEO_TS") < 0) return false;
             }
-            return false;
+            return true;
         }
     
         /// <summary>
@@ -1978,7 +1980,7 @@ namespace LoadDVD
                             }
                             else if (url.Substring(ix2, 1) == "\"")
                             {
-                                url = url.Substring(0, ix2 - 1) + "?&autoplay=1" + url.Substring(ix2, url.Length - ix2);
+                                url = url.Substring(0, ix2) + "?&autoplay=1" + url.Substring(ix2, url.Length - ix2);
                                 break;
                             }
                         }
@@ -2153,7 +2155,7 @@ namespace LoadDVD
                             }
                             else if (url.Substring(ix2, 1) == "\"")
                             {
-                                url = url.Substring(0, ix2 - 1) + "?&autoplay=1" + url.Substring(ix2, url.Length - ix2);
+                                url = url.Substring(0, ix2) + "?&autoplay=1" + url.Substring(ix2, url.Length - ix2);
                                 break;
                             }
                         }
@@ -2317,10 +2319,11 @@ namespace LoadDVD
         /// <summary>
         /// Replaces the playlist entry at the edited row with media for the new text. The new item
         /// is inserted before the old one is removed, so the indices of the other rows end up
-        /// unchanged.
+        /// unchanged. An edit with no new text, or whose text makes no media, leaves the entry.
         /// </summary>
         private void listView1_AfterLabelEdit(object sender, LabelEditEventArgs e)
         {
+            if (e.Label == null) return;
             WMPLib.IWMPMedia userchangedOldmedia = axWindowsMediaPlayer1.newMedia("");
             WMPLib.IWMPMedia userchanged = axWindowsMediaPlayer1.newMedia("");
             try
@@ -2330,6 +2333,7 @@ namespace LoadDVD
             catch
             {
                 e.CancelEdit = true;
+                return;
             }
             userchangedOldmedia = (WMPLib.IWMPMedia)axWindowsMediaPlayer1.currentPlaylist[e.Item];
             userchanged.setItemInfo("PlayListIndex", e.Item.ToString());
@@ -2382,6 +2386,7 @@ namespace LoadDVD
 
             ImageConverter ic = new ImageConverter();
             byte[] btImage1 = new byte[1];
+            Bitmap previous = bitmap[mapix];
             bitmap[mapix] = new Bitmap(webBrowser1.ClientSize.Width, webBrowser1.ClientSize.Height);
             webBrowser1.DrawToBitmap(bitmap[mapix], new Rectangle(0, 0, webBrowser1.ClientSize.Width, webBrowser1.ClientSize.Height));
             btImage1 = (byte[])ic.ConvertTo(bitmap[mapix], btImage1.GetType());
@@ -2406,6 +2411,7 @@ namespace LoadDVD
                     break;
             }
             snaps.Refresh();
+            if (previous != null) previous.Dispose();
 
             if (mapix == 3)
             {
@@ -2416,7 +2422,7 @@ namespace LoadDVD
                     // If all the pixels in the first snap are white then snaps are all white.
                     bool allwhite = true;
                     // Only the top-left 100×100 pixels are sampled.
-                    if (bitmap[0].Width > 75 & bitmap[0].Height > 75)
+                    if (bitmap[0].Width >= 100 & bitmap[0].Height >= 100)
                     {
                         for (int x = 0; x < 100; x++)
                         {
@@ -2820,7 +2826,7 @@ namespace LoadDVD
                         int ix2 = l.Trim().ToLower().LastIndexOf("\"/>");
                         if (ix2 >= ix)
                         {
-                            string url = l.Trim().Substring(ix, ix2 - ix);
+                            string url = System.Net.WebUtility.HtmlDecode(l.Trim().Substring(ix, ix2 - ix));
                             if (url != "")
                             {
                                 if (makerandom && listView1.Items.Count != 0)
@@ -2942,7 +2948,8 @@ namespace LoadDVD
 
         /// <summary>
         /// Writes the checked rows in the chosen format. The format is picked from the extension in
-        /// the file name, and item texts are written as-is. A cancelled dialog writes nothing.
+        /// the file name, and item texts are written as-is, escaped in .wpl. A cancelled dialog
+        /// writes nothing.
         /// </summary>
         private void saveCheckedToPlayListToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -2989,7 +2996,7 @@ namespace LoadDVD
                 info = "            <media src=\"";
                 foreach (ListViewItem item in listView1.CheckedItems)
                 {
-                    output(info + item.Text + "\"/>\r\n", fs);
+                    output(info + System.Net.WebUtility.HtmlEncode(item.Text) + "\"/>\r\n", fs);
                 }
                 info = "        </seq>"; output(info + "\r\n", fs);
                 info = "    </body>"; output(info + "\r\n", fs);
@@ -3346,7 +3353,7 @@ namespace LoadDVD
             setting = setting.Replace("%DesktopDirectory%", Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             setting = setting.Replace("%Favorites%", Environment.GetFolderPath(Environment.SpecialFolder.Favorites));
             setting = setting.Replace("%History%", Environment.GetFolderPath(Environment.SpecialFolder.History));
-            setting = setting.Replace("MyComputer%", Environment.GetFolderPath(Environment.SpecialFolder.MyComputer));
+            setting = setting.Replace("%MyComputer%", Environment.GetFolderPath(Environment.SpecialFolder.MyComputer));
             setting = setting.Replace("%MyDocuments%", Environment.GetFolderPath(Environment.SpecialFolder.Personal));
             setting = setting.Replace("%MyMusic%", Environment.GetFolderPath(Environment.SpecialFolder.MyMusic));
             setting = setting.Replace("%MyPictures%", Environment.GetFolderPath(Environment.SpecialFolder.MyPictures));
@@ -4148,9 +4155,9 @@ namespace LoadDVD
                 }
                 Application.DoEvents();
             }
-            // Starts the first item only if any profiles were flagged. If no links were added,
-            // listView1 may be empty here.
-            if (myids.Length > 0)
+            // Starts the first item only if any profiles were flagged and the list has an item;
+            // when no links were added, listView1 may be empty here.
+            if (myids.Length > 0 & listView1.Items.Count > 0)
             {
                 listView1.Items[0].Selected = true;
                 listView1_MouseDoubleClick(new object(), new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
@@ -4317,7 +4324,7 @@ namespace LoadDVD
                 }
                 Application.DoEvents();
             }
-            if (myids.Length > 0)
+            if (myids.Length > 0 & listView1.Items.Count > 0)
             {
                 listView1.Items[0].Selected = true;
                 listView1_MouseDoubleClick(new object(), new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));

@@ -56,7 +56,7 @@ namespace LoadDVD
         private delegate void SendDel(string remotecodes, string server, int savedPort);
         private delegate string SendRecDel(string remotecodes, string server, int savedPort);
 
-        private delegate void VGPDel(int chx, int codeix, string[] sendcodes);
+        private delegate void VGPDel(int chx, int codeix, string[] sendcodes, string slotnumber);
         private delegate void MCHDel(byte cghrType, string slotnumber, int track, int chapter, string portname, int codeix, string[] sendcodes);
         private static string device = "";
         private static string slotnumber = "0";
@@ -284,6 +284,9 @@ namespace LoadDVD
         }
         internal bool ProcessButtonCodes(string buttcodes, IDVDInfo dvdid, int disc, out string playmedia)
         {
+            // GetDevSerial, GetChgrParms and SendToAltIR expand variables from these fields.
+            this.dvdid = dvdid;
+            this.disc = disc;
             bool errorflag = false;
             playmedia = "";
             FromMyTools = false;
@@ -838,7 +841,7 @@ namespace LoadDVD
                                             {
                                                 if (sendcodes[ix + 1].Substring(4).Trim() != "")
                                                 {
-                                                    ircode = sendcodes[ix].Trim().Substring(4).Trim();
+                                                    ircode = sendcodes[ix + 1].Trim().Substring(4).Trim();
                                                     SubstituteVars(ref ircode, dvdid, disc, PluginMode);
                                                     ircCodes = ircode;
                                                 }
@@ -857,7 +860,7 @@ namespace LoadDVD
                                             {
                                                 if (sendcodes[ix + 2].Substring(4).Trim() != "")
                                                 {
-                                                    ircode = sendcodes[ix].Trim().Substring(4).Trim();
+                                                    ircode = sendcodes[ix + 2].Trim().Substring(4).Trim();
                                                     SubstituteVars(ref ircode, dvdid, disc, PluginMode);
                                                     ircCodes = ircode;
                                                 }
@@ -1011,7 +1014,7 @@ namespace LoadDVD
                                             {
                                                 if (!noipaddr)
                                                 {
-                                                    ipAddress = Dns.GetHostAddresses(Dns.GetHostName()).ToString();
+                                                    ipAddress = Dns.GetHostAddresses(Dns.GetHostName())[0].ToString();
                                                 }
                                             }
                                             if (row.Cells["port"].Value != null)
@@ -1133,7 +1136,7 @@ namespace LoadDVD
 					                        {
 						                       avEngine.VGPDel vgp = new VGPDel(RunVGPCommand);
 						                       AsyncCallback cb = new AsyncCallback(this.VGPCallBack);
-						                       var result = vgp.BeginInvoke(ixch, ix, sendcodes, cb, vgp);
+						                       var result = vgp.BeginInvoke(ixch, ix, sendcodes, slotnumber, cb, vgp);
 					                        }
 				                       } 
 			                        }
@@ -1164,7 +1167,7 @@ namespace LoadDVD
                             UsbcdIO Cgzh300 = new UsbcdIO();
                             devserial = "";
                             slotnumber = "1";
-                            GetDevSerial(ref devserial, ref slotnumber, sendcodes, ref ix);
+                            GetChgrParms(ref devserial, ref slotnumber, sendcodes, ref ix);
                             int deviceZ = -1;
                             //Dacal / Ziotek
                             int cmdslot = int.Parse(slotnumber);
@@ -1272,7 +1275,8 @@ namespace LoadDVD
                 return;
             }
 
-            int ip = defcmd.IndexOf(".");
+            var ext = System.Text.RegularExpressions.Regex.Match(defcmd, @"\.\w{3}(\s|$)");
+            int ip = ext.Success ? ext.Index : -1;
             if (ip < 0)
             {
                 errmsg = "Invalid IR Driver Executable File Name";
@@ -1601,7 +1605,7 @@ namespace LoadDVD
             vgp.EndInvoke(ar);
         }
 
-        private void RunVGPCommand(int chx, int codeix, string[] sendcodes)
+        private void RunVGPCommand(int chx, int codeix, string[] sendcodes, string slotnumber)
         {
             int fnd = -1;
             bool isitin = false;
@@ -2602,7 +2606,7 @@ namespace LoadDVD
                 if (!(sp1 < 0))
                 { 
                     e1 = notes.ToLower().IndexOf("</action>", sp1);
-                    eof1 = "[filepath]".Length + sp1;
+                    eof1 = "<action>".Length + sp1;
                     if (e1 > eof1 + 5)
                     {   action = notes.Substring(eof1, e1 - eof1); }
                 }

@@ -157,7 +157,7 @@ namespace LoadDVD
     internal class msverb
     {
         internal const string open = "open";
-        internal const string opennew = "openew";
+        internal const string opennew = "opennew";
         internal const string openas = "openas";
         internal const string edit = "edit";
         internal const string play = "play";
