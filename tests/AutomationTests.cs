@@ -341,10 +341,11 @@ namespace Tests
         [InlineData("[ALT] alt.exe %irc%[IRC] 1234", "uirt.log", "repeat=3 code=1234\n")]
         [InlineData("[VGP][SR#] XL1B0002[DSC] 3[CMD] mount", "vaio.log", "MountDisc 1 0 3 -> 0\n")]
         [InlineData("[ZIO][SR#] 1001", "dacal.log", "USBCDMoveto 1001 1 -> 0\nCloseUSBCDLibrary\n")]
-        [InlineData("[ZIO][SR#] 1001[DSC] 5", "dacal.log", "USBCDMoveto 1001 5 -> 0\nCloseUSBCDLibrary\n")]
-        public void P18_TagsReachTheDevices(string codes, string record, string tail)
+        // The [DSC] after it, not the displayed disc's slot 12.
+        [InlineData("[ZIO][SR#] 1001[DSC] 5", "dacal.log", "USBCDMoveto 1001 5 -> 0\nCloseUSBCDLibrary\n", Three)]
+        public void P18_TagsReachTheDevices(string codes, string record, string tail, string profile = None)
         {
-            HostApi host = Start(None);
+            HostApi host = Start(profile);
             Func<string> log = Since(record);
             try
             {

@@ -217,10 +217,11 @@ namespace LoadDVD
                 }
                 else if (sendcodes[ix].ToUpper().IndexOf("DSC]") == 0)
                 {
-                    slotnumber = sendcodes[ix].Substring(4).Trim();
-                    SubstituteVars(ref slotnumber, dvdid, disc, PluginMode);
+                    // Expanded apart, as the [DSC] command does: SubstituteVars sets slotnumber itself.
+                    string adsc = sendcodes[ix].Substring(4).Trim();
+                    SubstituteVars(ref adsc, dvdid, disc, PluginMode);
                     int dsc;
-                    if (!Int32.TryParse(slotnumber, out dsc))
+                    if (!Int32.TryParse(adsc, out dsc))
                     {
                         slotnumber = "0";
                     }
@@ -1170,7 +1171,8 @@ namespace LoadDVD
                             GetChgrParms(ref devserial, ref slotnumber, sendcodes, ref ix);
                             int deviceZ = -1;
                             //Dacal / Ziotek
-                            int cmdslot = int.Parse(slotnumber);
+                            int cmdslot;
+                            Int32.TryParse(slotnumber, out cmdslot);
                             if (devserial == "" & device != "")
                             {
 								foreach (DataGridViewRow row in editauto.changerlist.Rows)
