@@ -17,11 +17,7 @@ namespace MelvoVan
         byte NUMERIC_KEY_4 = 0x04;
         byte NUMERIC_KEY_5 = 0x05;
         byte NUMERIC_KEY_6 = 0x06;
-        /// <summary>
-        /// Declared as int unlike its neighbours, so send_NUMERIC_KEY_7 has to cast it to byte when
-        /// building the frame.
-        /// </summary>
-        int NUMERIC_KEY_7 = 0x07;
+        byte NUMERIC_KEY_7 = 0x07;
         byte NUMERIC_KEY_8 = 0x08;
         byte NUMERIC_KEY_9 = 0x09;
         byte DISK_PLUS = 0x0A;
@@ -64,8 +60,6 @@ namespace MelvoVan
         /// </summary>
         internal bool init_sony()
         {
-            bool bRetVal = false;
-
             m_CommPort.PortName = portname;
             m_CommPort.BaudRate = baudrate;
             m_CommPort.Parity = parity;
@@ -76,7 +70,7 @@ namespace MelvoVan
             {
                 m_CommPort.Open();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -119,16 +113,16 @@ namespace MelvoVan
 
             // Sums buf[1] through buf[N + 1], which covers the length byte itself and every
             // payload byte.
-            for (int i=0; i < (int)(buf[1]+1); i++)
+            for (int i=0; i < buf[1] + 1; i++)
             {
-                chk = (int)(chk + (int)(buf[1 + i]));
+                chk += buf[1 + i];
             }
 
             // Negating the sum and keeping the low byte makes all summed bytes plus the checksum
             // equal zero modulo 256. Example: 02 80 14 sums to 0x96, so the checksum is 0x6A.
-            chk = (int)-chk;
+            chk = -chk;
 
-            buf [(int)buf[1] + 2] = (byte) chk;
+            buf [buf[1] + 2] = (byte) chk;
 
             m_CommPort.Write(buf, 0, buf.Length);
 
@@ -194,7 +188,7 @@ namespace MelvoVan
         }
         internal bool send_NUMERIC_KEY_7 ()
         {
-            byte[] cmd = { 0x02, 0x02, changerDev, (byte) NUMERIC_KEY_7, 0x00};
+            byte[] cmd = { 0x02, 0x02, changerDev, NUMERIC_KEY_7, 0x00};
             return simple_send_ack(cmd);
         }
         internal bool send_NUMERIC_KEY_8 ()
@@ -337,7 +331,7 @@ namespace MelvoVan
         internal bool send_SETUP_LOCK_SET (byte value)
         {
             // Keeps only the lowest bit of value, so the lock flag is always 0 or 1.
-            value = Byte.Parse ((int.Parse (value.ToString()) & 1).ToString());
+            value = (byte)(value & 1);
             byte[] cmd = {0x02, 0x03, changerDev, SETUP_LOCK_SET, value, 0x00};
             return simple_send_ack(cmd);
         }
@@ -382,12 +376,12 @@ namespace MelvoVan
         /// </summary>
         internal bool send_DISC_DIRECT_SET (int disc, int track, int chapter, byte control)
         {
-            int cbcd = bcd(track);
+            int tbcd = bcd(track);
             int dbcd = bcd(disc);
             int chapbcd = bcd (chapter);
             // The two BCD bytes of each number are sent high byte first; disc 234 is sent as 0x02
             // 0x34.
-            byte[] cmd = {0x02, 0x09, changerDev, DISC_DIRECT_SET, (byte)((dbcd >> 8) & 0xff), (byte) (dbcd & 0xff), (byte) ((cbcd >> 8) & 0xff), (byte)(cbcd & 0xff),
+            byte[] cmd = {0x02, 0x09, changerDev, DISC_DIRECT_SET, (byte)((dbcd >> 8) & 0xff), (byte) (dbcd & 0xff), (byte) ((tbcd >> 8) & 0xff), (byte)(tbcd & 0xff),
                           (byte)((chapbcd >> 8) & 0xff), (byte)(chapbcd & 0xff), (byte) (control & 1), 0x00};
             return simple_send_ack(cmd);
         }
