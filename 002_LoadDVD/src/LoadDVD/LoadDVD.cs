@@ -417,19 +417,19 @@ namespace LoadDVD
        
         // New LoadDVDPro MyLinks Menu Items
             UnregisterMenuItem(ref MenuMyLinksFlag);
-            MenuMyLinksFlag = DVDProfilerAPI.RegisterMenuItem(0, 0, "Online\\My Links", "Flag All MyLinks ...", -4000);
+            MenuMyLinksFlag = DVDProfilerAPI.RegisterMenuItem(0, 0, "Online\\My Links", "Flag All MyLinks ...", c.cMyLinksFlag);
             DVDProfilerAPI.SetMenuGlyph(MenuMyLinksFlag, PBLarge, PBSmall, "Flag All MyLinks", "Flag all profiles that contain My Links entries.");
 
             UnregisterMenuItem(ref MenuOnlineFlag);
-            MenuOnlineFlag = DVDProfilerAPI.RegisterMenuItem(0, 0, "Online\\Online Profile Links", "Flag Missing Online Links ...", -4001);
+            MenuOnlineFlag = DVDProfilerAPI.RegisterMenuItem(0, 0, "Online\\Online Profile Links", "Flag Missing Online Links ...", c.cOnlineFlag);
             DVDProfilerAPI.SetMenuGlyph(MenuOnlineFlag, PBLarge, PBSmall, "Flag Missing Online Links", "Flag profiles that contain no Online Links.");
 
             UnregisterMenuItem(ref MenuMyLinksExport);
-            MenuMyLinksExport = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Link Tools", "Export Flagged MyLinks ...", -4003);
+            MenuMyLinksExport = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Link Tools", "Export Flagged MyLinks ...", c.cMyLinksExport);
             DVDProfilerAPI.SetMenuGlyph(MenuMyLinksExport, PBLarge, PBSmall, "Export Flagged MyLinks", "Create a CSV file containing My Links entries from flagged profiles.");
 
             UnregisterMenuItem(ref MenuOnlineExport);
-            MenuOnlineExport = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Link Tools", "Export Flagged Online Links ...", -4004);
+            MenuOnlineExport = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Link Tools", "Export Flagged Online Links ...", c.cOnlineExport);
             DVDProfilerAPI.SetMenuGlyph(MenuOnlineExport, PBLarge, PBSmall, "Export Flagged Online Links", "Create a CSV file containing Online entries from flagged profiles.");
 
             // Importing links, clearing links and bulk path import change profiles. They are
@@ -437,17 +437,17 @@ namespace LoadDVD
             if (!clientofShared)
             {
                 UnregisterMenuItem(ref MenuMyLinksImport);
-                MenuMyLinksImport = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Link Tools", "Import MyLinks ...", -4002);
+                MenuMyLinksImport = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Link Tools", "Import MyLinks ...", c.cMyLinksImport);
                 DVDProfilerAPI.SetMenuGlyph(MenuMyLinksImport, PBLarge, PBSmall, "Import MyLinks", "Add My Links entries to profiles from a CSV file.");
 
                 UnregisterMenuItem(ref MenuMyLinksClear);
-                MenuMyLinksClear = DVDProfilerAPI.RegisterMenuItem(0, 0, "Online\\My Links", "Clear From Flagged ...", -4005);
+                MenuMyLinksClear = DVDProfilerAPI.RegisterMenuItem(0, 0, "Online\\My Links", "Clear From Flagged ...", c.cMyLinksClear);
                 DVDProfilerAPI.SetMenuGlyph(MenuMyLinksClear, PBLarge, PBSmall, "Clear My Links From Flagged", "Delete the My Links entries from flagged profiles.");
 
                 if (ProVersion)
                 {
                     if (MenuBulkImport != "") UnregisterMenuItem(ref MenuBulkImport);
-                    MenuBulkImport = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Import FilePaths", -3000);
+                    MenuBulkImport = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Import FilePaths", c.cBulkImport);
                     DVDProfilerAPI.SetMenuGlyph(MenuBulkImport, PBLarge, PBSmall, "Import FilePaths", "Add FilePaths to Notes from CSV File");
                 }
             }
@@ -460,26 +460,26 @@ namespace LoadDVD
             UnregisterMenuItem(ref MenuLoad);
             if (AutoOn)
             {
-                MenuAutoOn = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Turn Automation Off", 7);
+                MenuAutoOn = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Turn Automation Off", c.cAutoOnAid);
                 DVDProfilerAPI.SetMenuGlyph(MenuAutoOn, PBLarge, PBSmall, "Stop Automation", "Stop Processing Automation Commands.");
-                MenuRunClipAction = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Run Clipboard Action", 9);
+                MenuRunClipAction = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Run Clipboard Action", c.cRunClipAid);
                 DVDProfilerAPI.SetMenuGlyph(MenuRunClipAction, PBLarge, PBSmall, "Get Clipboard Automation", "Process Action Commands found in clipboard.");
             }
             else
             {
-                MenuAutoOn = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Turn Automation On", 7);
+                MenuAutoOn = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Turn Automation On", c.cAutoOnAid);
                 DVDProfilerAPI.SetMenuGlyph(MenuAutoOn, PBLarge, PBSmall, "Start Automation", "Start Processing Automation Commands.");
             }
             if (AutoOn)
             {
                 if (ProVersion)
                 {
-                    MenuAuto = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Automation Editor", 6);
+                    MenuAuto = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Automation Editor", c.cAutoAid);
                     DVDProfilerAPI.SetMenuGlyph(MenuAuto, PBLarge, PBSmall, "Edit Automation Table", "Launch Automation Table Editor.");
                 }
                 else
                 {
-                    MenuLoad = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Load Automation File", 8);
+                    MenuLoad = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Load Automation File", c.cLoadAid);
                     DVDProfilerAPI.SetMenuGlyph(MenuLoad, PBLarge, PBSmall, "Switch Automation Tables", "Load a new previouly saved Automation Table.");
                 }
             }
@@ -539,12 +539,12 @@ namespace LoadDVD
                         // one playback mode is offered.
                         if (MenuMgr == "")
                         {
-                            MenuMgr = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Reset Player", 3);
+                            MenuMgr = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Reset Player", c.cMgrAid);
                             DVDProfilerAPI.SetMenuGlyph(MenuMgr, PBLarge, PBSmall, "Refresh Player", "Stop Player and reset hang condition.");
                         }
                         if (MenuFile == "")
                         {
-                            MenuFile = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Play Using File Associations", 2);
+                            MenuFile = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Play Using File Associations", c.cFileAid);
                             DVDProfilerAPI.SetMenuGlyph(MenuFile, PBLarge, PBSmall, "Use Windows File Assocuation", "Stop Using Player to render media.");
                         }
                     }
@@ -559,7 +559,7 @@ namespace LoadDVD
                     {
                         if (MenuPlayer == "")
                         {
-                            MenuPlayer = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Play Using Hosted Player", 1);
+                            MenuPlayer = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Play Using Hosted Player", c.cPlayerAid);
                             DVDProfilerAPI.SetMenuGlyph(MenuPlayer, PBLarge, PBSmall, "Use Player", "Stop Usimg Windows File Association.");
                         }
                     }
@@ -569,7 +569,7 @@ namespace LoadDVD
                     UnregisterMenuItem(ref MenuFile);
                     MenuFile = "";
                 }
-                HandleMenuClick(4);
+                HandleMenuClick(c.cPListAid);
             }
         }
     }
