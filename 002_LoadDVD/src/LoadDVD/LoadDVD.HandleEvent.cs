@@ -55,7 +55,7 @@ namespace LoadDVD
                     {
                         // This test holds only when the id is already known to be negative, so
                         // this branch covers -1000 to -1.
-                        if (((int)EventData >= -1000))
+                        if (((int)EventData >= c.cAddPath))
                         {
                             index = 0; // main menu
                         }
@@ -68,28 +68,28 @@ namespace LoadDVD
                             else
                                 switch ((int)EventData)
                                 {
-                                    case -3000:
+                                    case c.cBulkImport:
                                         index = 2;  // Bulk My Links Import
                                         break;
-                                    case -4002:
+                                    case c.cMyLinksImport:
                                         index = 3;  // Import My Links
                                         break;
-                                    case -4000: // flag using My Links
+                                    case c.cMyLinksFlag: // flag using My Links
                                         index = 4;
                                         break;
-                                    case -4001:
+                                    case c.cOnlineFlag:
                                         index = 5;
                                         break;
-                                    case -4003:
+                                    case c.cMyLinksExport:
                                         index = 6;
                                         break;
-                                    case -4004:
+                                    case c.cOnlineExport:
                                         index = 7;
                                         break;
-                                    case -4005:
+                                    case c.cMyLinksClear:
                                         index = 8;
                                         break;
-                                    case -4006:
+                                    case c.cFilePathsCopy:
                                         index = 9;
                                         break;
                                     default:
@@ -108,7 +108,7 @@ namespace LoadDVD
                             // Disc menu item ids are registered as -1000 + c, so subtracting -1000
                             // gives the zero-based disc index; id -1000 is disc 0 and -997 is disc
                             // 3.
-                            disc = (int)EventData - -1000; // used by the new set disc code
+                            disc = (int)EventData - c.cAddPath; // used by the new set disc code
 
                             dvdid.GetDiscByIndex(disc, out DescriptionSideA, out DescriptionSideB, out LabelSideA, out LabelSideB, out DiscIDSideA, out DiscIDSideB, out DualLayeredSideA, out DualLayeredSideB, out Location, out Slot);
                             OpenFileDialog dlg = new OpenFileDialog();
@@ -171,18 +171,18 @@ namespace LoadDVD
                             selector.progressBar1.Value = 0;
                             selector.progressBar1.Maximum = 100;
                             selector.Show();
-                            int done1 = 1;
+                            int done = 1;
 
                             foreach (string pid in profileIDs)
                             {
                                 DVDProfilerAPI.FlagDVDByProfileID(pid, true);
-                                // done1 starts at 1, so the bar reaches 100 on the last item. For
+                                // done starts at 1, so the bar reaches 100 on the last item. For
                                 // example, with 4 profiles the values are 25, 50, 75 and 100. An
                                 // empty list never enters the loop, so the division by zero is
                                 // never reached.
-                                selector.progressBar1.Value = (100 * done1) / profileIDs.Length;
+                                selector.progressBar1.Value = (100 * done) / profileIDs.Length;
                                 selector.BringToFront();
-                                done1++;
+                                done++;
                                 // Pumping messages here lets the Cancel button set its Tag while
                                 // the loop runs. Without it the form would freeze and cancel could
                                 // never be seen.
@@ -218,14 +218,14 @@ namespace LoadDVD
                             selector.progressBar1.Value = 0;
                             selector.progressBar1.Maximum = 100;
                             selector.Show();
-                            done1 = 1;
+                            done = 1;
 
                             foreach (string pid in profileIDs)
                             {
                                 DVDProfilerAPI.FlagDVDByProfileID(pid, true);
-                                selector.progressBar1.Value = (100 * done1) / profileIDs.Length;
+                                selector.progressBar1.Value = (100 * done) / profileIDs.Length;
                                 selector.BringToFront();
-                                done1++;
+                                done++;
                                 Application.DoEvents();
                                 if ((string)selector.cancel.Tag == "cancel")
                                 {
@@ -263,7 +263,7 @@ namespace LoadDVD
                                 selector.progressBar1.Value = 0;
                                 selector.progressBar1.Maximum = 100;
                                 selector.Show();
-                                done1 = 1;
+                                done = 1;
 
                                 foreach (string pid in profileIDs)
                                 {
@@ -277,9 +277,9 @@ namespace LoadDVD
                                     DVDProfilerAPI.SaveDVDToCollection(flaggedProfile);
                                     DVDProfilerAPI.FlagDVDByProfileID(pid, false);
                                     flaggedProfile.SetChangesMadeIndicator(true);
-                                    selector.progressBar1.Value = (100 * done1) / profileIDs.Length;
+                                    selector.progressBar1.Value = (100 * done) / profileIDs.Length;
                                     selector.BringToFront();
-                                    done1++;
+                                    done++;
                                     if ((string)selector.cancel.Tag == "cancel")
                                     {
                                         break;
@@ -632,15 +632,15 @@ namespace LoadDVD
                                 {
                                     if (config.ContextMenu)
                                     {
-                                        BuildContextMenu(DVDMenu, ref MenuTokenLoadPlayA, 10, "", "Play from default path.", 0);
+                                        BuildContextMenu(DVDMenu, ref MenuTokenLoadPlayA, c.cMenuAIDPlay, "", "Play from default path.", 0);
                                     }
                                     else if (config.MainMenu)
                                     {
-                                        BuildDVDMenu(DVDMenu, ref MenuTokenLoadPlayA, 10, "", "Play from default path.", 0);
+                                        BuildDVDMenu(DVDMenu, ref MenuTokenLoadPlayA, c.cMenuAIDPlay, "", "Play from default path.", 0);
                                     }
                                     else
                                     {
-                                        BuildDVDMenu(DVDMenu, ref MenuTokenLoadPlayA, 10, "DVD", "Play from default path.", 0);
+                                        BuildDVDMenu(DVDMenu, ref MenuTokenLoadPlayA, c.cMenuAIDPlay, "DVD", "Play from default path.", 0);
                                     }
 
                                     BuildGlyph(DVDMenu, MenuTokenLoadPlayA, DefaultLarge, DefaultSmall, config.ToolbarGlyph, "Play from default path.", "This profile has no discs defined.");
@@ -652,7 +652,7 @@ namespace LoadDVD
                                 #region single disc
                                 // one disc is a hybrid between multi and single disc
                                 notes = dvdid.GetNotes();
-                                CreateSingleDiscMenu(ref DVDMenu, ref MenuTokenLoadDiscs, 1, 10);
+                                CreateSingleDiscMenu(ref DVDMenu, ref MenuTokenLoadDiscs, 1, c.cMenuAIDPlay);
                                 // Slots 2 and 3 of the token array hold the side A and side B
                                 // items for disc 1. An empty token means that side has no item,
                                 // and no glyph is built for it.
@@ -677,17 +677,17 @@ namespace LoadDVD
                                     {
                                         // The 10000 id is positive, so a click on it goes to
                                         // HandleMenuClick.
-                                        MenuMultiDisc = DVDProfilerAPI.RegisterMenuItemA(0, 1, "Play/Retieve Disc", "Select", 10000, "", 48, 16384, false);
+                                        MenuMultiDisc = DVDProfilerAPI.RegisterMenuItemA(0, 1, "Play/Retieve Disc", "Select", c.cMultiDisc, "", 48, 16384, false);
                                         BuildGlyph(DVDMenu, MenuMultiDisc, MultiDiscLargeI, MultiDiscSmallI, true, "Multiple Discs", "Select Disc From Dropdown");
                                     }
                                     else if (config.MainMenu)
                                     {
-                                        MenuMultiDisc = DVDProfilerAPI.RegisterMenuItem(0, 0, "Play/Retrieve Disc", "Select", 10000);
+                                        MenuMultiDisc = DVDProfilerAPI.RegisterMenuItem(0, 0, "Play/Retrieve Disc", "Select", c.cMultiDisc);
                                         BuildGlyph(DVDMenu, MenuMultiDisc, MultiDiscLargeI, MultiDiscSmallI, true, "Multiple Discs", "Select Disc From Dropdown");
                                     }
                                     else
                                     {
-                                        MenuMultiDisc = DVDProfilerAPI.RegisterMenuItem(0, 0, "DVD\\Play/Retrieve Disc", "Select", 10000);
+                                        MenuMultiDisc = DVDProfilerAPI.RegisterMenuItem(0, 0, "DVD\\Play/Retrieve Disc", "Select", c.cMultiDisc);
                                         BuildGlyph(DVDMenu, MenuMultiDisc, MultiDiscLargeI, MultiDiscSmallI, true, "Multiple Discs", "Select Disc From Dropdown");
                                     }
                                 }
