@@ -156,27 +156,27 @@ namespace LoadDVD
 
             // Event 10 is disc 1 side A. The general formula below would give -1 for it, so it is
             // pinned to 0.
-            if ((MenuEventID)==10)
+            if ((MenuEventID)==c.cMenuAIDPlay)
             {
                 e = 0;
             }
-            else if ((MenuEventID) < 10000)
+            else if ((MenuEventID) < c.cMultiDisc)
             {
                 // Disc index from the event ID: ((ID - 10) / 2) - 1 with integer division. For
                 // example, 12 and 13 give 0 (disc 1), and 14 and 15 give 1 (disc 2).
-                e = ((MenuEventID -10)/2)-1;
+                e = ((MenuEventID -c.cMenuAIDPlay)/2)-1;
             }
             else
             {
                  // IDs of 10000 and above use a plain offset instead of the paired A/B layout.
-                 e = MenuEventID - 10 - 1;
+                 e = MenuEventID - c.cMenuAIDPlay - 1;
             }
 
             switch (MenuEventID)
             {               
                 // Load event: the player is built with an empty list and disc index 0, all players
                 // except the first are hidden and stopped, and the playlist is cleared.
-                case 3:
+                case c.cMgrAid:
                     if ((config.UsePlayer & ProVersion))
                     {
                         notes = dvdid.GetNotes();                       
@@ -191,7 +191,7 @@ namespace LoadDVD
                 // Switch back to file associations. Both media players are stopped and given fresh
                 // empty playlists, and all player menu items are removed so that only "Play using
                 // hosted player" is registered again.
-                case 2:
+                case c.cFileAid:
                     config.Reload();
                     if ((config.UsePlayer & ProVersion))
                     {
@@ -211,7 +211,7 @@ namespace LoadDVD
                         UnregisterMenuItem(ref MenuFile); MenuFile = "";
                         UnregisterMenuItem(ref MenuMgr); MenuMgr = "";
                         UnregisterMenuItem(ref MenuPList); MenuPList = "";
-                        MenuPlayer = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Play using hosted player", 1);
+                        MenuPlayer = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Play using hosted player", c.cPlayerAid);
                         savedplaylist = player.axWindowsMediaPlayer1.newPlaylist("", ""); 
                         player.Hide();
                         HostWin.HideWindow();
@@ -225,7 +225,7 @@ namespace LoadDVD
                 // Switch to the hosted player (Pro only). The old items are replaced with "Reset
                 // Player" and "Play Using File Associations", and the choice is saved before the
                 // player is shown.
-                case 1:
+                case c.cPlayerAid:
                     if (ProVersion)
                     {
                         config.Reload();
@@ -234,9 +234,9 @@ namespace LoadDVD
                         UnregisterMenuItem(ref MenuFile); MenuFile = "";
                         UnregisterMenuItem(ref MenuMgr); MenuMgr = "";
                         UnregisterMenuItem(ref MenuPList); MenuPList = "";
-                        MenuMgr = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Reset Player", 3);
+                        MenuMgr = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Reset Player", c.cMgrAid);
                         DVDProfilerAPI.SetMenuGlyph(MenuMgr, PBLarge, PBSmall, "Refresh Player", "Stop Player and reset hang condition.");
-                        MenuFile = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Play Using File Associations", 2);
+                        MenuFile = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools", "Play Using File Associations", c.cFileAid);
                         DVDProfilerAPI.SetMenuGlyph(MenuFile, PBLarge, PBSmall, "Use Windows File Assocuation", "Stop Using Player to render media.");
 
                         config.UsePlayer = true;
@@ -251,7 +251,7 @@ namespace LoadDVD
 
                 // Reset or reshow the player. When the list and the player's playlist have the
                 // same length, the current item follows the list selection.
-                case 4:
+                case c.cPListAid:
                     if ((config.UsePlayer & ProVersion))
                     {
                         config.Reload();
@@ -299,7 +299,7 @@ namespace LoadDVD
                 // Online viewing in order of preference: instant streaming, then a trailer, then
                 // the title page. With none of these known, the site's home page is queued and
                 // started.
-                case 5:
+                case c.cNetflixAid:
                     if (FlixAux.InstantURL != "")
                     {
                         player.watchInstantlyToolStripMenuItem_Click(new object(), new EventArgs());
@@ -328,7 +328,7 @@ namespace LoadDVD
 
                 // Clipboard text is run as button codes only while automation is on. Plugin mode
                 // and the engine's profile are set before processing.
-                case 9: //clipload
+                case c.cRunClipAid: //clipload
                     {
                         if (AutoOn)
                         {
@@ -347,13 +347,13 @@ namespace LoadDVD
                     }
                     break;
 
-                case 6: //Start Editor
+                case c.cAutoAid: //Start Editor
                     {
                         avEngine.editauto.ShowDialog();
                     }
      
                     break;
-                case 8:
+                case c.cLoadAid:
                     {
                         avEngine.editauto.loadAutomationFileToolStripMenuItem_Click(new object(), new EventArgs());
                     }
@@ -362,7 +362,7 @@ namespace LoadDVD
  
                 // Automation toggle. All four automation items are removed first, then
                 // re-registered so the label shows the action the next click will take.
-                case 7:
+                case c.cAutoOnAid:
 
                 { // automation toggle
                     UnregisterMenuItem(ref MenuAutoOn);
@@ -373,13 +373,13 @@ namespace LoadDVD
                     if (AutoOn)
                     {
                         AutoOn = false;
-                        MenuAutoOn = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Turn Automation On", 7);
+                        MenuAutoOn = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Turn Automation On", c.cAutoOnAid);
                     }
                     else
                     {
                         AutoOn = true;
-                        MenuAutoOn = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Turn Automation Off", 7);
-                        MenuRunClipAction = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Run Clipboard Action", 9);
+                        MenuAutoOn = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Turn Automation Off", c.cAutoOnAid);
+                        MenuRunClipAction = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Run Clipboard Action", c.cRunClipAid);
                     }
                     // When automation is on, Pro users get the editor and other users only the
                     // file loader.
@@ -387,11 +387,11 @@ namespace LoadDVD
                     {
                         if (ProVersion)
                         {
-                            MenuAuto = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Automation Editor", 6);
+                            MenuAuto = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Automation Editor", c.cAutoAid);
                         }
                         else
                         {
-                            MenuLoad = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Load Automation File", 8);
+                            MenuLoad = DVDProfilerAPI.RegisterMenuItem(0, 0, "Tools\\Automation", "Load Automation File", c.cLoadAid);
                         } 
 
                     }
@@ -402,7 +402,7 @@ namespace LoadDVD
                 
 
                 // Single-disc series titles play side A of disc 0 directly from this event.
-                case 11000:
+                case c.cDropDown:
                     if ((discs == 1 & location == "series")) //Player Only Event
                     {
                         Play(0, "A"); 
@@ -415,7 +415,7 @@ namespace LoadDVD
                 ToolStripMenuItem[] menu = new ToolStripMenuItem[] { };
                 ToolStripMenuItem ti = new ToolStripMenuItem();
 
-                if (MenuEventID == 10000)
+                if (MenuEventID == c.cMultiDisc)
                 {
                     try
                     {
@@ -495,8 +495,7 @@ namespace LoadDVD
                                     {
                                         ti.MouseDown -= new MouseEventHandler(ti_MouseDown);
                                         ti.MouseDown += new MouseEventHandler(ti_MouseDown);
-                                        Exception unexpected = new Exception("Unexpected Exception");
-                                        throw unexpected;
+                                        throw new Exception("Unexpected Exception");
                                     }
                                 }
                                 // A side B description means the disc is two-sided, so it gets two
@@ -567,7 +566,7 @@ namespace LoadDVD
                         DVDProfilerAPI.ShowNotification(ex.Message, "Error");
                     }
                 }
-                else if (MenuEventID >= 10)
+                else if (MenuEventID >= c.cMenuAIDPlay)
                 {
                     // A single-disc series title opens its episode submenu instead of playing.
                     if ((discs == 1 & e == 0 & location == "series")) //Player Only Event
@@ -584,15 +583,13 @@ namespace LoadDVD
                     else
                     {
                         int iSide = 0;
-                        if (MenuEventID == 10) { e = 0; }
+                        if (MenuEventID == c.cMenuAIDPlay) { e = 0; }
                         else
                         {
-                            e = ((MenuEventID - 10) / 2) - 1;
-                            int intDivRem;
+                            e = ((MenuEventID - c.cMenuAIDPlay) / 2) - 1;
                             // The remainder of the event ID picks the side. For example, 13 gives
                             // remainder 1, so disc index 0 plays side B, while 12 gives side A.
-                            Math.DivRem(MenuEventID, 2, out intDivRem);
-                            iSide = intDivRem; //iSide 0=Side A 1=Side B
+                            Math.DivRem(MenuEventID, 2, out iSide); //iSide 0=Side A 1=Side B
                         }
                         if (iSide == 0)
                             { Play(e, "A"); }
