@@ -145,7 +145,7 @@ namespace LoadDVD
         public static int OpenFile(string filepath, string verb, string parms, int showhide, int protect, ref string errmsg)
         {
             string fp;
-            string eff;
+            string ext;
 
             int result = 0;
             Process myprocess = new Process();
@@ -156,8 +156,8 @@ namespace LoadDVD
                 for (int t = 0; t < (badones.exts.GetLength(0)); t++)
                 {
                     fp = filepath.ToLower();
-                    eff = badones.exts[t].ToLower();
-                    if (fp.IndexOf("." + eff) >= 0)
+                    ext = badones.exts[t].ToLower();
+                    if (fp.IndexOf("." + ext) >= 0)
                     {
                         return 0;
                     }
@@ -175,8 +175,8 @@ namespace LoadDVD
                     myprocess.StartInfo.Arguments = parms;
 
                     myprocess.Start();
-                    // 42 is above 32, so a successful start falls through to the -1 return below.
-                    result = 42;
+                    // CALL_OK is above CALL_SUCCESS, so a successful start ends at the -1 return below.
+                    result = c.CALL_OK;
                 }
                 else
                 {
@@ -190,13 +190,13 @@ namespace LoadDVD
 
                 if (XdgOpen(filepath, parms))
                 {
-                    result = 42;
+                    result = c.CALL_OK;
                 }
-                else if (ex.NativeErrorCode == 2)
+                else if (ex.NativeErrorCode == c.ERROR_FILE_NOT_FOUND)
                 {
                     errmsg = ex.Message + ". Check the path.";
                 }
-                else if (ex.NativeErrorCode == 5)
+                else if (ex.NativeErrorCode == c.SE_ERR_ACCESSDENIED)
                 {
                     errmsg = ex.Message + ". You do not have permission to access this file.";
                 }
@@ -210,46 +210,46 @@ namespace LoadDVD
             // For codes 0 to 32 the message from this table replaces the one built from the
             // exception. Native code 2, for example, ends with "The specified path was not found."
             // rather than the text ending in ". Check the path.".
-            if (result <= 32)
+            if (result <= c.CALL_SUCCESS)
             {
                 errmsg = "Unknown error";
                 switch (result)
                 {
-                    case 2:
-                    case 3:
+                    case c.ERROR_FILE_NOT_FOUND:
+                    case c.ERROR_PATH_NOT_FOUND:
                         errmsg = "The specified path was not found.";
                         break;
-                    case 0:
+                    case c.ERROR_OUT_OF_MEMORY:
                         errmsg = "The operating system is out of memory or resources.";
                         break;
-                    case 11:
+                    case c.ERROR_BAD_FORMAT:
                         errmsg = "The .exe file is invalid (non-Microsoft Win32 .exe or error in .exe image)";
                         break;
-                    case 5:
+                    case c.SE_ERR_ACCESSDENIED:
                         errmsg = "The operating system denied access to the specified file.";
                         break;
-                    case 27:
+                    case c.SE_ERR_ASSOCINCOMPLETE:
                         errmsg = "The file name association is incomplete or invalid.";
                         break;
-                    case 30:
+                    case c.SE_ERR_DDEBUSY:
                         errmsg = "The Dynamic Data Exchange (DDE) transaction could not be completed because other DDE transactions were being processed.";
                         break;
-                    case 29:
+                    case c.SE_ERR_DDEFAIL:
                         errmsg = "The DDE transaction failed.";
                         break;
-                    case 28:
+                    case c.SE_ERR_DDETIMEOUT:
                         errmsg = "The DDE transaction could not be completed because the request timed out.";
                         break;
-                    case 32:
+                    case c.SE_ERR_DLLNOTFOUND:
                         errmsg = "The specified DLL was not found.";
                         break;
-                    case 31:
+                    case c.SE_ERR_NOASSOC:
                         errmsg = "There is no application associated with the given file name extension or file nor printable.";
                         break;
-                    case 8:
+                    case c.SE_ERR_OOM:
                         errmsg = "There was not enough memory to complete the operation.";
                         break;
-                    case 26:
+                    case c.SE_ERR_SHARE:
                         errmsg = "A sharing violation occurred.";
                         break;
                     default:
@@ -315,13 +315,13 @@ namespace LoadDVD
                 {
                     if (filepath.Trim().ToLower().IndexOf("http://") == 0)
                     {
-                        string writepath = "C:\\Program Files\\Internet Explorer\\iexplore.exe";
-                        if (File.Exists(writepath))
+                        string browserpath = "C:\\Program Files\\Internet Explorer\\iexplore.exe";
+                        if (File.Exists(browserpath))
                         {
                             skip = false;
                             try
                             {
-                                result = OpenFile(writepath, "open", filepath, 1, 0, ref errmsg);
+                                result = OpenFile(browserpath, "open", filepath, 1, 0, ref errmsg);
                                 nativeresult = Marshal.GetLastWin32Error();
                             }
                             catch
@@ -469,13 +469,13 @@ namespace LoadDVD
             {
                 if (filepath.Trim().ToLower().IndexOf("http://") == 0)
                 {
-                    string writepath = "C:\\Program Files\\Internet Explorer\\iexplore.exe";
-                    if (File.Exists(writepath))
+                    string browserpath = "C:\\Program Files\\Internet Explorer\\iexplore.exe";
+                    if (File.Exists(browserpath))
                     {
                         skip = false;
                         try
                         {
-                            result = OpenFile(writepath, "open", filepath, 1, 0, ref errmsg);
+                            result = OpenFile(browserpath, "open", filepath, 1, 0, ref errmsg);
                             nativeresult = Marshal.GetLastWin32Error();
                         }
                         catch
@@ -1109,7 +1109,7 @@ namespace LoadDVD
         public static string GetAutomation(ref int disc, ref string notes)
         {
             if (notes == null) notes = "";
-            string zz = "";
+            string action = "";
             string strg = notes.Replace("\n", "").Replace("\r", "");
             // .* is greedy, so one match runs from the first "<action" to the last "</action>",
             // and all actions in between are parsed together.
@@ -1118,7 +1118,7 @@ namespace LoadDVD
             {
 
                 int pt1 = 0;
-                while (rg.IsMatch(strg, pt1) & zz == "")
+                while (rg.IsMatch(strg, pt1) & action == "")
                 {
 
                     XmlDocument doc = new XmlDocument();
@@ -1134,8 +1134,7 @@ namespace LoadDVD
                     {
                         Application.DoEvents();
                         doc.LoadXml("<Doc>" + strg.Substring(rg.Match(strg, pt1).Index, rg.Match(strg, pt1).Length) + "</Doc>");
-                        int nxti = rg.Match(strg, pt1).Index + rg.Match(strg, pt1).Length;
-                        pt1 = nxti;
+                        pt1 = rg.Match(strg, pt1).Index + rg.Match(strg, pt1).Length;
                         XmlNodeList n = doc.SelectNodes("/Doc/action");
                         foreach (XmlNode chn in n)
                         {
@@ -1144,75 +1143,75 @@ namespace LoadDVD
                                 string inner = chn.InnerText;
                                 if (chn.Attributes.Count == 0)
                                 {
-                                    if (disc == 0) zz = inner;
-                                    return zz;
+                                    if (disc == 0) action = inner;
+                                    return action;
                                 }
                                 else
                                 {
                                     if (chn.Attributes["disc"] != null)
                                     {
-                                        int foo = -1;
-                                        if (Int32.TryParse(chn.Attributes["disc"].Value, out foo))
+                                        int discnumber = -1;
+                                        if (Int32.TryParse(chn.Attributes["disc"].Value, out discnumber))
                                         {
                                             // The disc attribute counts from 1, so disc 0 matches
                                             // disc="1". A side other than "A" is skipped, and no
                                             // side at all counts as a match.
-                                            if (foo == disc + 1)
+                                            if (discnumber == disc + 1)
                                             {
                                                 if (chn.Attributes["side"] != null)
                                                 {
                                                     if (chn.Attributes["side"].Value == "A")
                                                     {
-                                                        zz = inner;
-                                                        return zz;
+                                                        action = inner;
+                                                        return action;
                                                     }
                                                     else
                                                     {
-                                                        zz = "";
+                                                        action = "";
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    zz = inner;
-                                                    return zz;
+                                                    action = inner;
+                                                    return action;
                                                 }
                                             }
                                             else
                                             {
-                                                zz = "";
+                                                action = "";
                                             }
                                         }
                                     }
                                     if (chn.Attributes["name"] != null)
                                     {
-                                        int foo = -1;
+                                        int discnumber = -1;
                                         // name="disc2" is read as disc 2 after "disc" is stripped,
                                         // under the same side rules as the disc attribute.
-                                        if (Int32.TryParse(chn.Attributes["name"].Value.ToLower().Replace("disc", ""), out foo))
+                                        if (Int32.TryParse(chn.Attributes["name"].Value.ToLower().Replace("disc", ""), out discnumber))
                                         {
-                                            if (foo == disc + 1)
+                                            if (discnumber == disc + 1)
                                             {
                                                 if (chn.Attributes["side"] != null)
                                                 {
                                                     if (chn.Attributes["side"].Value == "A")
                                                     {
-                                                        zz = inner;
-                                                        return zz;
+                                                        action = inner;
+                                                        return action;
                                                     }
                                                     else
                                                     {
-                                                        zz = "";
+                                                        action = "";
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    zz = inner;
-                                                    return zz;
+                                                    action = inner;
+                                                    return action;
                                                 }
                                             }
                                             else
                                             {
-                                                zz = "";
+                                                action = "";
                                             }
 
                                         }
@@ -1224,14 +1223,14 @@ namespace LoadDVD
                     catch
                     {
                         // Another pass only helps while a disc=N is left to quote.
-                        zz = "";
+                        action = "";
                         if (!rg2.IsMatch(strg, pt1)) break;
                     }
 
 
                 }
             }
-            return zz;
+            return action;
         }
         /// <summary>
         /// Side-B form of GetAutomation. The first action in the parsed span with a matching disc
@@ -1242,14 +1241,14 @@ namespace LoadDVD
         {
             if (notes == null) notes = "";
 
-            string zz = "";
+            string action = "";
             string strg = notes;
             System.Text.RegularExpressions.Regex rg = new System.Text.RegularExpressions.Regex(@"(<action).*(</action>)", RegexOptions.IgnoreCase);
             if (notes != "")
             {
 
                 int pt1 = 0;
-                while (rg.IsMatch(strg, pt1) & zz == "")
+                while (rg.IsMatch(strg, pt1) & action == "")
                 {
 
 
@@ -1263,8 +1262,7 @@ namespace LoadDVD
                     try
                     {
                         doc.LoadXml("<Doc>" + strg.Substring(rg.Match(strg, pt1).Index, rg.Match(strg, pt1).Length) + "</Doc>");
-                        int nxti = rg.Match(strg, pt1).Index + rg.Match(strg, pt1).Length;
-                        pt1 = nxti;
+                        pt1 = rg.Match(strg, pt1).Index + rg.Match(strg, pt1).Length;
                         XmlNode n = doc.SelectSingleNode("/Doc/action[number(@disc)=" + (disc + 1) + " and @side='B']");
                         // Upper-case ACTION is accepted as well, since this lookup is
                         // case-sensitive.
@@ -1276,33 +1274,33 @@ namespace LoadDVD
                                 // An action with no attributes never applies to side B.
                                 continue;
                             }
-                            zz = n.InnerText.Trim();
+                            action = n.InnerText.Trim();
                             if (n.Attributes["disc"] != null)
                             {
-                                int foo = -1;
-                                if (Int32.TryParse(n.Attributes["disc"].Value, out foo))
+                                int discnumber = -1;
+                                if (Int32.TryParse(n.Attributes["disc"].Value, out discnumber))
                                 {
-                                    if (foo == disc + 1)
+                                    if (discnumber == disc + 1)
                                     {
                                         if (n.Attributes["side"] != null)
                                         {
                                             if (n.Attributes["side"].Value == "B")
                                             {
-                                                return zz;
+                                                return action;
                                             }
                                             else
                                             {
-                                                zz = "";
+                                                action = "";
                                             }
                                         }
                                         else
                                         {
-                                            zz = "";
+                                            action = "";
                                         }
                                     }
                                     else
                                     {
-                                        zz = "";
+                                        action = "";
                                     }
                                 }
                             }
@@ -1311,13 +1309,13 @@ namespace LoadDVD
                     catch
                     {
                         // Another pass only helps while a disc=N is left to quote.
-                        zz = "";
+                        action = "";
                         if (!rg2.IsMatch(strg)) break;
                     }
 
                 }
             }
-            return zz;
+            return action;
         }
 
         /// <summary>
@@ -1353,8 +1351,7 @@ namespace LoadDVD
             XmlDocument doc = new XmlDocument();
             System.Xml.XmlNode wrap = doc.CreateElement("root");
             wrap.InnerText = decoded;
-            string lastt = wrap.InnerXml;
-            return lastt;
+            return wrap.InnerXml;
         }
     }
 }
