@@ -30,7 +30,7 @@ namespace LoadDVD
          /// </summary>
          internal void HandleMenuClick(int MenuEventID)
         {
-            int e = 0;
+            int index = 0;
             SaveEvent = MenuEventID;
             // The config is reloaded on every click, so settings changed elsewhere since the last
             // click take effect here.
@@ -158,18 +158,18 @@ namespace LoadDVD
             // pinned to 0.
             if ((MenuEventID)==c.cMenuAIDPlay)
             {
-                e = 0;
+                index = 0;
             }
             else if ((MenuEventID) < c.cMultiDisc)
             {
                 // Disc index from the event ID: ((ID - 10) / 2) - 1 with integer division. For
                 // example, 12 and 13 give 0 (disc 1), and 14 and 15 give 1 (disc 2).
-                e = ((MenuEventID -c.cMenuAIDPlay)/2)-1;
+                index = ((MenuEventID -c.cMenuAIDPlay)/2)-1;
             }
             else
             {
                  // IDs of 10000 and above use a plain offset instead of the paired A/B layout.
-                 e = MenuEventID - c.cMenuAIDPlay - 1;
+                 index = MenuEventID - c.cMenuAIDPlay - 1;
             }
 
             switch (MenuEventID)
@@ -180,9 +180,9 @@ namespace LoadDVD
                     if ((config.UsePlayer & ProVersion))
                     {
                         notes = dvdid.GetNotes();                       
-                        e = 0; // LOAD EVENT
+                        index = 0; // LOAD EVENT
                         
-                        BuildPlayer(new ArrayList(), false, e, notes);
+                        BuildPlayer(new ArrayList(), false, index, notes);
                         player.HideStopAllPlayersExcept(0);
                         player.clearListToolStripMenuItem_Click(new object(), new EventArgs());
                     }
@@ -243,7 +243,7 @@ namespace LoadDVD
                         config.Save();
                         MakePlayListIcons();
                         player.HideStopAllPlayersExcept(0);
-                        ShowPlayer(false, savelist, dvdid, e);
+                        ShowPlayer(false, savelist, dvdid, index);
 
                     }
 
@@ -256,7 +256,7 @@ namespace LoadDVD
                     {
                         config.Reload();
                         player.HideStopAllPlayersExcept(0);
-                        ShowPlayer(false, savelist, dvdid, e);
+                        ShowPlayer(false, savelist, dvdid, index);
                         if (player.listView1.Items.Count > 0 & player.axWindowsMediaPlayer1.currentPlaylist.count == player.listView1.Items.Count)
                         {
                             if (player.listView1.SelectedIndices.Count > 0) Player.currentitem = player.listView1.SelectedIndices[0];
@@ -438,10 +438,9 @@ namespace LoadDVD
                             {
                                 ti = new ToolStripMenuItem();
                                 dvdid.GetDiscByIndex(i - 1, out DescriptionSideA, out DescriptionSideB, out LabelSideA, out LabelSideB, out DiscIDSideA, out DiscIDSideB, out DualLayeredSideA, out DualLayeredSideB, out Location, out Slot);
-                                int index = i - 1;
                                 notes = dvdid.GetNotes();
                                 string filepath = "";
-                                e = i - 1;
+                                index = i - 1;
 
                                 // Location can come back null from the catalogue. It is normalised
                                 // to a lowercase, trimmed string before the prefix tests.
@@ -452,20 +451,20 @@ namespace LoadDVD
                                 // supplies a path directly.
                                 if (Location.Trim().ToLower().IndexOf("file") == 0)
                                 {
-                                    filepath = Methods.GetFilePath(ref e, ref notes);
+                                    filepath = Methods.GetFilePath(ref index, ref notes);
                                 }
 
                                 else if (Location.Trim().ToLower().IndexOf("usbirt") == 0)
                                 {
-                                    filepath = Methods.GetFilePath(ref e, ref notes);
+                                    filepath = Methods.GetFilePath(ref index, ref notes);
                                 }
 
                                 else if (Location.Trim().ToLower().IndexOf("rs232") == 0)
                                 {
-                                    filepath = Methods.GetFilePath(ref e, ref notes);
+                                    filepath = Methods.GetFilePath(ref index, ref notes);
                                 }
                                 else if (config.PlayAV)
-                                { filepath = Methods.GetFilePath(ref e, ref notes); }
+                                { filepath = Methods.GetFilePath(ref index, ref notes); }
                                 else
                                 {
 
@@ -517,19 +516,19 @@ namespace LoadDVD
 
                                     if (Location.Trim().ToLower().IndexOf("file") == 0)
                                     {
-                                        filepath = Methods.GetFilePathSideB(ref e, ref notes);
+                                        filepath = Methods.GetFilePathSideB(ref index, ref notes);
                                     }
                                     else if (Location.Trim().ToLower().IndexOf("usbirt") == 0)
                                     {
-                                        filepath = Methods.GetFilePathSideB(ref e, ref notes);
+                                        filepath = Methods.GetFilePathSideB(ref index, ref notes);
                                     }
                                     else if (Location.Trim().ToLower().IndexOf("rs232") == 0)
                                     {
-                                        filepath = Methods.GetFilePathSideB(ref e, ref notes);
+                                        filepath = Methods.GetFilePathSideB(ref index, ref notes);
                                     }
 
                                     else if (config.PlayAV)
-                                    { filepath = Methods.GetFilePathSideB(ref e, ref notes); }
+                                    { filepath = Methods.GetFilePathSideB(ref index, ref notes); }
                                     else
                                     {
                                         if (location.IndexOf("[ply]") == 0)
@@ -569,10 +568,10 @@ namespace LoadDVD
                 else if (MenuEventID >= c.cMenuAIDPlay)
                 {
                     // A single-disc series title opens its episode submenu instead of playing.
-                    if ((discs == 1 & e == 0 & location == "series")) //Player Only Event
+                    if ((discs == 1 & index == 0 & location == "series")) //Player Only Event
                     {
                         ToolStripMenuItem[] menus; 
-                        if (IfEpisodeSubMenu(e, out menus))
+                        if (IfEpisodeSubMenu(index, out menus))
                         {
                             player.contextMenuStrip1.Show(System.Windows.Forms.Cursor.Position);
                             player.contextMenuStrip1.Items.Clear();                            
@@ -583,18 +582,18 @@ namespace LoadDVD
                     else
                     {
                         int iSide = 0;
-                        if (MenuEventID == c.cMenuAIDPlay) { e = 0; }
+                        if (MenuEventID == c.cMenuAIDPlay) { index = 0; }
                         else
                         {
-                            e = ((MenuEventID - c.cMenuAIDPlay) / 2) - 1;
+                            index = ((MenuEventID - c.cMenuAIDPlay) / 2) - 1;
                             // The remainder of the event ID picks the side. For example, 13 gives
                             // remainder 1, so disc index 0 plays side B, while 12 gives side A.
                             Math.DivRem(MenuEventID, 2, out iSide); //iSide 0=Side A 1=Side B
                         }
                         if (iSide == 0)
-                            { Play(e, "A"); }
+                            { Play(index, "A"); }
                         else
-                            { Play(e, "B"); }
+                            { Play(index, "B"); }
                     }
 
                 }
