@@ -35,19 +35,19 @@ namespace LoadDVD
             }
             catch { }
 
-            StreamReader sw = null;
+            StreamReader sr = null;
             try
             {
                 FileStream fs = new FileStream(FileName, FileMode.Open, FileAccess.Read);
-                sw = new StreamReader(fs);
+                sr = new StreamReader(fs);
 
-                sw.BaseStream.Seek(0, SeekOrigin.Begin);
-                string[] ssu = new string[numi];
+                sr.BaseStream.Seek(0, SeekOrigin.Begin);
+                string[] columns = new string[numi];
                 int lastindex = 0;
                 int pos = 0;
                 count = 0;
 
-                string str = sw.ReadLine();
+                string str = sr.ReadLine();
                 while (str != null)
                 {
                     // The first numi - 1 columns end at the next pipe. A line with too few pipes
@@ -56,13 +56,13 @@ namespace LoadDVD
                     for (int f = 0; f < numi - 1; f++)
                     {
                         pos = str.IndexOf("|", lastindex);
-                        ssu[f] = str.Substring(lastindex, pos - lastindex);
+                        columns[f] = str.Substring(lastindex, pos - lastindex);
                         lastindex = pos + 1;
                     }
                     // The last column takes the rest of the line, pipes included. With numi = 2,
                     // "a|b|c" gives the columns "a" and "b|c".
-                    ssu[numi - 1] = str.Substring(lastindex);
-                    ListViewItem it = new ListViewItem(ssu);
+                    columns[numi - 1] = str.Substring(lastindex);
+                    ListViewItem it = new ListViewItem(columns);
                     // Only the first line read gets selected. The Sort below can move it away from
                     // the top.
                     if (count == 0)
@@ -72,12 +72,12 @@ namespace LoadDVD
 
                     listView.Items.Insert(count, it);
                     lastindex = 0;
-                    str = sw.ReadLine();
+                    str = sr.ReadLine();
                     count++;
                 }
                 // This turns count from a line total into the index of the last inserted item.
                 count--;
-                sw.Close();
+                sr.Close();
 
                 listView.Sort();
             }
@@ -87,7 +87,7 @@ namespace LoadDVD
             }
             finally
             {
-                if (sw != null) sw.Close();
+                if (sr != null) sr.Close();
             }
         }
 
@@ -108,19 +108,19 @@ namespace LoadDVD
                 FileStream fs = new FileStream(FileName, FileMode.Create, FileAccess.ReadWrite);
                 StreamWriter sw = new StreamWriter(fs);
 
-                ListViewItem[] lvitemss = new ListViewItem[listView.Items.Count];
-                listView.Items.CopyTo(lvitemss, 0);
+                ListViewItem[] items = new ListViewItem[listView.Items.Count];
+                listView.Items.CopyTo(items, 0);
 
 
                 sw.Flush();
                 sw.BaseStream.Seek(0, SeekOrigin.Begin);
 
-                for (int t3 = 0; t3 < listView.Items.Count; t3++)
+                for (int row = 0; row < listView.Items.Count; row++)
                 {
-                    x = lvitemss[t3].SubItems[0].Text;
-                    for (int t4 = 1; t4 < numi; t4++)
+                    x = items[row].SubItems[0].Text;
+                    for (int col = 1; col < numi; col++)
                     {
-                        x = x + "|" + lvitemss[t3].SubItems[t4].Text;
+                        x = x + "|" + items[row].SubItems[col].Text;
                     }
                     sw.WriteLine(x);
                 }
