@@ -43,7 +43,7 @@ namespace MelvoVan
         byte NUMERIC_KEY_4 = 0x04;
         byte NUMERIC_KEY_5 = 0x05;
         byte NUMERIC_KEY_6 = 0x06;
-        int NUMERIC_KEY_7 = 0x07;
+        byte NUMERIC_KEY_7 = 0x07;
         byte NUMERIC_KEY_8 = 0x08;
         byte NUMERIC_KEY_9 = 0x09;
 
@@ -130,7 +130,7 @@ namespace MelvoVan
                         sp.Open();  /* Open the serial interface */
                     retVal = true;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     retVal = false;
                 }
@@ -203,7 +203,7 @@ namespace MelvoVan
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     retVal = false;
                 }
@@ -218,7 +218,6 @@ namespace MelvoVan
         /// </summary>
         internal string simple_return_data(byte[] buf)
         {
-            Boolean retVal = false;
             byte[] rbuf = new byte[] {};
             
             // Get CRC
@@ -246,7 +245,6 @@ namespace MelvoVan
                 try
                 {
                     sp.Open();  /* Open the serial interface */
-                    retVal = true;
                     // Calculate CRC
                     for (int i = 0; i < buf[1] + 1; i++)
                     {
@@ -269,9 +267,8 @@ namespace MelvoVan
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    retVal = false;
                 }
             }
 
@@ -323,7 +320,7 @@ namespace MelvoVan
 
         internal Boolean send_NUMERIC_KEY_7()
         {
-            byte[] buf = { 0x02, 0x02, changerDev, (byte)NUMERIC_KEY_7, 0x00 };
+            byte[] buf = { 0x02, 0x02, changerDev, NUMERIC_KEY_7, 0x00 };
             return simple_send_ack(buf);
         }
 
@@ -501,11 +498,11 @@ namespace MelvoVan
         }
 
         /// <summary>
-        /// The parse round trip keeps only the low bit, so any value is sent as 0 or 1.
+        /// Keeps only the low bit, so any value is sent as 0 or 1.
         /// </summary>
         internal Boolean send_SETUP_LOCK_SET(byte value)
         {
-            value = byte.Parse((int.Parse(value.ToString()) & 1).ToString());
+            value = (byte)(value & 1);
             byte[] buf = { 0x02, 0x03, changerDev, SETUP_LOCK_SET, value, 0x00 };
             return simple_send_ack(buf);
         }
@@ -642,7 +639,7 @@ namespace MelvoVan
             // The result of the broadcast-mode command is not checked; the TOC request is sent
             // whether or not it was acknowledged.
             buf[2] = changerDev;
-            Boolean success = simple_send_ack(buf);
+            simple_send_ack(buf);
             int temp_disc;
 
             temp_disc = bcd(0);
