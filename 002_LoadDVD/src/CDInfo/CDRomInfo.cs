@@ -33,10 +33,6 @@ namespace CDInfo
             ManagementClass mgmtClass = new ManagementClass("Win32_CDROMDrive");
             ManagementObjectCollection mgmtCol = mgmtClass.GetInstances();
 
-            VAIOChanger.VAIOChgr.STORAGE_DEVICE_DESCRIPTOR desc = new VAIOChanger.VAIOChgr.STORAGE_DEVICE_DESCRIPTOR();
-
-            IntPtr device = new IntPtr();
-            device = IntPtr.Zero;
             CDrom cd;
             System.IO.DriveInfo[] drives = System.IO.DriveInfo.GetDrives();
             foreach (var mgmtobj in mgmtCol)
@@ -72,8 +68,7 @@ namespace CDInfo
 
             VAIOChanger.VAIOChgr.STORAGE_DEVICE_DESCRIPTOR desc = new VAIOChanger.VAIOChgr.STORAGE_DEVICE_DESCRIPTOR();
             
-            IntPtr device = new IntPtr() ;
-            device = IntPtr.Zero;
+            IntPtr device = IntPtr.Zero;
             CDrom cd;
             System.IO.DriveInfo[] drives = System.IO.DriveInfo.GetDrives();
             foreach (var mgmtobj in mgmtCol)
@@ -96,14 +91,14 @@ namespace CDInfo
                 {
                     VAIOChanger.VAIOChgr.GetStorageProperties(device, out desc);
                     MelvoVan.RS232Comm.CloseHandle(device);
-                    string b = new string(desc.RawDeviceProperties);
+                    string properties = new string(desc.RawDeviceProperties);
                     // The raw properties are NUL-separated: manufacturer, model, revision, serial.
                     // Fewer than four pieces makes the indexing throw.
-                    string[] a = b.Split(new char[] { '\0' });
-                    cd.manufacturer = a[0];
-                    cd.model = a[1];
-                    cd.revision = a[2];
-                    cd.serial = a[3];
+                    string[] parts = properties.Split(new char[] { '\0' });
+                    cd.manufacturer = parts[0];
+                    cd.model = parts[1];
+                    cd.revision = parts[2];
+                    cd.serial = parts[3];
                 }
             }
             cdroms = new CDrom[cdarray.Count];
@@ -118,7 +113,7 @@ namespace CDInfo
                 ManagementObjectSearcher searcher =
                     new ManagementObjectSearcher("root\\CIMV2",
                     "SELECT * FROM Win32_CDROMDrive");
-                ArrayList a = new ArrayList();
+                ArrayList cdarray = new ArrayList();
                 CDrom cd;
                 foreach (ManagementObject queryObj in searcher.Get())
                 {
@@ -126,10 +121,10 @@ namespace CDInfo
                     cd.deviceID = queryObj["DeviceID"]?.ToString() ?? "";
                     cd.drive = queryObj["Drive"]?.ToString() ?? "";
                     if (queryObj["VolumeName"] == null) cd.volume = ""; else cd.volume = queryObj["VolumeName"].ToString();
-                    a.Add(cd);
+                    cdarray.Add(cd);
                 }
-                cdroms = new CDrom[a.Count];
-                a.CopyTo(cdroms, 0);
+                cdroms = new CDrom[cdarray.Count];
+                cdarray.CopyTo(cdroms, 0);
                 return;
             }
             catch (ManagementException e)
