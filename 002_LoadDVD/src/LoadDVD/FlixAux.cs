@@ -23,32 +23,32 @@ namespace LoadDVD {
         /// </summary>
         private static void OAuthRequest(string requrl, string term, int max, out string results) {
             results = "";
-            OAuth.OAuthBase o = new OAuth.OAuthBase();
+            OAuth.OAuthBase oauth = new OAuth.OAuthBase();
 
             string consumerKey = "YOUR_CONSUMER_KEY";
             string consumerSecret = "YOUR_CONSUMER_SECRET";
 
             Uri url = new Uri(requrl);
-            if (term!="") o.AddQueryParameter("term", term);
-            o.AddQueryParameter("max_results", max.ToString());
+            if (term!="") oauth.AddQueryParameter("term", term);
+            oauth.AddQueryParameter("max_results", max.ToString());
 
             string normalizedUrl;
             string normalizedRequestParameters;
-            string uri = o.GenerateSignature(
+            string signature = oauth.GenerateSignature(
                 url,
                 consumerKey,
                 consumerSecret,
                     null,
                     null,
                     "GET",
-                    o.GenerateTimeStamp(),
-                    o.GenerateNonce(),
+                    oauth.GenerateTimeStamp(),
+                    oauth.GenerateNonce(),
                     out normalizedUrl,
                     out normalizedRequestParameters);
 
             // The normalized parameters already hold the term, max_results and oauth fields, so
             // only the encoded signature is appended.
-            string requesturl = url + "?" + normalizedRequestParameters + "&oauth_signature=" + o.UrlEncode(uri);
+            string requesturl = url + "?" + normalizedRequestParameters + "&oauth_signature=" + oauth.UrlEncode(signature);
             Cursor.Current = Cursors.WaitCursor;
             WebResponse response = null;
             try {
