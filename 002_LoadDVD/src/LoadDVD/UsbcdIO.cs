@@ -70,10 +70,10 @@ namespace LoadDVD
             else
             {
                 ListView resortdacalmap = new ListView();
-                int missedfiles, itmp;
+                int count, unit;
                 // Map rows hold a name such as "dacal3" and, in the second column, that unit's ID.
                 string dacalmrl = c.mcpath + @"DacalMap.txt";
-                Methods.GetListView(dacalmrl, ref resortdacalmap, 2, out missedfiles);
+                Methods.GetListView(dacalmrl, ref resortdacalmap, 2, out count);
                 resortdacalmap.Sort();
                 ListViewItem[] lvitem = new ListViewItem[resortdacalmap.Items.Count];
                 resortdacalmap.Items.CopyTo(lvitem, 0);
@@ -82,14 +82,14 @@ namespace LoadDVD
                 {
                     if (lvitem[i].SubItems[0].Text.ToLower().Substring(0,5) == "dacal")
                     {
-                        itmp = int.Parse(lvitem[i].SubItems[0].Text.ToLower().Substring(5));
+                        unit = int.Parse(lvitem[i].SubItems[0].Text.ToLower().Substring(5));
                         // Map names count from one, so dacal1 fills DevIDs[0] and dacal127 fills
                         // the last entry, DevIDs[126]. Rows whose name is not "dacal" followed by
                         // a number below 128 are skipped.
-                        if (itmp < 128)
+                        if (unit < 128)
                         {
-                            itmp--;
-                            DevIDs[itmp] = int.Parse(lvitem[i].SubItems[1].Text);
+                            unit--;
+                            DevIDs[unit] = int.Parse(lvitem[i].SubItems[1].Text);
                         }
                     }
                 }
