@@ -1,7 +1,7 @@
 namespace LoadDVD
 {
     /// <summary>
-    /// Where each link category starts on a profile's online page (job P25): one entry a page header, in
+    /// Where each link category starts on a profile's online page: one entry a page header, in
     /// the page's order, with the category and use letters its links get. An index stays 0 until its header
     /// is found; EndOfFile, the last entry, marks the end of the page.
     /// </summary>
