@@ -63,7 +63,7 @@ namespace LoadDVD
                         {
                             // Ids below -2001 that are not in the list below keep index -1 and
                             // fall through to HandleMenuClick.
-                            if ((int)EventData >= -2001 && (int)EventData < -1000)
+                            if ((int)EventData >= c.cDelPath && (int)EventData < c.cAddPath)
                                 index = 1;  // context menu for toolbar items == disc menus
                             else
                                 switch ((int)EventData)
@@ -152,7 +152,7 @@ namespace LoadDVD
                             // these items. The automation branch of event 400 reads it to choose
                             // which disc to play, and falls back to disc 0 when it is past the
                             // disc count.
-                            disc = (int)EventData - -2001; // used by the new set disc code
+                            disc = (int)EventData - c.cDelPath; // used by the new set disc code
                             break;
 
                         case 2:  // Bulk MyLinks Import
