@@ -1165,7 +1165,7 @@ namespace LoadDVD
                             break;
 
                         case 31://"ZIO]":
-                            UsbcdIO Cgzh300 = new UsbcdIO();
+                            UsbcdIO usbcdio = new UsbcdIO();
                             devserial = "";
                             slotnumber = "1";
                             GetChgrParms(ref devserial, ref slotnumber, sendcodes, ref ix);
@@ -1188,10 +1188,10 @@ namespace LoadDVD
                             }
                             if (devserial != "")
                             {
-                                Cgzh300.InitializeDacal(0);
-                                for (int ixdz = 0; ixdz < Cgzh300.DevIDs.Length; ixdz++)
+                                usbcdio.InitializeDacal(0);
+                                for (int ixdz = 0; ixdz < usbcdio.DevIDs.Length; ixdz++)
                                 {
-                                    if (Cgzh300.DevIDs[ixdz].ToString() == devserial.ToLower())
+                                    if (usbcdio.DevIDs[ixdz].ToString() == devserial.ToLower())
                                     {
                                         deviceZ = ixdz;
                                     }
@@ -1199,23 +1199,23 @@ namespace LoadDVD
                             }
                             if (cmdslot < 151 & cmdslot > 0 & deviceZ >= 0 & deviceZ < 128)
                             {
-                                int dro = Cgzh300.InitializeDacal(deviceZ);
-                                if (!(dro > 0))
+                                int dacalid = usbcdio.InitializeDacal(deviceZ);
+                                if (!(dacalid > 0))
                                 {
                                     runlog.LogMsg("Dacal / Ziotek Disc Eject Failed.", true);
                                     UsbcdIO.CloseUSBCDLibrary();
                                 }
                                 else
                                 {
-                                    if (Cgzh300.DevStat != 0)
+                                    if (usbcdio.DevStat != UsbcdIO.DEVICE_COMMANDOK)
                                     {
                                         runlog.LogMsg("Dacal / Ziotek Disc Eject Failed.", true);
                                         UsbcdIO.CloseUSBCDLibrary();
                                     }
                                     else
                                     {
-                                        Cgzh300.EjectDisc(deviceZ, cmdslot);
-                                        if (Cgzh300.DevStat != 0)
+                                        usbcdio.EjectDisc(deviceZ, cmdslot);
+                                        if (usbcdio.DevStat != UsbcdIO.DEVICE_COMMANDOK)
                                         {
                                             runlog.LogMsg("Dacal / Ziotek Disc Eject Failed.", true);
                                             UsbcdIO.CloseUSBCDLibrary();
