@@ -357,9 +357,9 @@ namespace LoadDVD
                         (!LoadDVD.ProVersion && LoadDVD.FromExternal))
                         break;
 
-                    switch (match)
+                    switch ((cmds)match)
                     {
-                        case 0://"ALT]":
+                        case cmds.ALT:
                             if (LoadDVD.ProVersion)
                             {
                                 string alt = acmd.Substring(4).Trim();
@@ -376,7 +376,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 1://"CHP]":
+                        case cmds.CHP:
                             string achp = acmd.Substring(4).Trim();
                             SubstituteVars(ref achp, dvdid, disc, PluginMode);
                             int cp = 0;
@@ -386,7 +386,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 2://"DEV]":
+                        case cmds.DEV:
                             device = "";
                             devserial = "";
                             connect = "";
@@ -427,7 +427,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 3://"DLY]":
+                        case cmds.DLY:
                             int delayval = 0;
                             if (Int32.TryParse(acmd.Substring(4).Trim(), out delayval))
                             {
@@ -435,7 +435,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 4://"DSC]":
+                        case cmds.DSC:
                             string adsc = acmd.Substring(4).Trim(); ;
                             SubstituteVars(ref adsc, dvdid, disc, PluginMode);
                             int dsc;
@@ -445,7 +445,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 5://"DVD]":
+                        case cmds.DVD:
                             action = acmd.Substring(4).Trim();
                             if (PluginMode)
                             {
@@ -461,7 +461,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 6://"GLC]":
+                        case cmds.GLC:
                             if (LoadDVD.ProVersion)
                             {
                                 if (sendcodes[ix].Substring(4).Trim() != "")
@@ -482,7 +482,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 7://"IPS]":
+                        case cmds.IPS:
                             if (LoadDVD.ProVersion)
                             {
                                 if (acmd.Substring(4).Trim() != "")
@@ -503,7 +503,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 8://"IRC]":
+                        case cmds.IRC:
                             if (acmd.Substring(4).Trim() != "")
                             {
                                 ircode = acmd.Substring(4).Trim();
@@ -548,7 +548,7 @@ namespace LoadDVD
 
                             break;
 
-                        case 9://"IRX]":
+                        case cmds.IRX:
                             if (acmd.Substring(4).Trim() != "")
                             {
                                 ircode = acmd.Substring(4).Trim();
@@ -563,7 +563,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 10://"KEY]":
+                        case cmds.KEY:
                             if (acmd.Substring(4).Trim() != "")
                             {
                                 foreach (DataGridViewRow row in editauto.devices.Rows)
@@ -618,7 +618,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 11://"MCH]":
+                        case cmds.MCH:
                             if (ix < sendcodes.Length)
                             {
                                 GetChgrParms(ref devserial, ref slotnumber, sendcodes, ref ix);
@@ -690,7 +690,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 12://"MSG]":
+                        case cmds.MSG:
                             string amsg = acmd.Substring(4).Trim();
                             SubstituteVars(ref amsg, dvdid, disc, PluginMode);
                             if (amsg != "")
@@ -711,7 +711,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 13://"NUM]":
+                        case cmds.NUM:
                             int irepeat = 0;
                             if (Int32.TryParse(acmd.Substring(4).Trim(), out irepeat))
                             {
@@ -725,7 +725,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 14://"PLY]":
+                        case cmds.PLY:
                             int ply = 0;
                             action = acmd.Substring(4).Trim();
                             if (!String.IsNullOrEmpty(action))
@@ -774,7 +774,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 15://"PRG]":
+                        case cmds.PRG:
                             string prog = acmd.Substring(4).Trim();
                             string arg = "";
                             if (prog != "")
@@ -873,7 +873,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 16://"RCF]":
+                        case cmds.RCF:
                             string commfile = acmd.Substring(4).Trim();
                             if (commfile == "") break;
                             if (PluginMode)
@@ -893,10 +893,10 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 17://"REM]":
+                        case cmds.REM:
                             break;
 
-                        case 18://"ROF]":
+                        case cmds.ROF:
                             gf = false;
                             if (xmlcode != "")
                             {
@@ -913,14 +913,14 @@ namespace LoadDVD
                             xmlcode = "";
                             break;
 
-                        case 19://"RON]":
+                        case cmds.RON:
                             xmlcode = "";
                             gf = true;
                             if (acmd.Substring(4).Trim() != "")
-                                goto case 23;
+                                goto case cmds.SRV;
                             break;
 
-                        case 23://"SRV]":
+                        case cmds.SRV:
                             string newserver = acmd.Substring(4).Trim();
                             bool noipaddr = false;
                             if (newserver != "")
@@ -1031,7 +1031,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 20://"RPT]":
+                        case cmds.RPT:
                             int rpt = 0;
                             if (Int32.TryParse(acmd.Substring(4).Trim(), out rpt))
                             {
@@ -1039,7 +1039,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 21://"SAY]":
+                        case cmds.SAY:
                             string tts = acmd.Substring(4).Trim();
                             SubstituteVars(ref tts, dvdid, disc, PluginMode);
                             if (tts != "")
@@ -1054,7 +1054,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 22://"SHW]":
+                        case cmds.SHW:
                             string amode = acmd.Substring(4).Trim().ToLower();
                             if (amode == "hidden")
                                 WindowStyle = ProcessWindowStyle.Hidden;
@@ -1066,12 +1066,12 @@ namespace LoadDVD
                                 WindowStyle = ProcessWindowStyle.Normal;
                             break;
 
-                        case 24://"SYS]":
+                        case cmds.SYS:
                             string nextprev = acmd.Substring(4).Trim().ToLower();
                             if (nextprev == "frommytools") FromMyTools = true;
                             break;
 
-                        case 25://"TON]":
+                        case cmds.TON:
                             int toneval = 0;
                             if (Int32.TryParse(acmd.Substring(4).Trim(), out toneval))
                             {
@@ -1079,7 +1079,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 26://"TRK]":
+                        case cmds.TRK:
                             string atrk = acmd.Substring(4).Trim();
                             SubstituteVars(ref atrk, dvdid, disc, PluginMode);
                             int trk = 0;
@@ -1089,7 +1089,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 27://"USB]":
+                        case cmds.USB:
                             string usbrst = acmd.Substring(4).Trim().ToUpper();
                             if (!String.IsNullOrEmpty(usbrst))
                             {
@@ -1098,7 +1098,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 28://"VGP]":
+                        case cmds.VGP:
                             devserial = "";
                             slotnumber = "0";
                             if (ix < sendcodes.Length)
@@ -1145,7 +1145,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 29://"WFF]":
+                        case cmds.WFF:
                             string waitforfile = acmd.Substring(4).Trim();
                             SubstituteVars(ref waitforfile, dvdid, disc, PluginMode);
                             int wffwait = 0;
@@ -1160,11 +1160,11 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 30://"XML]":
+                        case cmds.XML:
                             playmedia = dvdid.GetXML(true);
                             break;
 
-                        case 31://"ZIO]":
+                        case cmds.ZIO:
                             UsbcdIO usbcdio = new UsbcdIO();
                             devserial = "";
                             slotnumber = "1";
@@ -1229,7 +1229,7 @@ namespace LoadDVD
                             }
                             break;
 
-                        case 32://"ZON]":
+                        case cmds.ZON:
                             string az = acmd.Substring(4).Trim().ToUpper();
                             switch (az)
                             {
