@@ -292,7 +292,7 @@ namespace LoadDVD
             playmedia = "";
             FromMyTools = false;
             int ix = 0;
-            bool gf = false;
+            bool gatherxml = false;
             string xmlcode = "";
 
             string[] sendcodes;
@@ -301,12 +301,12 @@ namespace LoadDVD
 
             sendcodes = dispbutts.Split(new Char[] { '[' });
 
-            int mcode = 3;
+            int repeatcount = 3;
 
             string action = "";
             string ircode = "";
 
-            int num = 0;
+            int altirresult = 0;
             config.Reload();
             if (LoadDVD.ProVersion)
             {
@@ -341,12 +341,11 @@ namespace LoadDVD
                 // Segments that a command took as its parameters (ix moved past them) are skipped.
                 if (++seg < ix) continue;
                 Application.DoEvents();
-                if (gf && !(acmd.Trim().IndexOf("ROF]") == 0))
+                if (gatherxml && !(acmd.Trim().IndexOf("ROF]") == 0))
                 {
                     if (acmd != "")
                     {
-                        string t = acmd;
-                        xmlcode = xmlcode + "[" + t;
+                        xmlcode = xmlcode + "[" + acmd;
                     }
                 }
                 else if (acmd != "")
@@ -521,7 +520,7 @@ namespace LoadDVD
                             {
                                 string errmsg = "";
                                 var defcmd = String.IsNullOrEmpty(altIRPath) ? config.alternateIR : altIRPath;
-                                SendToAltIR(ref num, defcmd, ref errmsg);
+                                SendToAltIR(ref altirresult, defcmd, ref errmsg);
                                 if (errmsg != "") runlog.LogMsg(errmsg, true);
                             }
                             else
@@ -537,7 +536,7 @@ namespace LoadDVD
                                     SubstituteVars(ref ircode, dvdid, disc, PluginMode);
                                     ircCodes = ircode;
 
-                                    mc.Transmit(usbZone + ircCodes, transmitFormat, mcode, TimeSpan.Zero);
+                                    mc.Transmit(usbZone + ircCodes, transmitFormat, repeatcount, TimeSpan.Zero);
                                 }
                                 catch
                                 {
@@ -594,7 +593,7 @@ namespace LoadDVD
                                     {
                                         string errmsg = "";
                                         var defcmd = String.IsNullOrEmpty(altIRPath) ? config.alternateIR : altIRPath;
-                                        SendToAltIR(ref num, defcmd, ref errmsg);
+                                        SendToAltIR(ref altirresult, defcmd, ref errmsg);
                                         if (errmsg != "") runlog.LogMsg(errmsg, true);
                                     }
                                     else
@@ -606,7 +605,7 @@ namespace LoadDVD
                                                 mc = new UsbUirt.Controller();
                                             }
 
-                                            mc.Transmit(usbZone + ircCodes, transmitFormat, mcode, System.TimeSpan.Zero);
+                                            mc.Transmit(usbZone + ircCodes, transmitFormat, repeatcount, System.TimeSpan.Zero);
                                         }
                                         catch (Exception)
                                         {
@@ -712,16 +711,16 @@ namespace LoadDVD
                             break;
 
                         case cmds.NUM:
-                            int irepeat = 0;
-                            if (Int32.TryParse(acmd.Substring(4).Trim(), out irepeat))
+                            int number = 0;
+                            if (Int32.TryParse(acmd.Substring(4).Trim(), out number))
                             {
-                                string xnum = "[DEV] " + device;
-                                string xvnum = irepeat.ToString();
-                                for (int ixnum = 0; ixnum < xvnum.Length; ixnum++)
+                                string numcodes = "[DEV] " + device;
+                                string digits = number.ToString();
+                                for (int ixnum = 0; ixnum < digits.Length; ixnum++)
                                 {
-                                    xnum = xnum + "[KEY] " + xvnum.Substring(ixnum, 1);
+                                    numcodes = numcodes + "[KEY] " + digits.Substring(ixnum, 1);
                                 }
-                                ProcessButtonCodes(xnum, dvdid, disc, out playmedia);
+                                ProcessButtonCodes(numcodes, dvdid, disc, out playmedia);
                             }
                             break;
 
@@ -729,24 +728,24 @@ namespace LoadDVD
                             int ply = 0;
                             action = acmd.Substring(4).Trim();
                             if (!String.IsNullOrEmpty(action))
-                                if (Int32.TryParse(action, out irepeat)) action += "A";    //handle old syntax
+                                if (Int32.TryParse(action, out number)) action += "A";    //handle old syntax
                             if (PluginMode)
                             {
-                                if (Int32.TryParse((action + "?").Replace("A?", "").Replace("B?", ""), out irepeat) |
+                                if (Int32.TryParse((action + "?").Replace("A?", "").Replace("B?", ""), out number) |
                                     action == "") //no action - play menu first item
                                 {
-                                    var sidea = "A";
+                                    var side = "A";
                                     if (action == "")
-                                    { irepeat = 1; }
+                                    { number = 1; }
                                     else
                                     {
-                                        if (action.Substring(action.Length - 1, 1) == "B") sidea = "B";
+                                        if (action.Substring(action.Length - 1, 1) == "B") side = "B";
                                     }
                                     for (int im = 0; im < LoadDVD.menusByDisc.Count; im++)
                                     {
                                         var mNode = ((string[])LoadDVD.menusByDisc[im])[0];
                                         var mDesc = ((string[])LoadDVD.menusByDisc[im])[1];
-                                        if (mDesc.Contains(irepeat + ":(" + sidea + ")") | (sidea == "A" & mDesc.StartsWith(irepeat + ": ", StringComparison.Ordinal)))
+                                        if (mDesc.Contains(number + ":(" + side + ")") | (side == "A" & mDesc.StartsWith(number + ": ", StringComparison.Ordinal)))
                                         {
                                            LoadDVD.DVDProfilerAPI.TriggerMenuItem(LoadDVD.menuFormID, 
                                            LoadDVD.menuID, mNode, mDesc);
@@ -897,7 +896,7 @@ namespace LoadDVD
                             break;
 
                         case cmds.ROF:
-                            gf = false;
+                            gatherxml = false;
                             if (xmlcode != "")
                             {
                                 rSubstituteVars(ref xmlcode, dvdid, disc, PluginMode);
@@ -915,14 +914,14 @@ namespace LoadDVD
 
                         case cmds.RON:
                             xmlcode = "";
-                            gf = true;
+                            gatherxml = true;
                             if (acmd.Substring(4).Trim() != "")
                                 goto case cmds.SRV;
                             break;
 
                         case cmds.SRV:
                             string newserver = acmd.Substring(4).Trim();
-                            bool noipaddr = false;
+                            bool haveipaddr = false;
                             if (newserver != "")
                             {
                                 if (newserver.IndexOf(":") > 0)
@@ -932,12 +931,12 @@ namespace LoadDVD
                                     if (IPAddress.TryParse(newserver.Substring(0, ix2), out newip))
                                     {
                                         ipAddress = newip.ToString();
-                                        noipaddr = true;
+                                        haveipaddr = true;
                                     }
                                     else
                                     {
                                         server = newserver.Substring(0, ix2);
-                                        noipaddr = false;
+                                        haveipaddr = false;
                                     }
                                     int newport;
                                     if (Int32.TryParse(newserver.Substring(ix2 + 1), out newport))
@@ -959,14 +958,14 @@ namespace LoadDVD
                                         }
                                         catch
                                         {
-                                            noipaddr = false;
+                                            haveipaddr = false;
                                         }
                                     }
                                     // The port is taken; a host name is looked up below without it.
                                     newserver = newserver.Substring(0, ix2);
                                 }
                             }
-                            if (!noipaddr)
+                            if (!haveipaddr)
                             {
                                 IPHostEntry adrname;
                                 IPGlobalProperties GI = IPGlobalProperties.GetIPGlobalProperties();
@@ -976,12 +975,12 @@ namespace LoadDVD
                                 try
                                 {
                                     adrname = Dns.GetHostEntry(newserver);
-                                    noipaddr = true;
+                                    haveipaddr = true;
                                     server = newserver;
                                 }
                                 catch
                                 {
-                                    noipaddr = false;
+                                    haveipaddr = false;
                                     server = Dns.GetHostName();
                                 }
                                 foreach (NetworkInterface n in NetworkInterface.GetAllNetworkInterfaces())
@@ -1013,7 +1012,7 @@ namespace LoadDVD
                                             }
                                             else
                                             {
-                                                if (!noipaddr)
+                                                if (!haveipaddr)
                                                 {
                                                     ipAddress = Dns.GetHostAddresses(Dns.GetHostName())[0].ToString();
                                                 }
@@ -1035,7 +1034,7 @@ namespace LoadDVD
                             int rpt = 0;
                             if (Int32.TryParse(acmd.Substring(4).Trim(), out rpt))
                             {
-                                mcode = rpt;
+                                repeatcount = rpt;
                             }
                             break;
 
@@ -1067,8 +1066,8 @@ namespace LoadDVD
                             break;
 
                         case cmds.SYS:
-                            string nextprev = acmd.Substring(4).Trim().ToLower();
-                            if (nextprev == "frommytools") FromMyTools = true;
+                            string sysarg = acmd.Substring(4).Trim().ToLower();
+                            if (sysarg == "frommytools") FromMyTools = true;
                             break;
 
                         case cmds.TON:
