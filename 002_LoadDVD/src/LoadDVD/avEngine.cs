@@ -2355,22 +2355,22 @@ namespace LoadDVD
                 bool isA = false, isB = false;
                 String location = "", slot = "";
 
-                bool prfrmOn = false;
-                bool prfrmOff = false;
-                bool prfrmOnS = false;
+                bool isHDDVD = false;
+                bool isBluray = false;
+                bool isDVD = false;
                 string customMediaType = "";
                 string strmediaType = "";
                 dvdid.GetCustomMediaType(out customMediaType);
-                dvdid.GetMediaTypes(out prfrmOnS, out prfrmOn, out prfrmOff);
-                if (prfrmOnS & prfrmOn)
+                dvdid.GetMediaTypes(out isDVD, out isHDDVD, out isBluray);
+                if (isDVD & isHDDVD)
                 { strmediaType = "HDCombo"; }
-                else if (prfrmOnS & prfrmOff)
+                else if (isDVD & isBluray)
                 { strmediaType = "BDCombo"; }
-                else if (prfrmOnS)
+                else if (isDVD)
                 { strmediaType = "DVD"; }
-                else if (prfrmOff)
+                else if (isBluray)
                 { strmediaType = "BluRay"; }
-                else if (prfrmOn)
+                else if (isHDDVD)
                 { strmediaType = "HDDVD"; }
 
                 if (disc >= 0 && disc < dvdid.GetDiscCount())
@@ -2378,7 +2378,7 @@ namespace LoadDVD
                     dvdid.GetDiscByIndex(disc, out descSideA, out descSideB, out labelSideA, out labelSideB, out discIDA, out discIDB, out isA, out isB, out location, out slot);
                     if (location == null) location = "";
                     if (slot == null) { slot = "0"; } else
-                    { slotnumber = slot.ToString(); }
+                    { slotnumber = slot; }
                     str = str.Replace("%slot%", slot);
                     str = str.Replace("%location%", "\"" + location + "\"").Replace("%disc%", (1 + disc).ToString());
                     str = str.Replace("%descriptionSideA%", "\"" + descSideA + "\"").Replace("%descriptiondSideB%", "\"" + descSideB + "\"");
@@ -2519,22 +2519,22 @@ namespace LoadDVD
                 bool isA = false, isB = false;
                 String location = "", slot = "";
 
-                bool prfrmOn = false;
-                bool prfrmOff = false;
-                bool prfrmOnS = false;
+                bool isHDDVD = false;
+                bool isBluray = false;
+                bool isDVD = false;
                 string customMediaType = "";
                 string strmediaType = "";
                 dvdid.GetCustomMediaType(out customMediaType);
-                dvdid.GetMediaTypes(out prfrmOnS, out prfrmOn, out prfrmOff);
-                if (prfrmOnS & prfrmOn)
+                dvdid.GetMediaTypes(out isDVD, out isHDDVD, out isBluray);
+                if (isDVD & isHDDVD)
                 { strmediaType = "HDCombo"; }
-                else if (prfrmOnS & prfrmOff)
+                else if (isDVD & isBluray)
                 { strmediaType = "BDCombo"; }
-                else if (prfrmOnS)
+                else if (isDVD)
                 { strmediaType = "DVD"; }
-                else if (prfrmOff)
+                else if (isBluray)
                 { strmediaType = "BluRay"; }
-                else if (prfrmOn)
+                else if (isHDDVD)
                 { strmediaType = "HDDVD"; }
 
                 if (disc >= 0 && disc < dvdid.GetDiscCount())
@@ -2543,7 +2543,7 @@ namespace LoadDVD
                     if (slot == null) slot = "0";
                     if (location == null) location = "";
                     str = str.Replace("%rslot%", slot);
-                    slotnumber = slot.ToString();
+                    slotnumber = slot;
                     str = str.Replace("%rlocation%", "\"" + location + "\"").Replace("%rdisc%", (1 + disc).ToString());
                     str = str.Replace("%rdescriptionSideA%", "\"" + descSideA + "\"").Replace("%rdescriptiondSideB%", "\"" + descSideB + "\"");
                     str = str.Replace("%rlabelSideA%", "\"" + labelSideA + "\"").Replace("%rlabelSideB%", "\"" + labelSideB + "\"");
