@@ -57,7 +57,7 @@ namespace LoadDVD
         private delegate string SendRecDel(string remotecodes, string server, int savedPort);
 
         private delegate void VGPDel(int chx, int codeix, string[] sendcodes, string slotnumber);
-        private delegate void MCHDel(byte cghrType, string slotnumber, int track, int chapter, string portname, int codeix, string[] sendcodes);
+        private delegate void MCHDel(byte chgrType, string slotnumber, int track, int chapter, string portname, int codeix, string[] sendcodes);
         private static string device = "";
         private static string slotnumber = "0";
         private static string ipAddress = "";
@@ -324,7 +324,7 @@ namespace LoadDVD
                 {
                     avEngine.SendDel svd = new SendDel(RunSend);
                     AsyncCallback cb = new AsyncCallback(this.SendCallback);
-                    var result = svd.BeginInvoke(buttcodes, ipAddress, savedPort, cb, svd);
+                    svd.BeginInvoke(buttcodes, ipAddress, savedPort, cb, svd);
 
                     errorflag = false;
                 }
@@ -658,7 +658,7 @@ namespace LoadDVD
                                                 {
                                                     avEngine.MCHDel mch = new MCHDel(RunMCHCommand);
                                                     AsyncCallback cb = new AsyncCallback(this.MCHCallBack);
-                                                    var result = mch.BeginInvoke(cxdev, slotnumber, track, chapter, connect, ix, sendcodes, cb, mch);
+                                                    mch.BeginInvoke(cxdev, slotnumber, track, chapter, connect, ix, sendcodes, cb, mch);
                                                 }
                                             }
                                         }
@@ -680,7 +680,7 @@ namespace LoadDVD
                                                 {
                                                     avEngine.MCHDel mch = new MCHDel(RunMCHCommandIP);
                                                     AsyncCallback cb = new AsyncCallback(this.MCHCallBack);
-                                                    var result = mch.BeginInvoke(cxdev, slotnumber, track, chapter, connect, ix, sendcodes, cb, mch);
+                                                    mch.BeginInvoke(cxdev, slotnumber, track, chapter, connect, ix, sendcodes, cb, mch);
                                                 }
                                             }
                                         }
@@ -1136,7 +1136,7 @@ namespace LoadDVD
 					                        {
 						                       avEngine.VGPDel vgp = new VGPDel(RunVGPCommand);
 						                       AsyncCallback cb = new AsyncCallback(this.VGPCallBack);
-						                       var result = vgp.BeginInvoke(ixch, ix, sendcodes, slotnumber, cb, vgp);
+						                       vgp.BeginInvoke(ixch, ix, sendcodes, slotnumber, cb, vgp);
 					                        }
 				                       } 
 			                        }
@@ -1277,15 +1277,15 @@ namespace LoadDVD
             }
 
             var ext = System.Text.RegularExpressions.Regex.Match(defcmd, @"\.\w{3}(\s|$)");
-            int ip = ext.Success ? ext.Index : -1;
-            if (ip < 0)
+            int extpos = ext.Success ? ext.Index : -1;
+            if (extpos < 0)
             {
                 errmsg = "Invalid IR Driver Executable File Name";
                 return;
             }
 
-            var cmdArgs = defcmd.Substring(ip + 4).Trim();
-            defcmd = defcmd.Substring(0, ip + 4);
+            var cmdArgs = defcmd.Substring(extpos + 4).Trim();
+            defcmd = defcmd.Substring(0, extpos + 4);
 
             SubstituteVars(ref cmdArgs, dvdid, disc, true);
 
@@ -2117,7 +2117,7 @@ namespace LoadDVD
                         default:
                             if (mchcmd == ("MOUNT"))
                             {
-                                bool sts = rs232com.send_DISC_DIRECT_SET(Int32.Parse(slotnumber), track, chapter, 0);
+                                rs232com.send_DISC_DIRECT_SET(Int32.Parse(slotnumber), track, chapter, 0);
                             }
                             else if (mchcmd == ("UNMOUNT"))
                             {
