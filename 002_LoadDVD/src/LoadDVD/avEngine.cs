@@ -1130,7 +1130,7 @@ namespace LoadDVD
 				                       {
 					                       runlog.LogMsg("Error getting VGP Info.", false);
 				                       }
-				                       for (int ixch = 0; ixch <(long)vgpinfo.numberofchangers; ixch++)
+				                       for (int ixch = 0; ixch < vgpinfo.numberofchangers; ixch++)
 				                       {
 				                 	        if (vgpinfo.details[ixch].serial.ToLower() == devserial.ToLower())
 					                        {
