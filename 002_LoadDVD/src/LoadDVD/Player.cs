@@ -1687,14 +1687,14 @@ namespace LoadDVD
                 currentitem--;
                 // Wraps from the first item to the last.
                 currentitem = currentitem < 0 ? listView1.Items.Count - 1 : currentitem;
-                PlaylistMgr(ref LoadDVD.savelist, 5, ref currentitem, 0, "");
+                PlaylistMgr(ref LoadDVD.savelist, pl.setcurrent, ref currentitem, 0, "");
             }
             else if (e.fX > Size.Width - 80 & e.fY < Size.Height / 2 + 40 & e.fY > Size.Height / 2 - 40)
             {
                 if (axWindowsMediaPlayer1.currentPlaylist.count == 0) return;
                 currentitem++;
                 currentitem = currentitem > listView1.Items.Count - 1 ? 0 : currentitem;
-                PlaylistMgr(ref LoadDVD.savelist, 5, ref currentitem, 0, "");
+                PlaylistMgr(ref LoadDVD.savelist, pl.setcurrent, ref currentitem, 0, "");
             }
             else if (e.fX < 50 & e.fY < Size.Height / 2 + 40 & e.fY > Size.Height / 2 - 40)
             {
@@ -1712,7 +1712,7 @@ namespace LoadDVD
                     string @file = openFileDialog1.FileName;
                     AddLoadedItems(@file);
                     currentitem = 0;
-                    PlaylistMgr(ref LoadDVD.savelist, 5, ref currentitem, 0, "");
+                    PlaylistMgr(ref LoadDVD.savelist, pl.setcurrent, ref currentitem, 0, "");
                 }
                 
 
@@ -1731,14 +1731,14 @@ namespace LoadDVD
                 if (axWindowsMediaPlayer1.currentPlaylist.count == 0) return;
                 currentitem--;
                 currentitem = currentitem < 0 ? listView1.Items.Count - 1 : currentitem;
-                PlaylistMgr(ref LoadDVD.savelist, 5, ref currentitem, 0, "");
+                PlaylistMgr(ref LoadDVD.savelist, pl.setcurrent, ref currentitem, 0, "");
             }
             else if (e.fX > Size.Width - 80 & e.fY < Size.Height / 2 + 40 & e.fY > Size.Height / 2 - 40)
             {
                 if (axWindowsMediaPlayer1.currentPlaylist.count == 0) return;
                 currentitem++;
                 currentitem = currentitem > listView1.Items.Count - 1 ? 0 : currentitem;
-                PlaylistMgr(ref LoadDVD.savelist, 5, ref currentitem, 0, "");
+                PlaylistMgr(ref LoadDVD.savelist, pl.setcurrent, ref currentitem, 0, "");
             }
         }
 
@@ -2308,7 +2308,7 @@ namespace LoadDVD
             {
 
                 AddSaveListToListView();
-                PlaylistMgr(ref LoadDVD.savelist, 4, ref currentitem, 0, "");
+                PlaylistMgr(ref LoadDVD.savelist, pl.create, ref currentitem, 0, "");
             }
             // Screen captures for the slideshow check are taken every 5 s. The handler is added on
             // each Load, so a second Load adds it a second time.
@@ -3327,7 +3327,7 @@ namespace LoadDVD
             axWindowsMediaPlayer1.Hide();
             menuStrip1.Show();
             listView1.Show();
-            PlaylistMgr(ref LoadDVD.savelist, 5, ref currentitem, 0, "");
+            PlaylistMgr(ref LoadDVD.savelist, pl.setcurrent, ref currentitem, 0, "");
         }
 
         private void screenshotsToolStripMenuItem_Click(object sender, EventArgs e)
@@ -3977,7 +3977,7 @@ namespace LoadDVD
                 string @file = openFileDialog1.FileName;
                 AddLoadedItems(@file);
                 currentitem = 0;
-                PlaylistMgr(ref LoadDVD.savelist, 5, ref currentitem, 0, "");
+                PlaylistMgr(ref LoadDVD.savelist, pl.setcurrent, ref currentitem, 0, "");
             }
         }
 
