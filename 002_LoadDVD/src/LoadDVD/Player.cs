@@ -2335,7 +2335,7 @@ namespace LoadDVD
                 e.CancelEdit = true;
                 return;
             }
-            userchangedOldmedia = (WMPLib.IWMPMedia)axWindowsMediaPlayer1.currentPlaylist[e.Item];
+            userchangedOldmedia = axWindowsMediaPlayer1.currentPlaylist[e.Item];
             userchanged.setItemInfo("PlayListIndex", e.Item.ToString());
             listView1.Items[e.Item].Tag = userchanged;
             axWindowsMediaPlayer1.currentPlaylist.insertItem(e.Item, userchanged);
@@ -2396,16 +2396,16 @@ namespace LoadDVD
             switch (mapix)
             {
                 case 0:
-                    snaps.pictureBox1.Image = (Image)bitmap[0];
+                    snaps.pictureBox1.Image = bitmap[0];
                     break;
                 case 1:
-                    snaps.pictureBox2.Image = (Image)bitmap[1];
+                    snaps.pictureBox2.Image = bitmap[1];
                     break;
                 case 2:
-                    snaps.pictureBox3.Image = (Image)bitmap[2];
+                    snaps.pictureBox3.Image = bitmap[2];
                     break;
                 case 3:
-                    snaps.pictureBox4.Image = (Image)bitmap[3];
+                    snaps.pictureBox4.Image = bitmap[3];
                     break;
                 default:
                     break;
