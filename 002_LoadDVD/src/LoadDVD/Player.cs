@@ -3433,7 +3433,7 @@ namespace LoadDVD
             string thisprofileid = LoadDVD.dvdid.GetProfileID();
             int castcnt = LoadDVD.dvdid.GetCastCount();
             int crewcnt = LoadDVD.dvdid.GetCrewCount();
-            int bandno = 0;
+            int ix = 0;
             int BYear = 0;
             int displayordercrew = 0;
             int crewvalue = 0;
@@ -3491,8 +3491,8 @@ namespace LoadDVD
 
                             if (makerandom && listView1.Items.Count != 0)
                             {
-                                bandno = rnd.Next(listView1.Items.Count - 1);
-                                AddUniqueItemToList(true, bandno, path);
+                                ix = rnd.Next(listView1.Items.Count - 1);
+                                AddUniqueItemToList(true, ix, path);
                                 Application.DoEvents();
                             }
                             else
@@ -3507,8 +3507,8 @@ namespace LoadDVD
                         path = trailerpath;
                         if (makerandom && listView1.Items.Count != 0)
                         {
-                            bandno = rnd.Next(listView1.Items.Count - 1);
-                            AddUniqueItemToList(true, bandno, path);
+                            ix = rnd.Next(listView1.Items.Count - 1);
+                            AddUniqueItemToList(true, ix, path);
                             Application.DoEvents();
                         }
                         else
@@ -3522,8 +3522,8 @@ namespace LoadDVD
                         path = headshotpath;
                         if (makerandom && listView1.Items.Count != 0)
                         {
-                            bandno = rnd.Next(listView1.Items.Count - 1);
-                            AddUniqueItemToList(true, bandno, path);
+                            ix = rnd.Next(listView1.Items.Count - 1);
+                            AddUniqueItemToList(true, ix, path);
                             Application.DoEvents();
                         }
                         else
@@ -3570,8 +3570,8 @@ namespace LoadDVD
 
                             if (makerandom && listView1.Items.Count != 0)
                             {
-                                bandno = rnd.Next(listView1.Items.Count - 1);
-                                AddUniqueItemToList(true, bandno, path);
+                                ix = rnd.Next(listView1.Items.Count - 1);
+                                AddUniqueItemToList(true, ix, path);
                                 Application.DoEvents();
                             }
                             else
@@ -3586,8 +3586,8 @@ namespace LoadDVD
                         path = trailerpath;
                         if (makerandom & listView1.Items.Count != 0)
                         {
-                            bandno = rnd.Next(listView1.Items.Count - 1);
-                            AddUniqueItemToList(true, bandno, path);
+                            ix = rnd.Next(listView1.Items.Count - 1);
+                            AddUniqueItemToList(true, ix, path);
                             Application.DoEvents();
                         }
                         else
@@ -3601,8 +3601,8 @@ namespace LoadDVD
                         path = headshotpath;
                         if (makerandom & listView1.Items.Count != 0)
                         {
-                            bandno = rnd.Next(listView1.Items.Count - 1);
-                            AddUniqueItemToList(true, bandno, path);
+                            ix = rnd.Next(listView1.Items.Count - 1);
+                            AddUniqueItemToList(true, ix, path);
                             Application.DoEvents();
                         }
                         else
@@ -3627,8 +3627,8 @@ namespace LoadDVD
                         {
                             if (makerandom && listView1.Items.Count != 0)
                             {
-                                bandno = rnd.Next(listView1.Items.Count - 1);
-                                AddUniqueItemToList(true, bandno, path);
+                                ix = rnd.Next(listView1.Items.Count - 1);
+                                AddUniqueItemToList(true, ix, path);
                                 Application.DoEvents();
                             }
                             else
@@ -3659,8 +3659,8 @@ namespace LoadDVD
                     {
                         if (makerandom && listView1.Items.Count != 0)
                         {
-                            bandno = rnd.Next(listView1.Items.Count - 1);
-                            AddUniqueItemToList(true, bandno, path);
+                            ix = rnd.Next(listView1.Items.Count - 1);
+                            AddUniqueItemToList(true, ix, path);
                             Application.DoEvents();
                         }
                         else
