@@ -2513,42 +2513,42 @@ namespace LoadDVD
         {
             string saveitem = item;
             playertype whichone = WhichPlayer(item);
-            WMPLib.IWMPMedia list = axWindowsMediaPlayer1.newMedia("");
+            WMPLib.IWMPMedia media = axWindowsMediaPlayer1.newMedia("");
             TranslateUrl(ref item, whichone);
             if (saveitem != item)
             {
                 if (saveitem.ToLower().IndexOf(".lnk") > 0)
                 {
-                    list = axWindowsMediaPlayer1.newMedia(item);
+                    media = axWindowsMediaPlayer1.newMedia(item);
                 }
                 else
                 {
-                    list = axWindowsMediaPlayer1.newMedia("");
-                    list.setItemInfo("Name", saveitem);
+                    media = axWindowsMediaPlayer1.newMedia("");
+                    media.setItemInfo("Name", saveitem);
                 }
             }
             else
                 try
                 {
-                    list = axWindowsMediaPlayer1.newMedia(item);
+                    media = axWindowsMediaPlayer1.newMedia(item);
                     if (!File.Exists(item))
                     {
-                        list.setItemInfo("Name", item);
+                        media.setItemInfo("Name", item);
                     }
 
                 }
                 catch (Exception)
                 {
-                    list = axWindowsMediaPlayer1.newMedia("");
-                    list.setItemInfo("Name", item);
+                    media = axWindowsMediaPlayer1.newMedia("");
+                    media.setItemInfo("Name", item);
                 }
             if (insert)
             {
-                axWindowsMediaPlayer1.currentPlaylist.insertItem(ix, list);
+                axWindowsMediaPlayer1.currentPlaylist.insertItem(ix, media);
             }
             else
             {
-                axWindowsMediaPlayer1.currentPlaylist.appendItem(list);
+                axWindowsMediaPlayer1.currentPlaylist.appendItem(media);
                 // When appending, the index of the item just added to listView1 by the caller is
                 // used, so the caller must add the row before calling this.
                 ix = listView1.Items.Count - 1;
