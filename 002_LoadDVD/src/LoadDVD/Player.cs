@@ -4107,15 +4107,15 @@ namespace LoadDVD
         {
             Object[] myids = (Object[])LoadDVD.DVDProfilerAPI.GetFlaggedProfileIDs();
             IDVDInfo mydvd;
-            string q;
+            string xml;
             XmlDataDocument doc;
             XmlNodeList elementList;
             foreach (string profid in myids)
             {
                 LoadDVD.DVDProfilerAPI.DVDByProfileID(out mydvd, profid, -1, -1);
-                q = mydvd.GetXML(true);
+                xml = mydvd.GetXML(true);
                 doc = new XmlDataDocument();
-                doc.LoadXml(q);
+                doc.LoadXml(xml);
                 elementList = doc.SelectNodes("/DVD/MyLinks/CustomLinks/UserLink");
                 if (elementList != null)
                 {
@@ -4276,15 +4276,15 @@ namespace LoadDVD
         {
             Object[] myids = (Object[])LoadDVD.DVDProfilerAPI.GetDisplayedProfileIDs(0);
             IDVDInfo mydvd;
-            string q;
+            string xml;
             XmlDataDocument doc;
             XmlNodeList elementList;
             foreach (string profid in myids)
             {
                 LoadDVD.DVDProfilerAPI.DVDByProfileID(out mydvd, profid, -1, -1);
-                q = mydvd.GetXML(true);
+                xml = mydvd.GetXML(true);
                 doc = new XmlDataDocument();
-                doc.LoadXml(q);
+                doc.LoadXml(xml);
                 elementList = doc.SelectNodes("/DVD/MyLinks/CustomLinks/UserLink");
                 if (elementList != null)
                 {
