@@ -2189,13 +2189,13 @@ namespace LoadDVD
             int ix = config.mountCmd.ToLower().IndexOf(".exe");
             if (ix > 0)
             {
-                string temp1 = "\"" + url + "\"";
+                string quotedpath = "\"" + url + "\"";
                 // In mountCmd, %d is replaced by the drive letter, %f by the quoted image path and
                 // %programs% by the Program Files folder. The text up to ".exe" is the program and
                 // the rest is its arguments.
-                string f1 = config.mountCmd.Substring(0, ix + 4).Replace("%d", config.mountDrive).Replace("%f", temp1);
-                string a1 = config.mountCmd.Substring(ix + 4).Replace("%d", config.mountDrive).Replace("%f", temp1);
-                f1 = f1.Replace("%programs%", Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles));
+                string mountexe = config.mountCmd.Substring(0, ix + 4).Replace("%d", config.mountDrive).Replace("%f", quotedpath);
+                string mountargs = config.mountCmd.Substring(ix + 4).Replace("%d", config.mountDrive).Replace("%f", quotedpath);
+                mountexe = mountexe.Replace("%programs%", Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles));
                 ix = config.unmountCmd.ToLower().IndexOf(".exe");
                 if (ix > 0)
                 {
@@ -2223,8 +2223,8 @@ namespace LoadDVD
                                 break;
                             }
                         }
-                        unmountapp.StartInfo.FileName = f1;
-                        unmountapp.StartInfo.Arguments = a1;
+                        unmountapp.StartInfo.FileName = mountexe;
+                        unmountapp.StartInfo.Arguments = mountargs;
                         unmountapp.Start();
                         for (int n = 0; n < 50; n++)
                         {
