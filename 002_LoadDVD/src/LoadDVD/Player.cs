@@ -3479,11 +3479,11 @@ namespace LoadDVD
 
                     if (hashead)
                     {
-                        byte[] test = (byte[])LoadDVD.DVDProfilerAPI.GetCastHeadshot(FirstName, MiddleName, LastName, BYear);
-                        if (test.Length > 0)
+                        byte[] headshot = (byte[])LoadDVD.DVDProfilerAPI.GetCastHeadshot(FirstName, MiddleName, LastName, BYear);
+                        if (headshot.Length > 0)
                         {
-                            var info = new byte[test.Length];
-                            test.CopyTo(info, 0);
+                            var info = new byte[headshot.Length];
+                            headshot.CopyTo(info, 0);
                             CCImage = BytesToImage(info);
 
                             path = substituteVars(config.headshots) + @"\" + FileNameFromCreditName(FirstName, MiddleName, LastName, BYear) + ".jpg";
@@ -3557,13 +3557,13 @@ namespace LoadDVD
 
                     if (hashead || IfImageExists(FirstName, MiddleName, LastName, BYear))
                     {
-                        byte[] test = (byte[])LoadDVD.DVDProfilerAPI.GetCrewHeadshot(FirstName, MiddleName, LastName, BYear);
+                        byte[] headshot = (byte[])LoadDVD.DVDProfilerAPI.GetCrewHeadshot(FirstName, MiddleName, LastName, BYear);
                         // Crew headshots need more than one byte, matching the check in
                         // IfImageExists.
-                        if (test.Length > 1)
+                        if (headshot.Length > 1)
                         {
-                            var info = new byte[test.Length];
-                            test.CopyTo(info, 0);
+                            var info = new byte[headshot.Length];
+                            headshot.CopyTo(info, 0);
                             CCImage = BytesToImage(info);
                             path = substituteVars(config.headshots) + @"\" + FileNameFromCreditName(FirstName, MiddleName, LastName, BYear) + ".jpg";
                             using (FileStream jpg = File.Create(path)) CCImage.Save(jpg, System.Drawing.Imaging.ImageFormat.Jpeg);
