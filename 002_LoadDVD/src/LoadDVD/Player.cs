@@ -1326,7 +1326,6 @@ namespace LoadDVD
                 SavePlayList();
             }
             ZoomValue.Enabled = true;
-            HtmlDocument doc = webBrowser1.Document;
             ZoomValue_SelectedIndexChanged(sender, new EventArgs());
         }
         /// <summary>
@@ -1701,16 +1700,14 @@ namespace LoadDVD
                 openFileDialog1.Multiselect = false;
                 openFileDialog1.InitialDirectory = Playlists;
                 openFileDialog1.Filter = "WMP Playlist (*.wpl)|*.wpl|Generic M3U (*.m3u)|*.m3u|HTML (*.html)|*.html";
-                DialogResult myresult = openFileDialog1.ShowDialog();
-                if (myresult == DialogResult.OK)
+                if (openFileDialog1.ShowDialog() == DialogResult.OK)
                 {
                     // The old playlist is stopped and cleared before the file is read, so loaded
                     // items are not appended to it.
                     axWindowsMediaPlayer1.Ctlcontrols.stop();
                     axWindowsMediaPlayer1.currentPlaylist.clear();
                     clearListToolStripMenuItem_Click(sender, new EventArgs());
-                    string @file = openFileDialog1.FileName;
-                    AddLoadedItems(@file);
+                    AddLoadedItems(openFileDialog1.FileName);
                     currentitem = 0;
                     PlaylistMgr(ref LoadDVD.savelist, pl.setcurrent, ref currentitem, 0, "");
                 }
@@ -2926,8 +2923,7 @@ namespace LoadDVD
             openFileDialog1.Multiselect = false;
             openFileDialog1.InitialDirectory = Playlists;
             openFileDialog1.Filter = "WMP Playlist (*.wpl)|*.wpl|Generic M3U (*.m3u)|*.m3u|HTML (*.html)|*.html";
-            DialogResult myresult = openFileDialog1.ShowDialog();
-            if (myresult == DialogResult.OK)
+            if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 string @file = openFileDialog1.FileName;
                 // Turns an escaped apostrophe in the chosen path back into a literal one.
@@ -3113,8 +3109,7 @@ namespace LoadDVD
             openFileDialog1.Multiselect = true;
             openFileDialog1.InitialDirectory = MyComputer;
             openFileDialog1.Filter = "All Files (*.*)|*.*";
-            DialogResult myresult = openFileDialog1.ShowDialog();
-            if (myresult == DialogResult.OK)
+            if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 string url = "";
                 int ix = 0;
@@ -3968,14 +3963,12 @@ namespace LoadDVD
             openFileDialog1.Multiselect = false;
             openFileDialog1.InitialDirectory = Playlists;
             openFileDialog1.Filter = "WMP Playlist (*.wpl)|*.wpl|Generic M3U (*.m3u)|*.m3u|HTML (*.html)|*.html";
-            DialogResult myresult = openFileDialog1.ShowDialog();
-            if (myresult == DialogResult.OK)
+            if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 axWindowsMediaPlayer1.Ctlcontrols.stop();
                 axWindowsMediaPlayer1.currentPlaylist.clear();
                 clearListToolStripMenuItem_Click(sender, new EventArgs());
-                string @file = openFileDialog1.FileName;
-                AddLoadedItems(@file);
+                AddLoadedItems(openFileDialog1.FileName);
                 currentitem = 0;
                 PlaylistMgr(ref LoadDVD.savelist, pl.setcurrent, ref currentitem, 0, "");
             }
