@@ -805,14 +805,14 @@ namespace LoadDVD
             {
                 if (blankmenuid)
                 {
-                    MenuPList = DVDProfilerAPI.RegisterMenuItem(0, 1, "MediaPlayer", "Play Files From Playlist", 4);
+                    MenuPList = DVDProfilerAPI.RegisterMenuItem(0, 1, "MediaPlayer", "Play Files From Playlist", c.cPListAid);
                 }
             }
             else
             {
                 if (blankmenuid)
                 {
-                    MenuPList = DVDProfilerAPI.RegisterMenuItem(0, 0, "DVD", "Play Files From Playlist", 4);
+                    MenuPList = DVDProfilerAPI.RegisterMenuItem(0, 0, "DVD", "Play Files From Playlist", c.cPListAid);
                 }
             }
             BuildGlyph(blankmenuid, MenuPList, NoteLarge, NoteSmall, true, "Playlist","Play items from loaded playlist.");
@@ -830,14 +830,14 @@ namespace LoadDVD
                 {
                     if (blankmenuid)
                     {
-                        MenuNetflix = DVDProfilerAPI.RegisterMenuItem(0, 1, "MediaPlayer", "Netflix", 5);
+                        MenuNetflix = DVDProfilerAPI.RegisterMenuItem(0, 1, "MediaPlayer", "Netflix", c.cNetflixAid);
                     }
                 }
                 else
                 {
                     if (blankmenuid)
                     {
-                        MenuNetflix = DVDProfilerAPI.RegisterMenuItem(0, 0, "DVD", "Netflix", 5);
+                        MenuNetflix = DVDProfilerAPI.RegisterMenuItem(0, 0, "DVD", "Netflix", c.cNetflixAid);
                     }
                 }
 
@@ -887,9 +887,9 @@ namespace LoadDVD
                     if (System.IO.File.Exists(filepath))
                     {
 
-                        // In this variant, a WhichPlayer result of 0 for an existing file replaces
+                        // In this variant, a WhichPlayer result of wmp for an existing file replaces
                         // the player list with that single file before the player is shown.
-                        if (player.WhichPlayer(filepath) == 0)
+                        if (player.WhichPlayer(filepath) == Player.playertype.wmp)
                         {
                             player.clearListToolStripMenuItem_Click(new object(), new EventArgs());
                             player.AddUniqueItemToList(false, 0, filepath);
@@ -898,26 +898,26 @@ namespace LoadDVD
                     }
                     else
                     {
-                         // For a path that is not an existing file, results 1, 2, 3, 4 and 7 all
-                         // open the player for the disc. Any other result only raises a
+                         // For a path that is not an existing file, the youtube, vevo, hulu, web and
+                         // Flash results open the player for the disc. Any other result only raises a
                          // notification.
-                         if ((int)player.WhichPlayer(filepath) == 1)
+                         if (player.WhichPlayer(filepath) == Player.playertype.youtube)
                          {
                               ShowPlayer(true, savelist, dvdid, disc);
                          }
-                        else if ((int)player.WhichPlayer(filepath) == 2)
+                        else if (player.WhichPlayer(filepath) == Player.playertype.vevo)
                         {
                            ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if ((int)player.WhichPlayer(filepath) == 4)
+                        else if (player.WhichPlayer(filepath) == Player.playertype.web)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if ((int)player.WhichPlayer(filepath) == 3)
+                        else if (player.WhichPlayer(filepath) == Player.playertype.hulu)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if ((int)player.WhichPlayer(filepath) == 7)
+                        else if (player.WhichPlayer(filepath) == Player.playertype.Flash)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
@@ -969,7 +969,7 @@ namespace LoadDVD
                 {
                     if (System.IO.File.Exists(filepath))
                     {
-                        if (player.WhichPlayer(filepath) == 0)
+                        if (player.WhichPlayer(filepath) == Player.playertype.wmp)
                         {
                             player.clearListToolStripMenuItem_Click(new object(), new EventArgs());
                             player.AddUniqueItemToList(false, 0, filepath);
@@ -979,23 +979,23 @@ namespace LoadDVD
                     }
                     else
                     {                        
-                         if ((int)player.WhichPlayer(filepath) == 1)
+                         if (player.WhichPlayer(filepath) == Player.playertype.youtube)
                          {
                               ShowPlayer(true, savelist, dvdid, disc);
                          }
-                        else if ((int)player.WhichPlayer(filepath) == 2)
+                        else if (player.WhichPlayer(filepath) == Player.playertype.vevo)
                         {
                            ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if ((int)player.WhichPlayer(filepath) == 4)
+                        else if (player.WhichPlayer(filepath) == Player.playertype.web)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if ((int)player.WhichPlayer(filepath) == 3)
+                        else if (player.WhichPlayer(filepath) == Player.playertype.hulu)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
-                        else if ((int)player.WhichPlayer(filepath) == 7)
+                        else if (player.WhichPlayer(filepath) == Player.playertype.Flash)
                         {
                             ShowPlayer(true, savelist, dvdid, disc);
                         }
