@@ -265,7 +265,7 @@ namespace LoadDVD
         #endregion "Class Members"
         private void playdisc_DoWork(object sender, DoWorkEventArgs e)
         {
-            int d = (int)((object[])e.Argument)[0];
+            int result = (int)((object[])e.Argument)[0];
             MelvoVan.RS232Comm rs232comm = new MelvoVan.RS232Comm();
             rs232comm.changerDev = (byte)((object[])e.Argument)[1];
             rs232comm.baudrate = 9600;
@@ -297,18 +297,18 @@ namespace LoadDVD
                 // Only the disc number is chosen. The other three arguments are passed as 0.
                 if (rs232comm.send_DISC_DIRECT_SET(discnum, 0, 0, 0))
                 {
-                    d = 0;
+                    result = 0;
                 }
                 else
                 {
-                    d = -1;
+                    result = -1;
                     // The notification is raised from the worker thread, not the UI thread.
                     LoadDVD.DVDProfilerAPI.ShowNotification("Sony Changer Not Available", "I/O Error");
                 }
             }
-            else d = -1;
+            else result = -1;
             // The result goes back in the seed's slot, where PlaySerialChgr reads it.
-            ((object[])e.Argument)[0] = d;
+            ((object[])e.Argument)[0] = result;
         }
         private void toolong_Tick(object sender, EventArgs e)
         {
