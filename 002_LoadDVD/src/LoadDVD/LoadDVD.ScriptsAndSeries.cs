@@ -91,7 +91,7 @@ namespace LoadDVD {
 
 		public static void PlayFromDisk(string discSide, string location, IDVDInfo dvdid, int disc, string notes, string discinfo,string profileid,string labelinfo,string Location,string Slot, int showhide) {
 			int index,playi,newSlot,opresult;
-			string t,opResult="";
+			string args,opResult="";
 			index = location.IndexOf("play");
 			playi = index + "play".Length;
 			showhide = 0;
@@ -121,20 +121,20 @@ namespace LoadDVD {
 			// The script receives its arguments in this order: quoted description, profile id,
 			// 1-based disc number, slot, quoted label, quoted path, quoted disc type, then the
 			// rest of the location text.
-			t = '"' + discinfo + '"' + " " + profileid.ToString() + " " + (disc + 1).ToString() + " " + Slot + " " + '"' + labelinfo + '"' + " " + '"' + filepath + '"' + " " + '"' + discType + '"' + " " + Location.Substring(playi);
+			args = '"' + discinfo + '"' + " " + profileid.ToString() + " " + (disc + 1).ToString() + " " + Slot + " " + '"' + labelinfo + '"' + " " + '"' + filepath + '"' + " " + '"' + discType + '"' + " " + Location.Substring(playi);
 			// PlayFromDisk.bat takes precedence over PlayFromDisk.wsf. If neither exists, nothing
 			// runs.
 			if (File.Exists(c.mcpath + "PlayFromDisk.bat")) {
-				opresult = Methods.OpenFile(c.mcpath + "PlayFromDisk.bat", "open", t, showhide, 0, ref opResult);
+				opresult = Methods.OpenFile(c.mcpath + "PlayFromDisk.bat", "open", args, showhide, 0, ref opResult);
 			}
 			else if (File.Exists(c.mcpath + "PlayFromDisk.wsf")) {
-				opresult = Methods.OpenFile(c.mcpath + "PlayFromDisk.wsf", "open", t, showhide, 0, ref opResult);
+				opresult = Methods.OpenFile(c.mcpath + "PlayFromDisk.wsf", "open", args, showhide, 0, ref opResult);
 			}
 		}
 
 		public static void rs232(string location, IDVDInfo dvdid, int disc, string notes, string discinfo,string profileid,string labelinfo,string Location,string Slot, int showhide) {
 			int index,playi,newSlot,opresult;
-			string t,opResult="";
+			string args,opResult="";
 			index = location.IndexOf("rs232");
 			playi = index + "rs232".Length;
 			// A plain "rs232" keeps the window hidden; "rs232/s" shows it and skips the "/s" in
@@ -153,9 +153,9 @@ namespace LoadDVD {
 			else { discType = "DVD"; }
 			
 			string filepath = Methods.GetFilePath(ref disc, ref notes);
-			t = '"' + discinfo + '"' + " " + profileid.ToString() + " " + (disc + 1).ToString() + " " + Slot + " " + '"' + labelinfo + '"' + " " + '"' + filepath + '"' + " " + '"' + discType + '"' + " " + Location.Substring(playi);
+			args = '"' + discinfo + '"' + " " + profileid.ToString() + " " + (disc + 1).ToString() + " " + Slot + " " + '"' + labelinfo + '"' + " " + '"' + filepath + '"' + " " + '"' + discType + '"' + " " + Location.Substring(playi);
 			// Unlike PlayFromDisk, rs232.bat is launched without checking that it exists.
-			opresult = Methods.OpenFile(c.mcpath + "rs232.bat", "open", t, showhide, 0, ref opResult);
+			opresult = Methods.OpenFile(c.mcpath + "rs232.bat", "open", args, showhide, 0, ref opResult);
 		}
 
 		private void GetSetOptions() {
@@ -342,8 +342,7 @@ namespace LoadDVD {
 										else {
 											string[] eps = serieNode.Attributes["episodes"].Value.ToLower().Trim().Split(',');
 											foreach (string episode in eps) {
-												string tepisode = episode;
-												epinums.Add(tepisode);
+												epinums.Add(episode);
 												 files.Add(serieNode.InnerText);
 											}
 										}
@@ -563,9 +562,9 @@ namespace LoadDVD {
 				dvdid = DVDProfilerAPI.GetDisplayedDVD();
 				notes = dvdid.GetNotes();
 				if(useURL) 
-					player.PlaylistMgr(ref playlist,7,ref Player.currentitem, disc, notes);
+					player.PlaylistMgr(ref playlist,pl.useURL,ref Player.currentitem, disc, notes);
 				else
-					player.PlaylistMgr(ref playlist,5,ref Player.currentitem, disc, notes);
+					player.PlaylistMgr(ref playlist,pl.setcurrent,ref Player.currentitem, disc, notes);
 				HostWin.ShowWindow();
 				player.Dock = DockStyle.Fill;
 				// Focus goes back to the main window after the player window is shown.
@@ -590,9 +589,9 @@ namespace LoadDVD {
 				dvdid = DVDProfilerAPI.GetDisplayedDVD();
 				notes = dvdid.GetNotes();
 				if (useURL)
-					player.PlaylistFile(ref playlist, 7, ref Player.currentitem, filepath);
+					player.PlaylistFile(ref playlist, pl.useURL, ref Player.currentitem, filepath);
 				else
-					player.PlaylistFile(ref playlist, 5, ref Player.currentitem, filepath);
+					player.PlaylistFile(ref playlist, pl.setcurrent, ref Player.currentitem, filepath);
 				HostWin.ShowWindow();
 				player.Dock = DockStyle.Fill;
 				DVDProfilerAPI.FocusMainForm();
