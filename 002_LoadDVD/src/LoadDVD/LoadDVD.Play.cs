@@ -27,9 +27,9 @@ namespace LoadDVD
             string strslot = "";
             string strfilePath = "";
             string strtitle = "";
-            string strbackslash = "";
+            string scriptPath = "";
             string strpath = "";
-            string file = "", action;
+            string errmsg = "", action;
             int result = -1;
             int mountedSlot = -1;
             int lenLocation = 0;
@@ -135,7 +135,7 @@ namespace LoadDVD
                 Location = "";
             }
 
-            int p = 0;
+            int showhide = 0;
             // With no AutoSlot device, an empty location stays empty and reaches the default-path
             // branch.
             if (AutoSlot.device == "")
@@ -252,7 +252,7 @@ namespace LoadDVD
             {
                 if (config.PlayAV == true)
                 {
-                    p = 1;
+                    showhide = 1;
                     // Putting "0" in front lets an empty slot parse as 0 and drops leading zeros.
                     // For example "" gives 0 and "007" gives 7. Slot is then rewritten in that
                     // normalised form.
@@ -260,13 +260,13 @@ namespace LoadDVD
                     Slot = System.Convert.ToString(intslot);
                     strfilePath = (discSide == "A") ? Methods.GetFilePath(ref disc, ref notes) : Methods.GetFilePathSideB(ref disc, ref notes);
                     SubstVars(ref strfilePath, dvdid, 0, 1, 0);
-                    strbackslash = c.mcpath + "usbirt.bat";
+                    scriptPath = c.mcpath + "usbirt.bat";
                     // The script receives its arguments in this fixed order: description, profile
                     // id, disc number counted from 1, slot, title, file path, media type, then the
                     // rest of Location. Quotes are stripped from each value so the surrounding
                     // quotes keep it as a single argument.
                     strpath = "\"" + StripQuotes(mcName) + "\" " + profileid.ToString() + " " + (disc + 1).ToString() + " " + Slot + " \"" + StripQuotes(strtitle) + "\" \"" + StripQuotes(strfilePath) + "\" \"" + mediatype + "\" " + Location.Substring(lenLocation);
-                    ec = Methods.OpenFile(strbackslash, "open", strpath, p, 0, ref file);
+                    ec = Methods.OpenFile(scriptPath, "open", strpath, showhide, 0, ref errmsg);
                 }
             }
 
@@ -661,13 +661,12 @@ namespace LoadDVD
                                                 string portname = "COM1";
                                                 foreach (string port in ports)
                                                 {
-                                                    string theport = port;
-                                                    if (location.IndexOf(theport.ToLower()) > "cx777com".Length)
+                                                    if (location.IndexOf(port.ToLower()) > "cx777com".Length)
                                                     {
                                                         // A new RS232Comm is created only to read the device
                                                         // code for this model.
                                                         RS232Comm comm = new RS232Comm();
-                                                        portname = theport;
+                                                        portname = port;
                                                         PlaySerialChgr(iSlot, comm.devCX777, portname);
                                                         break;
                                                     }
@@ -734,11 +733,10 @@ namespace LoadDVD
                                                     string portname = "COM1";
                                                     foreach (string port in ports)
                                                     {
-                                                        string theport = port;
-                                                        if (location.IndexOf(theport.ToLower()) > "cx7kcom".Length)
+                                                        if (location.IndexOf(port.ToLower()) > "cx7kcom".Length)
                                                         {
                                                             RS232Comm comm = new RS232Comm();
-                                                            portname = theport;
+                                                            portname = port;
                                                             // Each CX7000 changer number selects its own device
                                                             // code, so all three units can share one port.
                                                             switch (ichgrnum)
@@ -878,7 +876,7 @@ namespace LoadDVD
                                                 // sent instead of the stored slot. This is the same
                                                 // swap made for the play branch.
                                                 if (config.PlayValue == false) strslot = intcollnum.ToString();
-                                                rs232(location, dvdid, disc, notes, mcName, profileid, strtitle, Location, strslot, p);
+                                                rs232(location, dvdid, disc, notes, mcName, profileid, strtitle, Location, strslot, showhide);
                                             }
                                             else
                                             {
@@ -896,16 +894,16 @@ namespace LoadDVD
                                                     // leading spaces.
                                                     if (location.IndexOf("/s") == "usbirt".Length)
                                                     {
-                                                        p = 1;
+                                                        showhide = 1;
                                                         lenLocation = "usbirt".Length + 2;
                                                     }
                                                     intslot = System.Convert.ToInt32("0" + Slot.Trim());
                                                     Slot = System.Convert.ToString(intslot);
                                                     strfilePath = (discSide == "A") ? Methods.GetFilePath(ref disc, ref notes) : Methods.GetFilePathSideB(ref disc, ref notes);
                                                     SubstVars(ref strfilePath, dvdid, 0, 1, 0);
-                                                    strbackslash = c.mcpath + "usbirt.bat";
+                                                    scriptPath = c.mcpath + "usbirt.bat";
                                                     strpath = "\"" + StripQuotes(mcName) + "\" " + profileid.ToString() + " " + (disc + 1).ToString() + " " + Slot + " \"" + StripQuotes(strtitle) + "\" \"" + StripQuotes(strfilePath) + "\" \"" + mediatype + "\" " + Location.Substring(lenLocation);
-                                                    ec = Methods.OpenFile(strbackslash, "open", strpath, p, 0, ref file);
+                                                    ec = Methods.OpenFile(scriptPath, "open", strpath, showhide, 0, ref errmsg);
                                                 }
                                                 else
                                                 {
@@ -914,14 +912,14 @@ namespace LoadDVD
                                                     {
                                                         strslot = Slot;
                                                         if (config.PlayValue == false) strslot = intcollnum.ToString();
-                                                        PlayFromDisk(discSide, location, dvdid, disc, notes, mcName, profileid, strtitle, Location, strslot, p);
+                                                        PlayFromDisk(discSide, location, dvdid, disc, notes, mcName, profileid, strtitle, Location, strslot, showhide);
                                                     }
                                                     else
                                                     {
                                                         ifile = location.IndexOf("series");
                                                         if (ifile == 0)
                                                         {
-                                                            int lastvar = 0;
+                                                            int season = 0;
                                                             // subDisc selects the queued episode, and a negative
                                                             // value skips series playback entirely. The settings
                                                             // are reloaded first so edits made while the program
@@ -929,18 +927,18 @@ namespace LoadDVD
                                                             if (subDisc >= 0)
                                                             {
                                                                 config.Reload();
-                                                                System.Collections.ArrayList arqueue = new System.Collections.ArrayList();
-                                                                System.Collections.ArrayList arref = new System.Collections.ArrayList();
+                                                                System.Collections.ArrayList files = new System.Collections.ArrayList();
+                                                                System.Collections.ArrayList epinums = new System.Collections.ArrayList();
                                                                 // Extensions are tried in this order, and the first
                                                                 // file found wins. If both an .avi and an .mkv
                                                                 // exist, the .avi is chosen.
                                                                 string[] extArray = new string[] { ".wmv", ".avi", ".mpeg", ".mpg", ".mov", ".mp4", ".mkv", ".ts", ".tp", ".iso", ".img", ".dvd", ".mp3", ".wma" };
                                                                 System.Collections.ArrayList extArrayL = new System.Collections.ArrayList(extArray);
-                                                                if (IfSeriesInNotes(disc, out arqueue, out arref, out lastvar))
+                                                                if (IfSeriesInNotes(disc, out files, out epinums, out season))
                                                                 {
-                                                                    string movieFile = (string)arqueue[subDisc];
+                                                                    string movieFile = (string)files[subDisc];
                                                                     // Need to see if the file we are trying to play has an extension or not
-                                                                    SubstVars(ref movieFile, dvdid, disc, lastvar, arref[subDisc]);
+                                                                    SubstVars(ref movieFile, dvdid, disc, season, epinums[subDisc]);
                                                                     // Quotes are removed so that File.Exists and the
                                                                     // path helpers see a bare path.
                                                                     movieFile = movieFile.Replace("\"", "");
@@ -963,12 +961,12 @@ namespace LoadDVD
                                                                         }
                                                                         if (File.Exists(movieFile))
                                                                         {
-                                                                            file = "";
-                                                                            PlayFromSeriesFile(movieFile, disc, ref file);
+                                                                            errmsg = "";
+                                                                            PlayFromSeriesFile(movieFile, disc, ref errmsg);
                                                                             // PlayFromSeriesFile reports a failure by leaving a
-                                                                            // non-empty text in file, which is shown as a
+                                                                            // non-empty text in errmsg, which is shown as a
                                                                             // notification.
-                                                                            if (file != "") DVDProfilerAPI.ShowNotification(file, "Error Playing File.");
+                                                                            if (errmsg != "") DVDProfilerAPI.ShowNotification(errmsg, "Error Playing File.");
                                                                         }
                                                                         else
                                                                         {
@@ -1085,7 +1083,7 @@ namespace LoadDVD
                                                                                 {
                                                                                     strslot = Slot;
                                                                                     if (config.PlayValue == false) strslot = intcollnum.ToString();
-                                                                                    PlayFromDisk(discSide, location, dvdid, disc, notes, mcName, profileid, strtitle, Location, strslot, p);
+                                                                                    PlayFromDisk(discSide, location, dvdid, disc, notes, mcName, profileid, strtitle, Location, strslot, showhide);
                                                                                 }
                                                                             }
                                                                         }
@@ -1175,7 +1173,7 @@ namespace LoadDVD
                                                                         // Unlike the usbirt call, this passes disc counting
                                                                         // from 0 and the collection number in place of the
                                                                         // slot. Every argument is quoted.
-                                                                        ec = Methods.OpenFile(strpath, "open", "\"" + StripQuotes(mcName) + "\" \"" + StripQuotes(profileid) + "\" \"" + disc + "\" \"" + StripQuotes(dvdid.GetCollectionNumber()) + "\" \"" + StripQuotes(strtitle) + "\" \"" + StripQuotes(strfilePath) + "\" \"" + mediatype + "\"", 1, 0, ref file);
+                                                                        ec = Methods.OpenFile(strpath, "open", "\"" + StripQuotes(mcName) + "\" \"" + StripQuotes(profileid) + "\" \"" + disc + "\" \"" + StripQuotes(dvdid.GetCollectionNumber()) + "\" \"" + StripQuotes(strtitle) + "\" \"" + StripQuotes(strfilePath) + "\" \"" + mediatype + "\"", 1, 0, ref errmsg);
                                                                     }
                                                                 }
                                                             }
