@@ -24,16 +24,16 @@ namespace LoadDVD
 		internal void ImportWork(int idisc, string upcean, string verb, string slot, string notes)
 		{
 			IDVDInfo dvd = null;
-            string diType = "";
-            string diLabel = "";
-            string diMediaType = "";
-            string diRunningTime = "";
-            string diDiscID = "";
-            string diNotes = "";
-            string diLocation = "";
+            string diDescriptionSideA = "";
+            string diDescriptionSideB = "";
+            string diLabelSideA = "";
+            string diLabelSideB = "";
+            string diDiscIDSideA = "";
+            string diDiscIDSideB = "";
             string diSlot = "";
-            bool diDualLayered = false;
-            bool diExtrasFullScreen = false;
+            string diLocation = "";
+            bool diDualLayeredSideA = false;
+            bool diDualLayeredSideB = false;
 			upcean = upcean.ToUpper();
 			
 			// Codes are matched in upper case, so lower-case codes in the CSV still find their
@@ -67,11 +67,11 @@ namespace LoadDVD
                     // disc added after it is "Bonus Materials".
                     if (dvd.GetDiscCount() == 0)
                     {
-                        dvd.AddDisc("Main Feature", "", "", "", "", "", false, false, diSlot, "");
+                        dvd.AddDisc("Main Feature", "", "", "", "", "", false, false, diLocation, "");
                     }
                     else
                     {
-                        dvd.AddDisc("Bonus Materials", "", "", "", "", "", false, false, diSlot, "");
+                        dvd.AddDisc("Bonus Materials", "", "", "", "", "", false, false, diLocation, "");
                     }
                 }
             }
@@ -79,14 +79,14 @@ namespace LoadDVD
 			try
             {
                 // Disc indexes start at zero, while the CSV disc numbers start at 1.
-                dvd.GetDiscByIndex(idisc - 1, out diType, out diLabel, out diMediaType, out diRunningTime, out diDiscID, out diNotes, out diDualLayered, out diExtrasFullScreen, out diSlot, out diLocation);
+                dvd.GetDiscByIndex(idisc - 1, out diDescriptionSideA, out diDescriptionSideB, out diLabelSideA, out diLabelSideB, out diDiscIDSideA, out diDiscIDSideB, out diDualLayeredSideA, out diDualLayeredSideB, out diLocation, out diSlot);
 				// An empty CSV value keeps the disc's current value. The verb argument fills the
-				// disc's slot field and the slot argument fills its location field.
-				if(verb!="") diSlot = verb;
-				if(slot!="") diLocation = slot;
-                // A disc with no media type is given "Digital Media".
-                if (diMediaType == "" | diMediaType == null) diMediaType = "Digital Media";
-				dvd.SetDiscByIndex(idisc - 1, diType, diLabel, diMediaType, diRunningTime, diDiscID, diNotes, diDualLayered, diExtrasFullScreen, diSlot, diLocation);
+				// disc's location field and the slot argument fills its slot field.
+				if(verb!="") diLocation = verb;
+				if(slot!="") diSlot = slot;
+                // A disc with no side-A label is given "Digital Media".
+                if (diLabelSideA == "" | diLabelSideA == null) diLabelSideA = "Digital Media";
+				dvd.SetDiscByIndex(idisc - 1, diDescriptionSideA, diDescriptionSideB, diLabelSideA, diLabelSideB, diDiscIDSideA, diDiscIDSideB, diDualLayeredSideA, diDualLayeredSideB, diLocation, diSlot);
 
             }
             catch (Exception ex) { DVDProfilerAPI.ShowNotification(ex.Message, "Error Updating Disc Information: " + upcean); }
@@ -159,7 +159,7 @@ namespace LoadDVD
 			TFColl.SetDelimiters(",");
 			TFColl.HasFieldsEnclosedInQuotes = true;
 			ArrayList arrList = new ArrayList();
-            int colMax = 0;
+            int colUpc = 0;
 			int colDisc = 0;
 			int colLocation = 0;
 			int colSlot = 0;
@@ -187,11 +187,11 @@ namespace LoadDVD
 							{
 								throw new Exception("profileID not found.");
 							}
-							colMax = rowArray.IndexOf("profileID");
+							colUpc = rowArray.IndexOf("profileID");
 						}
 						else
 						{
-							colMax = rowArray.IndexOf("upcean");
+							colUpc = rowArray.IndexOf("upcean");
 						}
 						if (rowArray.IndexOf("location") >= 0)
 						{
@@ -244,11 +244,11 @@ namespace LoadDVD
 					((ArrayList)arrList[i]).CopyTo(rowCells,0);
 					int iDisc = 0;
 					// Removes a leading apostrophe, then a surrounding quote, from the code cell.
-					if(rowCells[colMax].StartsWith("'", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(1);
-					if(rowCells[colMax].StartsWith("\"", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(1);
-					if(rowCells[colMax].EndsWith("\"", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(0, rowCells[colMax].Length - 1);
+					if(rowCells[colUpc].StartsWith("'", StringComparison.Ordinal)) rowCells[colUpc] = rowCells[colUpc].Substring(1);
+					if(rowCells[colUpc].StartsWith("\"", StringComparison.Ordinal)) rowCells[colUpc] = rowCells[colUpc].Substring(1);
+					if(rowCells[colUpc].EndsWith("\"", StringComparison.Ordinal)) rowCells[colUpc] = rowCells[colUpc].Substring(0, rowCells[colUpc].Length - 1);
 					
-					string sUpc = rowCells[colMax];
+					string sUpc = rowCells[colUpc];
 					string sDisc = rowCells[colDisc];
 					// Apostrophes and quotes are removed anywhere in the location and slot values.
 					string sLocation = rowCells[colLocation].Replace("'", "").Replace("\"", "");
@@ -501,7 +501,7 @@ namespace LoadDVD
 			TFColl.SetDelimiters(",");
 			TFColl.HasFieldsEnclosedInQuotes = true;
 			ArrayList arrList = new ArrayList();
-			int colMax = -1;
+			int colUpc = -1;
 			int colCat = -1;
 			int colLink = -1;
 			int colUse = -1;
@@ -517,8 +517,7 @@ namespace LoadDVD
 					{
 						// A line that fails to parse leaves the row empty, and that row is then
 						// skipped.
-						string[] rrow = TFColl.ReadFields();
-						rowArray.AddRange(rrow);
+						rowArray.AddRange(TFColl.ReadFields());
 					}
 					catch (Exception ex)
 					{}
@@ -539,11 +538,11 @@ namespace LoadDVD
 								{
 									throw new Exception("profileID not found.");
 								}
-								colMax = rowArray.IndexOf("profileid");
+								colUpc = rowArray.IndexOf("profileid");
 							}
 							else
 							{
-								colMax = rowArray.IndexOf("upcean");
+								colUpc = rowArray.IndexOf("upcean");
 							}
 							if(rowArray.IndexOf("linkurl")>=0) colLink = rowArray.IndexOf("linkurl");
 							if(rowArray.IndexOf("linkcat")>=0) colCat = rowArray.IndexOf("linkcat");
@@ -581,12 +580,12 @@ namespace LoadDVD
 					string[] rowCells = new string[((ArrayList)arrList[i]).Count];
 					((ArrayList)arrList[i]).CopyTo(rowCells,0);
 										
-					if(rowCells[colMax].StartsWith("'", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(1);
-					if(rowCells[colMax].StartsWith("\"", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(1);
-					if(rowCells[colMax].EndsWith("\"", StringComparison.Ordinal)) rowCells[colMax] = rowCells[colMax].Substring(0, rowCells[colMax].Length - 1);
+					if(rowCells[colUpc].StartsWith("'", StringComparison.Ordinal)) rowCells[colUpc] = rowCells[colUpc].Substring(1);
+					if(rowCells[colUpc].StartsWith("\"", StringComparison.Ordinal)) rowCells[colUpc] = rowCells[colUpc].Substring(1);
+					if(rowCells[colUpc].EndsWith("\"", StringComparison.Ordinal)) rowCells[colUpc] = rowCells[colUpc].Substring(0, rowCells[colUpc].Length - 1);
 					
 					// Dashes are removed from the code and it is upper-cased before lookup.
-					string sUpc = rowCells[colMax].Replace("-","").ToUpper();
+					string sUpc = rowCells[colUpc].Replace("-","").ToUpper();
 					string sLink = rowCells[colLink];
 					string sText = colText < 0 ? "" : rowCells[colText];
 					// If there is no description, the URL is used as the link text.
@@ -675,7 +674,7 @@ namespace LoadDVD
 					DVDProfilerAPI.SaveDVDToCollection(dvd);
 					// Progress here counts profiles rather than rows. For example, the 3rd of 4
 					// profiles shows 75.
-					BulkImportForm.progressBar1.Value = ((int) 100 * icount / mylinkit.Count);
+					BulkImportForm.progressBar1.Value = (100 * icount / mylinkit.Count);
 					BulkImportForm.progressBar1.BringToFront();
 					BulkImportForm.BringToFront();
 					System.Windows.Forms.Application.DoEvents();
