@@ -293,7 +293,7 @@ namespace LoadDVD
                                                             // The length is the next index minus the current
                                                             // one. For example, with category positions 1200 and
                                                             // 1850 the slice covers 650 characters of the page.
-                                                            String S2 = pg.Substring(mylinksCats.cats[c].index, mylinksCats.cats[n].index - mylinksCats.cats[c].index);
+                                                            String section = pg.Substring(mylinksCats.cats[c].index, mylinksCats.cats[n].index - mylinksCats.cats[c].index);
 
                                                             HtmlElement ntd;
 
@@ -302,7 +302,7 @@ namespace LoadDVD
                                                             // tag. Piece 0 is the text before the first tag and
                                                             // is skipped. Each later piece is put back as "<"
                                                             // plus the piece so it can be parsed as one element.
-                                                            stags.AddRange(S2.Split('<'));
+                                                            stags.AddRange(section.Split('<'));
 
                                                             for (int j = 1; j < stags.Count; j++)
                                                             {
@@ -570,12 +570,12 @@ namespace LoadDVD
         internal void GetOnlineLinksPIDS(ref object[] pids, bool not, bool safe)
         {
             IDVDInfo dvdid;
-            object[] onepid = new object[0];
+            object[] displayedPids = new object[0];
             ArrayList collect = new ArrayList();
             ArrayList elemlist = new ArrayList();
 
             // Only the profiles currently displayed are scanned.
-            onepid = (object[])DVDProfilerAPI.GetDisplayedProfileIDs(0);
+            displayedPids = (object[])DVDProfilerAPI.GetDisplayedProfileIDs(0);
 
             // test for behind the firewall...
             string nwPage = @"http://www.valsafen.com";
@@ -608,7 +608,7 @@ namespace LoadDVD
 
                 int cnt = 1;
 
-                foreach (String pid in onepid)
+                foreach (String pid in displayedPids)
                 {
                     if (safe)
                     {
@@ -664,7 +664,7 @@ namespace LoadDVD
                             // ignored. Any other link counts as a profile link.
                             for (int jj = 0; jj < webrowser.Document.Links.Count; jj++)
                             {
-                                String sLink = dvdid.GetTitle().ToLower();
+                                String sTitle = dvdid.GetTitle().ToLower();
                                 switch ((webrowser.Document.Links[jj].InnerText ?? "").ToLower())
                                 {
                                     case "edit and rate these links":
@@ -674,7 +674,7 @@ namespace LoadDVD
                                     case "account settings":
                                         break;
                                     default:
-                                        if (sLink != (webrowser.Document.Links[jj].InnerText ?? "").ToLower().Trim())
+                                        if (sTitle != (webrowser.Document.Links[jj].InnerText ?? "").ToLower().Trim())
                                         {
                                             elemlist.Add(webrowser.Document.Links[jj]);
                                         }
@@ -707,7 +707,7 @@ namespace LoadDVD
 
                     // Integer percentage of displayed titles scanned. For example, 5 of 20 gives
                     // 25.
-                    info.progressBar1.Value = (100 * cnt) / onepid.Length;
+                    info.progressBar1.Value = (100 * cnt) / displayedPids.Length;
                     info.BringToFront();
                     Application.DoEvents();
                     cnt++;
@@ -889,8 +889,7 @@ namespace LoadDVD
              myfw.IsWindowsFirewallOn(ref status);
              if(status)
              {
-                string apath      = path;
-                myfw.AddApplication(apath, title);
+                myfw.AddApplication(path, title);
                 myfw.AddPort(sPort, NetFwTypeLib.NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_TCP, title);
              }
 
