@@ -806,16 +806,16 @@ namespace LoadDVD
                  }
                  // The argument array must hold at least eight slots with these exact types, or
                  // the casts throw. Slot 0 is not read here.
-                 int mediatype                  = (int)    ((object[])e.Argument)[1];
-                 string isProfileID             = (string) ((object[])e.Argument)[2];
-                 string isSQLServer             = (string) ((object[])e.Argument)[3];
-                 string isSQLDatabase           = (string) ((object[])e.Argument)[4];
-                 string isEntityTypeDescription = (string) ((object[])e.Argument)[5];
+                 int idisc                      = (int)    ((object[])e.Argument)[1];
+                 string upcean                  = (string) ((object[])e.Argument)[2];
+                 string verb                    = (string) ((object[])e.Argument)[3];
+                 string notes                   = (string) ((object[])e.Argument)[4];
+                 string slot                    = (string) ((object[])e.Argument)[5];
                  int MovieProfileTypeCode       = (int)    ((object[])e.Argument)[6];
                  long EntityCode                = (long)   ((object[])e.Argument)[7];
-                 // The database name and the entity type description go to ImportWork in the
+                 // The notes and the slot go to ImportWork in the
                  // reverse order of the argument array slots.
-                 ImportWork(mediatype, isProfileID, isSQLServer, isEntityTypeDescription, isSQLDatabase);
+                 ImportWork(idisc, upcean, verb, slot, notes);
              }
          }
 
