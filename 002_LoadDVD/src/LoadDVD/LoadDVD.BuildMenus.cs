@@ -663,57 +663,57 @@ namespace LoadDVD
             menusByDisc.Add(new string[] { path, caption });
 
 
-            int zzlow = 0;
-            int zzmid = 0;
+            int shortcutkey = 0;
+            int shortcutshift = 0;
 
-            int zzt = 0;
-            int zz = 0;
-            // zz is (menuaid - 10) / 2 rounded up for non-negative input. For example, menuaid 14
-            // gives 4 / 2 = 2 with remainder 0, so zz = 2. Menuaid 15 gives 5 / 2 = 2 with
-            // remainder 1, so zz = 3.
-            System.Math.DivRem((menuaid - 10), 2, out zzt);
-            zz = (menuaid - 10) / 2;
-            zz = zz + zzt;
+            int remainder = 0;
+            int keynum = 0;
+            // keynum is (menuaid - 10) / 2 rounded up for non-negative input. For example, menuaid
+            // 14 gives 4 / 2 = 2 with remainder 0, so keynum = 2. Menuaid 15 gives 5 / 2 = 2 with
+            // remainder 1, so keynum = 3.
+            System.Math.DivRem((menuaid - c.cMenuAIDPlay), 2, out remainder);
+            keynum = (menuaid - c.cMenuAIDPlay) / 2;
+            keynum = keynum + remainder;
 
-            // zzlow is taken as a character code. Values 0 to 9 map to '0' through '9' (48 plus
-            // zz). For example, zz = 3 gives 51, which is '3'.
-            if (zz < 10)
+            // shortcutkey is taken as a character code. Values 0 to 9 map to '0' through '9' (48
+            // plus keynum). For example, keynum = 3 gives 51, which is '3'.
+            if (keynum < 10)
             {
-                zzlow = 48 + zz;
-                zzmid = 0x4000;
+                shortcutkey = 48 + keynum;
+                shortcutshift = 0x4000;
             }
-            else if (zz < 36)
+            else if (keynum < 36)
             {
-                // Values 10 to 35 map to 'A' through 'Z'. For example, zz = 10 gives 65, which is
-                // 'A'.
-                zzlow = 65 + (zz - 10);
-                zzmid = 0x4000;
+                // Values 10 to 35 map to 'A' through 'Z'. For example, keynum = 10 gives 65, which
+                // is 'A'.
+                shortcutkey = 65 + (keynum - 10);
+                shortcutshift = 0x4000;
             }
-            else if (menuaid < 10000)
+            else if (menuaid < c.cMultiDisc)
             {
-                // From zz = 36 onward the code continues from 112, as long as menuaid is below
-                // 10000. For example, zz = 36 gives 112.
-                zzlow = 112 + (zz - 36);
-                zzmid = 0x4000;
+                // From keynum = 36 onward the code continues from 112, as long as menuaid is below
+                // 10000. For example, keynum = 36 gives 112.
+                shortcutkey = 112 + (keynum - 36);
+                shortcutshift = 0x4000;
             }
             else
             {
                 // Ids of 10000 or more all fall back to code 48.
-                zzlow = 48;
-                zzmid = 0x4000;
+                shortcutkey = 48;
+                shortcutshift = 0x4000;
             }
 
             if (blankmenuid)
             {
                 // A negative disc number registers the item through the plain call, which takes no
-                // Tools path or zzlow/zzmid values.
+                // Tools path or shortcutkey/shortcutshift values.
                 if (disc < 0)
                 {
                     menuid = DVDProfilerAPI.RegisterMenuItem(0, 0, path, caption, menuaid);
                 }
                 else
                 {
-                    menuid = DVDProfilerAPI.RegisterMenuItemA(0, 0, path, caption, menuaid, "Tools", zzlow, zzmid, false);
+                    menuid = DVDProfilerAPI.RegisterMenuItemA(0, 0, path, caption, menuaid, "Tools", shortcutkey, shortcutshift, false);
                 }
                
             }
@@ -721,8 +721,8 @@ namespace LoadDVD
 
         /// <summary>
         /// Mirrors BuildDVDMenu but registers on the context menu (second argument 1) and sets
-        /// menuID to 1. The zzlow calculation is identical. For example, menuaid 15 gives zz = 3
-        /// and zzlow = 51.
+        /// menuID to 1. The shortcutkey calculation is identical. For example, menuaid 15 gives
+        /// keynum = 3 and shortcutkey = 51.
         /// </summary>
         private void BuildContextMenu(bool blankmenuid, ref string menuid, int menuaid, string path, string caption, int disc)
         {
@@ -736,34 +736,34 @@ namespace LoadDVD
 
             menusByDisc.Add(new string[] { path, caption });
 
-            int zzlow = 0;
-            int zzmid = 0;
+            int shortcutkey = 0;
+            int shortcutshift = 0;
 
-            int zzt = 0;
-            int zz = 0;
-            System.Math.DivRem((menuaid - 10), 2, out zzt);
-            zz = (menuaid - 10) / 2;
-            zz = zz + zzt;
+            int remainder = 0;
+            int keynum = 0;
+            System.Math.DivRem((menuaid - c.cMenuAIDPlay), 2, out remainder);
+            keynum = (menuaid - c.cMenuAIDPlay) / 2;
+            keynum = keynum + remainder;
 
-            if (zz < 10)
+            if (keynum < 10)
             {
-                zzlow = 48 + zz;
-                zzmid = 0x4000;
+                shortcutkey = 48 + keynum;
+                shortcutshift = 0x4000;
             }
-            else if (zz < 36)
+            else if (keynum < 36)
             {
-                zzlow = 65 + (zz - 10);
-                zzmid = 0x4000;
+                shortcutkey = 65 + (keynum - 10);
+                shortcutshift = 0x4000;
             }
-            else if (menuaid < 10000)
+            else if (menuaid < c.cMultiDisc)
             {
-                zzlow = 112 + (zz - 36);
-                zzmid = 0x4000;
+                shortcutkey = 112 + (keynum - 36);
+                shortcutshift = 0x4000;
             }
             else
             {
-                zzlow = 48;
-                zzmid = 0x4000;
+                shortcutkey = 48;
+                shortcutshift = 0x4000;
             }
 
             if (blankmenuid)
@@ -774,7 +774,7 @@ namespace LoadDVD
                 }
                 else
                 {
-                    menuid = DVDProfilerAPI.RegisterMenuItemA(0, 1, path, caption, menuaid, "&Tools", zzlow, zzmid, false);
+                    menuid = DVDProfilerAPI.RegisterMenuItemA(0, 1, path, caption, menuaid, "&Tools", shortcutkey, shortcutshift, false);
                 }
 
             }

@@ -243,7 +243,7 @@ namespace LoadDVD {
 			// An episode item without a parent menu is treated as disc 0 and runs command 11000.
 			if (mi == null) {
 				disc = 0;
-				HandleMenuClick(11000);
+				HandleMenuClick(c.cDropDown);
 			}
 			else {
 
