@@ -252,7 +252,7 @@ namespace LoadDVD {
 				// Menu tags hold two entries per disc. Tag 4 or 5 gives disc 1, and the command
 				// run is the tag plus 10.
 				disc = Math.DivRem(vtag,2,out rem) - 1;
-				HandleMenuClick(vtag + 10);
+				HandleMenuClick(vtag + c.cMenuAIDPlay);
 			}
 		}
 
@@ -262,7 +262,7 @@ namespace LoadDVD {
 			int vtag = (int)((ToolStripMenuItem)sender).Tag;
 			int rem = 0;
 			disc = Math.DivRem(vtag,2,out rem) - 1;
-			HandleMenuClick(vtag + 10);
+			HandleMenuClick(vtag + c.cMenuAIDPlay);
 		}
 
 
